@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum AccountError
+{
+	NoError,
+	Error,
+	MultipleConnection,
+	Password,
+	MultipleConnectionSameMail
+};

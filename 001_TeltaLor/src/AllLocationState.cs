@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum AllLocationState
+{
+	Wait,
+	Success,
+	Error,
+};

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum BDDError{
+	Password,
+	Pseudo,
+	Unknown,
+	Success,
+	MultipleConnectionSameMail,
+	MultipleConnection
+};

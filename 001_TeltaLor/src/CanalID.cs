@@ -1,0 +1,7 @@
+public enum CanalID
+{
+	World = 0x1,
+	Room = 0x2,
+	Group = 0x4,
+	Info = 0x8
+};

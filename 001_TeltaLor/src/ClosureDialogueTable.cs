@@ -1,0 +1,5 @@
+public enum ClosureDialogueTable
+{
+    IdParent = 0,
+    IdEnfant = 1
+};

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ConversationState
+{
+	Waiting,
+	Yes,
+	No
+};

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class DetailStack : MonoBehaviour {
+	public Texture2D[] details;
+
+	// Use this for initialization
+	void Start () 
+	{
+	}
+
+	// Update is called once per frame
+	void Update () 
+	{
+	}
+}

@@ -1,0 +1,5 @@
+public enum EvenementMajeur
+{
+    Id = 0,
+    Id_declencheur = 1,
+};

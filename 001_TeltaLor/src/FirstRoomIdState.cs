@@ -1,0 +1,6 @@
+public enum FirstRoomIdState
+{
+	Wait,
+	Success,
+	Error,
+};

@@ -1,0 +1,4 @@
+public interface GUI_Element
+{
+	void OnGUI_Unique();
+}

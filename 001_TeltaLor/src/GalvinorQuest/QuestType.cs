@@ -1,0 +1,8 @@
+namespace GalvinorQuest
+{
+public enum QuestType
+{
+	Main,
+	Secondary
+};
+}

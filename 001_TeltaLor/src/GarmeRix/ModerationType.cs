@@ -1,0 +1,10 @@
+namespace GarmeRix
+{
+    public enum ModerationType
+    {
+        HorsCharte,
+        HorsSujet,
+        Spam,
+        Spoiler
+    };    
+}

@@ -1,0 +1,11 @@
+public enum GroupError{
+	AlreadyInGroup,
+	GroupAlreadyExists,
+	GroupCreated,
+	JoinedGroup,
+	OtherAlreadyInGroup,
+	NoFreePlaceIngroup,
+	TargetPlayerNotOnline,
+	QuitNoGroup,
+	QuitGroup
+};

@@ -1,0 +1,6 @@
+public enum GroupInvitationRequestTable
+{
+    IdUtilisateur = 0,
+    IdGroupe = 1,
+    IdMessage = 2
+};

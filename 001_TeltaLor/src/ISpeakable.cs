@@ -1,0 +1,4 @@
+public interface ISpeakable
+{
+	void Declare(string txt);
+}

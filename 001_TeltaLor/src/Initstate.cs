@@ -1,0 +1,9 @@
+public enum Initstate
+{
+	Start,
+	AllPlayersOK,
+	AllPlayersError,
+	AllGroupsOK,
+	AllGroupsError,
+	EndInit
+};

@@ -1,0 +1,6 @@
+public enum InteractionType{
+	PNJ,
+	Legend,
+	Detail,
+	Zone
+};

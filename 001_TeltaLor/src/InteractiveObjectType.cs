@@ -1,0 +1,9 @@
+public enum InteractiveObjectType
+{
+	PorteLegende,
+	DetailImage,
+	DetailSansImage,
+	ChangementZone,
+	EvenementSimple,
+	AnimPnj
+};

@@ -1,0 +1,9 @@
+public enum LobbyState{
+	ConnectingToLobby,
+	Disconnected, 
+	LogIn,
+	Register,
+	Game,
+	LogInError,
+	LoggingIn
+}

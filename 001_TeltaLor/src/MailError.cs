@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum MailError
+{
+	MailSent,
+	WrongUser,
+	TooManyDest,
+	Unknown
+};

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum MessageBoxType
+{
+	NoButton,
+	YesNoButton,
+	OkButton
+};

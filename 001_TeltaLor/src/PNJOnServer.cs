@@ -1,0 +1,94 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public class PNJOnServer : MonoBehaviour
+{
+	private TeltaLor.GameCharacter charac;
+
+	private CharacterController character;
+
+	private bool animState_Parle;
+
+	private Vector3 lookAt = new Vector3(0f, 0f, 0f);
+
+	public Vector3 LookAt
+	{
+		get
+		{
+			return this.lookAt;
+		}
+		set
+		{
+			this.lookAt = value;
+		}
+	}
+
+	public TeltaLor.GameCharacter Charac
+	{
+		get
+		{
+			return this.charac;
+		}
+		set
+		{
+			this.charac = value;
+		}
+	}
+
+	public bool AnimState_Parle
+	{
+		get
+		{
+			return this.animState_Parle;
+		}
+		set
+		{
+			this.animState_Parle = value;
+		}
+	}
+
+    public void Start()
+	{
+		PathFindManager component = GameObject.Find("GameServer").GetComponent<PathFindManager>();
+		component.AddPlayer(base.gameObject);
+		component.SetPlayerDestination(base.gameObject, base.transform.position);
+		this.character = base.GetComponent<CharacterController>();
+		Component[] componentsInChildren = base.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
+		for (int i = 0; i < componentsInChildren.Length; i++)
+		{
+			componentsInChildren[i].gameObject.SetActive(false);
+		}
+		uLobby.Lobby.AddListener(this);
+	}
+
+	private void OnDestroy()
+	{
+		uLobby.Lobby.RemoveListener(this);
+	}
+
+	private void uLink_OnNetworkInstantiate(uLink.NetworkMessageInfo msg)
+	{
+		this.charac = msg.networkView.initialData.Read<TeltaLor.GameCharacter>(new object[0]);
+	}
+
+	public void uLink_OnSerializeNetworkView(uLink.BitStream stream, uLink.NetworkMessageInfo info)
+	{
+		if (stream.isWriting)
+		{
+			stream.Write<Vector3>(base.transform.position, new object[0]);
+			stream.Write<Vector3>(this.character.velocity, new object[0]);
+			stream.Write<Quaternion>(base.transform.rotation, new object[0]);
+			stream.Write<bool>(this.animState_Parle, new object[0]);
+		}
+	}
+
+	public void StartPNJTalkAnimOnServer()
+	{
+		this.animState_Parle = true;
+	}
+
+	public void StartPNJIdleAnimOnServer()
+	{
+		this.animState_Parle = false;
+	}
+}

@@ -1,0 +1,6 @@
+public enum PartageMessageTable{
+    IdMessage =0,
+    IdAuteur,
+    Texte,
+    DateCreation
+};

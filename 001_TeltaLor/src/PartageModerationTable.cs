@@ -1,0 +1,8 @@
+public enum PartageModerationTable{
+    IdMessage=0,
+    IdVotant,
+    Spoiler,
+    HorsSujet,
+    Spam,
+    HorsCharte
+};

@@ -1,0 +1,5 @@
+public enum PartageVoteTable{
+    IdMessage=0,
+    IdVotant,
+    DateVote
+};

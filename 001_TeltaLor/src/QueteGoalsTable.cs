@@ -1,0 +1,5 @@
+public enum QueteGoalsTable
+{
+    IdQuete = 0,
+    IdEvent = 1,
+};

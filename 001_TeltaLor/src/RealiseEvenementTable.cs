@@ -1,0 +1,7 @@
+public enum RealiseEvenementTable
+{
+    IdUtilisateur = 0,
+    IdEvenement = 1,
+    IdUtilisateurSource = 2,
+    Date = 3
+};

@@ -1,0 +1,5 @@
+public enum RecompenseTable
+{
+    IdDialogue = 0,
+    IdEvent = 1
+};

@@ -1,0 +1,5 @@
+public enum RequisTable
+{
+    IdDialogue = 0,
+    IdEventPublic = 1
+};

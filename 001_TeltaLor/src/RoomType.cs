@@ -1,0 +1,7 @@
+public enum RoomType
+{
+    FREE,
+    GROUP,
+    SOLO,
+    LOBBY
+}

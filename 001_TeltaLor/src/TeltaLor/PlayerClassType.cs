@@ -1,0 +1,10 @@
+namespace TeltaLor
+{
+public enum PlayerClassType
+{
+	Aventurier,
+	Erudit,
+	Reporter,
+	Technophile
+};
+}

@@ -1,0 +1,5 @@
+public enum eEndPointsMode{
+	AUTO,
+	AUTOCLOSED,
+	EXPLICIT
+}

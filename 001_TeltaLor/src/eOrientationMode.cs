@@ -1,0 +1,5 @@
+public enum eOrientationMode
+{ 
+	NODE,
+	TANGENT
+};
