@@ -19,7 +19,7 @@ public static class MySQLAccess
     public delegate void AddQuestCallback(GalvinorQuest.Quest q);
 
     public delegate void AddQuestsGoalsCallback(int idQuest, int idEvent);
-    private static string connectionString = "server=GO;uid=AWAY;pwd=CURIOUS;database=GUY;";
+    private static string connectionString = Environment.GetEnvironmentVariable("DB_CONNECTION") ?? "server=GO;uid=AWAY;pwd=CURIOUS;database=GUY;";
 
     public delegate void AddEventCallback(GalvinorQuest.Event e);
 

@@ -1,0 +1,113 @@
+-- Made-up content, the least the jobs need. No accounts: the jobs create them.
+-- Room 1 (scene s1_server) is RoomManager.firstRoomId; room 2 (s2_server) is the teleport destination.
+
+-- Rooms. evenement: the NewRoom event a player gets on entering.
+INSERT INTO lieu (id_lieu, nom_fr, monument_fr, isPublic, joueursMax, niveauDeLegende, evenement, nom_en, monument_en) VALUES
+(1, 'Place du Marché', 'Fontaine des Tisserands', 1, 20, 0, 1, 'Market Square', 'Weavers'' Fountain'),
+(2, 'Bibliothèque', 'Salle des Cartes', 1, 20, 0, 2, 'Library', '');
+
+-- Events. type: 1 Porte, 2 Clic, 3 Objet, 4 Dialogue, 6 Special, 7 Groupe, 8 Parrain, 10 NewRoom, 11 BranchEvent.
+INSERT INTO evenement (id, nom, type, log_evenement_fr, nom_en, log_evenement_en) VALUES
+(1, 'Arrivée sur la place', 10, 'Vous êtes arrivé sur la place du marché.', 'Arrival on the square', 'You reached the market square.'),
+(2, 'Découverte de la bibliothèque', 10, 'Vous avez découvert la bibliothèque.', 'Library found', ''),
+(3, 'Fontaine examinée', 2, 'Vous avez examiné la fontaine.', '', ''),
+(4, 'Affiche lue', 2, 'Vous avez lu l''affiche du marché.', '', ''),
+(5, 'Chemin de la bibliothèque', 1, 'Vous avez pris le chemin de la bibliothèque.', '', ''),
+(6, 'Rencontre avec Gaspard', 4, 'Vous avez parlé à Gaspard.', 'Met Gaspard', 'You talked to Gaspard.'),
+(7, 'Carte obtenue', 3, 'Gaspard vous a donné une carte.', '', ''),
+(8, 'Légende franchie', 1, 'Vous avez franchi la porte de légende.', '', ''),
+(9, 'Légende refusée', 11, 'Votre groupe a refusé la légende.', '', ''),
+(10, 'Premiers pas accomplis', 6, 'Quête « Premiers pas » terminée.', '', ''),
+(11, 'Carte de Gaspard accomplie', 6, 'Quête « La carte de Gaspard » terminée.', '', ''),
+(12, 'Carte examinée', 3, 'Vous avez étudié la carte.', '', ''),
+(13, 'Filleul parrainé', 8, 'Un filleul vous a rejoint.', '', ''),
+(1000, 'Création du groupe', 7, 'Le groupe a été créé.', '', ''),
+(1001, 'Nouveau membre', 7, 'Un membre a rejoint le groupe.', '', ''),
+(1002, 'Membre exclu', 7, 'Un membre a été exclu du groupe.', '', ''),
+(1003, 'Nouveau chef', 7, 'Le groupe a un nouveau chef.', '', ''),
+(1004, 'Membre parti', 7, 'Un membre a quitté le groupe.', '', '');
+
+-- Teleport destinations, unlocked by each room's NewRoom event.
+INSERT INTO voyage_lieu (id_evenement, id_lieu) VALUES (1, 1), (2, 2);
+
+-- Quests. Quest 1 starts with the account, quest 2 when Gaspard has been met.
+INSERT INTO quete (id, nom_fr, description_fr, type, prestigeObtenu, ecusObtenu, eventDeclenche, eventTermine, nom_en, description_en) VALUES
+(1, 'Premiers pas', 'Examinez la fontaine et parlez à Gaspard.', 0, 5, 10, -1, 10, 'First steps', 'Examine the fountain and talk to Gaspard.'),
+(2, 'La carte de Gaspard', 'Obtenez la carte de Gaspard et trouvez la bibliothèque.', 1, 5, 10, 6, 11, '', '');
+INSERT INTO but_quete (id_quete, id_evenement) VALUES (1, 3), (1, 6), (2, 7), (2, 2);
+-- Crossing the legend door needs the map or having met Gaspard; studying the map needs the map.
+INSERT INTO evenement_requis (id_ev, id_requis, ou) VALUES (8, 7, 1), (8, 6, 1), (12, 7, 0);
+INSERT INTO obtient (id_evenement, id_objet) VALUES (7, 1);
+
+-- Room 1: a legend door to room 2 (keywords said in the local chat in front of it) and its major event.
+INSERT INTO porte_de_legende (id, id_depart, id_arrivee, ref_unity_depart, ref_unity_arrivee, motcle, ref_unity_zone_depart, event_triggered) VALUES
+(1, 1, 2, 'PorteLegende_Place', 'Arrivee_Legende', 'sesame,legende', 'ZonePorte_Place', 8);
+INSERT INTO embranchement (id, id_porte, evenement_contraire) VALUES (1, 1, 9);
+
+-- Interactive objects: in room 1 a detail with image, one without, an exit zone to room 2; the way back from room 2.
+INSERT INTO objet_interactif (id, nom_fr, ref_unity, type, id_lieu, id_destination, ref_destination, valide_event, nom_en,
+  desc_erudit_fr, desc_aventurier_fr, desc_technophile_fr, desc_reporter_fr, desc_erudit_en) VALUES
+(1, 'Fontaine des Tisserands', 'Fontaine', 1, 1, -1, '', 3, 'Weavers'' Fountain',
+  'Une inscription ancienne court sur la margelle.', 'Des pièces brillent au fond de l''eau.', 'Un vieux mécanisme fait tourner la roue.', 'Les passants s''y donnent rendez-vous.', 'An old inscription runs along the rim.'),
+(2, 'Affiche du marché', 'Affiche', 2, 1, -1, '', 4, '',
+  'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', ''),
+(3, 'Vers la bibliothèque', 'Sortie_Bibliotheque', 3, 1, 2, 'Entree_Place', 5, 'To the library', '', '', '', '', ''),
+(4, 'Vers la place', 'Sortie_Place', 3, 2, 1, 'Entree_Bibliotheque', -1, 'To the square', '', '', '', '', '');
+
+-- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child.
+INSERT INTO pnj (id, nom, id_lieu, showAtStart) VALUES (1, 'Gaspard', 1, 1);
+INSERT INTO dialogue (id, type, PNJ_Name, video, idEvenementDesactive, question_fr, reponse_fr, question_en, reponse_en) VALUES
+(1, 1, 'gaspard', 'gaspard_entree.mp4', -1, 'Bonjour !', 'Bienvenue sur la place, voyageur.', 'Hello!', 'Welcome to the square, traveller.'),
+(2, 2, 'gaspard', 'gaspard_attente.mp4', -1, '', '', '', ''),
+(3, 3, 'gaspard', 'gaspard_debut.mp4', -1, 'Revenir au début', 'Que veux-tu savoir ?', 'Back to the start', 'What do you want to know?'),
+(4, 4, 'gaspard', 'gaspard_retour.mp4', -1, 'Revenir en arrière', 'Bien sûr.', 'Go back', 'Of course.'),
+(5, 0, 'gaspard', 'gaspard_cartes.mp4', -1, 'Que vends-tu ?', 'Des cartes de la ville.', 'What do you sell?', 'Maps of the town.'),
+(6, 0, 'gaspard', 'gaspard_carte.mp4', 7, 'Puis-je avoir une carte ?', 'Tiens, prends celle-ci.', '', ''),
+(7, 0, 'gaspard', 'gaspard_fontaine.mp4', -1, 'Parle-moi de la fontaine.', 'Elle date des premiers tisserands.', '', '');
+INSERT INTO closure_table_dialogue (id_parent, id_enfant) VALUES (5, 6);
+INSERT INTO recompense (id_dialogue, id_evenement) VALUES (1, 6), (6, 7);
+INSERT INTO requis (id_dialogue, id_evenement) VALUES (7, 3);
+
+-- Objects. 1: quest object (not sold); 2-5: accessories and tops in the shop; 14-46: the starting outfits
+-- AccountManager.CreateAccount gives (top, pants, shoes in its order; id_unity = the top/pants/shoes value it sets).
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, equival, prix, ev_a_lancer, nom_en,
+  desc_erudit_fr, desc_aventurier_fr, desc_technophile_fr, desc_reporter_fr) VALUES
+(1, 'Carte de la ville', 1, 'icone_quete', 0, -1, -1, -1, 12, 'Town map', 'Une carte dessinée par Gaspard.', 'Une carte dessinée par Gaspard.', 'Une carte dessinée par Gaspard.', 'Une carte dessinée par Gaspard.'),
+(2, 'Foulard', 5, 'icone_accessoire', 0, 1, 3, 0, -1, 'Scarf', 'Un foulard de soie.', 'Un foulard de soie.', 'Un foulard de soie.', 'Un foulard de soie.'),
+(3, 'Chapeau', 5, 'icone_accessoire', 0, 0, 2, 0, -1, 'Hat', 'Un chapeau de feutre.', 'Un chapeau de feutre.', 'Un chapeau de feutre.', 'Un chapeau de feutre.'),
+(4, 'Tunique brodée', 2, 'icone_haut', 2, 1, 5, 10, -1, 'Embroidered tunic', 'Une tunique brodée.', 'Une tunique brodée.', 'Une tunique brodée.', 'Une tunique brodée.'),
+(5, 'Chemise brodée', 2, 'icone_haut', 1, 0, 4, 10, -1, 'Embroidered shirt', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.');
+-- Women (genre 1).
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_aventurier_fr) VALUES
+(25, 'Veste de l''aventurière', 2, 'icone_haut', 4, 1, 'Tenue de départ.'),
+(35, 'Pantalon de l''aventurière', 3, 'icone_bas', 3, 1, 'Tenue de départ.'),
+(39, 'Bottes de l''aventurière', 4, 'icone_chaussures', 2, 1, 'Tenue de départ.');
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_erudit_fr) VALUES
+(14, 'Chemisier de l''érudite', 2, 'icone_haut', 1, 1, 'Tenue de départ.'),
+(16, 'Jupe de l''érudite', 3, 'icone_bas', 1, 1, 'Tenue de départ.'),
+(15, 'Souliers de l''érudite', 4, 'icone_chaussures', 1, 1, 'Tenue de départ.');
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_reporter_fr) VALUES
+(26, 'Blouson de la reporter', 2, 'icone_haut', 3, 1, 'Tenue de départ.'),
+(34, 'Jean de la reporter', 3, 'icone_bas', 2, 1, 'Tenue de départ.'),
+(40, 'Baskets de la reporter', 4, 'icone_chaussures', 3, 1, 'Tenue de départ.');
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_technophile_fr) VALUES
+(20, 'Haut de la technophile', 2, 'icone_haut', 0, 1, 'Tenue de départ.'),
+(21, 'Pantalon de la technophile', 3, 'icone_bas', 0, 1, 'Tenue de départ.'),
+(22, 'Chaussures de la technophile', 4, 'icone_chaussures', 0, 1, 'Tenue de départ.');
+-- Men (genre 0).
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_aventurier_fr) VALUES
+(31, 'Veste de l''aventurier', 2, 'icone_haut', 3, 0, 'Tenue de départ.'),
+(38, 'Pantalon de l''aventurier', 3, 'icone_bas', 3, 0, 'Tenue de départ.'),
+(42, 'Bottes de l''aventurier', 4, 'icone_chaussures', 2, 0, 'Tenue de départ.');
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_erudit_fr) VALUES
+(32, 'Redingote de l''érudit', 2, 'icone_haut', 6, 0, 'Tenue de départ.'),
+(45, 'Pantalon de l''érudit', 3, 'icone_bas', 4, 0, 'Tenue de départ.'),
+(43, 'Souliers de l''érudit', 4, 'icone_chaussures', 3, 0, 'Tenue de départ.');
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_reporter_fr) VALUES
+(33, 'Blouson du reporter', 2, 'icone_haut', 7, 0, 'Tenue de départ.'),
+(46, 'Jean du reporter', 3, 'icone_bas', 5, 0, 'Tenue de départ.'),
+(44, 'Baskets du reporter', 4, 'icone_chaussures', 4, 0, 'Tenue de départ.');
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_technophile_fr) VALUES
+(17, 'Haut du technophile', 2, 'icone_haut', 0, 0, 'Tenue de départ.'),
+(18, 'Pantalon du technophile', 3, 'icone_bas', 0, 0, 'Tenue de départ.'),
+(19, 'Chaussures du technophile', 4, 'icone_chaussures', 0, 0, 'Tenue de départ.');
