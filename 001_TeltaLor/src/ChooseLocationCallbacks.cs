@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using RealmDecoder;
 using System;
 using UnityEngine;
-using uLink;
 using uLobby;
 using uZone;
 

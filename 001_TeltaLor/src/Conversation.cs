@@ -87,7 +87,7 @@ public class Conversation {
 
 	public bool IsInvitAnswered(){
 		for (int i=0; i<invitedPlayers.Count; i++) {
-			if (invitedPlayers.ElementAt(i).Value==ConversationState.Wait) {
+			if (invitedPlayers.ElementAt(i).Value==ConversationState.Waiting) {
 				return false;
 			}
 		}
@@ -261,7 +261,7 @@ public class Conversation {
 		List<int> ids = new List<int> ();
 		List<bool> isRoot = new List<bool> ();
 		Dictionary<GalvinorDialogue.DialogueNode, bool> questionsToAdd = new Dictionary<GalvinorDialogue.DialogueNode, bool> ();
-		if (node.Type == GalvinorDialogue.DialogueNodeType.Standard) {
+		if (node.Type == GalvinorDialogue.DialogueNodeType.Normal) {
 			questionsToAdd = account.player.GetNextDialogue (charac, node);
 
 			// Filter class & Filter event require & Filter event to deactivate

@@ -1,7 +1,5 @@
-using RealmDecoder;
 using System;
 using UnityEngine;
-using uLink;
 using uLobby;
 using uZone;
 

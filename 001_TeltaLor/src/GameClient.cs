@@ -3,8 +3,6 @@ using System.Net;
 using UnityEngine;
 using uLink;
 
-using md;
-using md.common;
 
 using uLobby;
 

@@ -224,7 +224,7 @@ public class GameServer : uLink.MonoBehaviour
 							}
 						}
 						Debug.LogError("Instantie joueur");
-						if (this.pendingPlayers[i].info.Gender == TeltaLor.GameGender.Male)
+						if (this.pendingPlayers[i].info.Gender == TeltaLor.PlayerGender.Homme)
 						{
 							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyHomme, this.ownerHomme, this.creatorHomme, gameObject.transform.position, gameObject.transform.rotation, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
 						}
@@ -237,7 +237,7 @@ public class GameServer : uLink.MonoBehaviour
 					{
 						GameObject gameObject2 = this.entrances[0];
 						Debug.LogError(this.entrances[0].name);
-						if (this.pendingPlayers[i].info.Gender == TeltaLor.GameGender.Male)
+						if (this.pendingPlayers[i].info.Gender == TeltaLor.PlayerGender.Homme)
 						{
 							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyHomme, this.ownerHomme, this.creatorHomme, gameObject2.transform.position + this.pendingPlayers[i].info.position, Quaternion.identity, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
 						}

@@ -6,7 +6,6 @@
  */
 using UnityEngine;
 using uLink;
-using Util;
 
 public class LocalChat : uLink.MonoBehaviour {
 	

@@ -34,7 +34,7 @@ public class NewAccountCallbacks : MonoBehaviour {
             info.Gender = (TeltaLor.PlayerGender)genre.SelectedButton;
             info.Type = (TeltaLor.PlayerClassType)classe.SelectedButton;
 
-            if (info.Gender == TeltaLor.PlayerGender.Male)
+            if (info.Gender == TeltaLor.PlayerGender.Homme)
             {
                 if (hair < 0)
                     hair = GUIManager.Instance.maxManHair - 1;

@@ -140,7 +140,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 
 		for(int i = 0; i < server.interactManager.interactList.Count; i++) {
 					bool displayBtn = false;
-					if(this.player.Type != Type.AVENTURIER
+					if(this.player.Type != TeltaLor.PlayerClassType.Aventurier
 					   && server.interactManager.interactList[i].interact.aventurierOnly) {
 					} else if(server.interactManager.interactList[i].interact.dispoSiEvent != -1) {
 						// check if player has conditional event
@@ -266,7 +266,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 				}
 			}
 		if(re.interact.aventurierOnly) {
-			if(this.player.Type == Type.AVENTURIER ) {
+			if(this.player.Type == TeltaLor.PlayerClassType.Aventurier ) {
 				if(re.interact.dispoSiEvent == -1
 				   || (re.interact.dispoSiEvent != -1
 				        && this.player.events.Contains(re.interact.dispoSiEvent))) {
@@ -392,7 +392,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 	public void ClickDetail(int id) {
 		InteractiveObject thisObj = server.interactManager.interactList[id].interact;
 		if(!thisObj.aventurierOnly
-		   || (thisObj.aventurierOnly && this.player.Type == Type.AVENTURIER)) {
+		   || (thisObj.aventurierOnly && this.player.Type == TeltaLor.PlayerClassType.Aventurier)) {
 		if(thisObj.dispoSiEvent == -1
 		   || (thisObj.dispoSiEvent != -1
 		    && this.player.events.Contains(thisObj.dispoSiEvent))) {

@@ -1,12 +1,12 @@
 using UnityEngine;
 
-public enum QuitFunction
-{
-    QuitGame,
-    QuitServer
-}
-
 public class QuitGameCallback : MonoBehaviour {
+
+    public enum QuitFunction
+    {
+        QuitGame,
+        QuitServer
+    }
 
     public QuitFunction func = QuitFunction.QuitGame;
 	// Use this for initialization

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InteractionType = IObject.InteractionType;
 
 public class UIButtonInteraction : UIControl
 {
