@@ -133,7 +133,7 @@ public class PNJOnProxy : uLink.MonoBehaviour {
 	[RPC]
 	public void StartPNJIdleAnim(string pnjName) {
 		if (charac.Name.Equals(pnjName)) {
-			networkView.UnreliableRPC("StartPNJIdleAnimOnServer", uLink.NetworkPlayer.server);
+			networkView.UnreliableRPC("StartPNJIdleAnimOnServer", uLink.NetworkPlayer.server, pnjName);
 		}
 	}
 

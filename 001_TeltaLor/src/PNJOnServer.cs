@@ -82,13 +82,16 @@ public class PNJOnServer : MonoBehaviour
 		}
 	}
 
+	[RPC]
 	public void StartPNJTalkAnimOnServer()
 	{
 		this.animState_Parle = true;
 	}
 
-	public void StartPNJIdleAnimOnServer()
+	[RPC]
+	public void StartPNJIdleAnimOnServer(string pnjName)
 	{
-		this.animState_Parle = false;
+		if (this.charac.Name.Equals(pnjName))
+			this.animState_Parle = false;
 	}
 }

@@ -44,6 +44,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 	void Start () {
 		closeDoors 		= new List<bool>();
 		closeInteract	= new List<bool>();
+		closeInteractHide	= new List<bool>();
     	closeCharac		= new List<bool>();
 		survolDoor 	= (1 << LayerMask.NameToLayer("SurvolPorte"));
 		legendeDoor 		= (1 << LayerMask.NameToLayer("PorteLegende"));
@@ -462,7 +463,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 		{
 			if (this.server.PNJList[i].Charac.Name.CompareTo(characName) == 0)
 			{
-				this.server.PNJList[i].StartPNJIdleAnimOnServer();
+				this.server.PNJList[i].StartPNJIdleAnimOnServer(characName);
 			}
 		}
 	}

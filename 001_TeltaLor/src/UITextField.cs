@@ -32,12 +32,10 @@ public class UITextField : UIControl {
 
 	public override void OnEnableEx()
 	{
-		controlName = string.Empty;	
 	}
 	
 	public override void OnDisableEx()
 	{
-		controlName = string.Empty;
 	}
 
 	public override void LoadKeycontentEx ()

@@ -23,6 +23,12 @@ namespace UnityEngine
             float h = (float)Math.Tan(Math.PI / 6) * p.z, w = h * Screen.width / Screen.height;
             return h == 0 ? new Vector3(0.5f, 0.5f, 0) : new Vector3(0.5f + p.x / w / 2, 0.5f + p.y / h / 2, p.z);
         }
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float h = (float)Math.Tan(Math.PI / 6), w = h * Screen.width / Screen.height;
+            Vector3 d = new Vector3((position.x / Screen.width - 0.5f) * 2 * w, (position.y / Screen.height - 0.5f) * 2 * h, 1);
+            return new Ray(transform.position, transform.rotation * d);
+        }
     }
 
     public class Light : Behaviour { public int cullingMask = -1; }

@@ -1,0 +1,163 @@
+// The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
+// (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
+// network prefabs. With no screen, a watcher prints what the user would see
+// change: the panels shown (and the buttons and text fields of the one on top), the connection status
+// label and the lobby connection state.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using static GameScenes;
+
+public static class ClientScene
+{
+    static readonly Dictionary<string, string> shown = new Dictionary<string, string>();
+
+    public static void Register()
+    {
+        Prefabs();
+        Engine.RegisterScene(0, "client", Build);
+        Engine.RegisterScene(9, "client", Build);
+        foreach (int n in Rooms)
+            Engine.RegisterScene(n, "s" + n, () =>
+            {
+                foreach (GameObject g in Layout(n))
+                {
+                    UIButtonInteraction b = Child(g, "Bouton").AddComponent<UIButtonInteraction>();
+                    b.content.text = g.name;
+                    b.enabled = false;
+                }
+                new GameObject("ClientManager").AddComponent<PlayerManagerOnClient>();
+                MainCamera();
+            });
+        Engine.BeforeUpdate += Watch;
+    }
+
+    static void Build()
+    {
+        (GameObject.Find("Quit") ?? new GameObject("Quit")).AddComponent<QuitFunction>();
+        var gui = new GameObject("GUI");
+        GUIManager gm = gui.AddComponent<GUIManager>();
+        LanguageManager lang = gui.AddComponent<LanguageManager>();
+        gui.AddComponent<GUIInit>();
+        gm.fader = gui.AddComponent<FaderScreen>();
+        lang.SupportedLanguages.Add(Lang("fr", "fr-FR"));
+        lang.SupportedLanguages.Add(Lang("en", "en-US"));
+
+        UIBox options = Panel<UIBox>(gui, "Options");
+        Button(options, "Français", gui, "SetLanguage", "0");
+        Button(options, "English", gui, "SetLanguage", "1");
+        UIBox connexion = Panel<UIBox>(gui, "Connexion");
+        gm.labConn = Child(connexion.gameObject, "labConn").AddComponent<UILabel>();
+        UIBitmap screen = Panel<UIBitmap>(gui, "Video");
+        VideoPanelCallbacks video = screen.gameObject.AddComponent<VideoPanelCallbacks>();
+        video.bitmap = screen;
+        video.panel = screen.GetComponent<GUI_Panel>();
+        video.connectionPanel = connexion.GetComponent<GUI_Panel>();
+        video.infoDialogueBoxCallbacks = Hidden(gui, "InfoDialogueBox").AddComponent<InfoDialogueBoxCallbacks>();
+        video.valideDialogueCallbacks = Hidden(gui, "Dialogue").AddComponent<ValideDialogueCallbacks>();
+        Child(screen.gameObject, "VideoManager").AddComponent<MediaPlayerCtrl>();
+        UIButton skip = Button(screen, "passer_button", screen.gameObject, "OnClicPasserIntro", null);
+        skip.hasKey = true;
+        skip.keyContent.text = "Video_Passer";
+        gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel };
+
+        gm.UserMenu = Hidden(gui, "UserMenu").AddComponent<ToggleMenu>();
+        gm.UserMenu.gameObject.AddComponent<UIToggle>();
+        gm.GroupMenu = Hidden(gui, "GroupMenu").AddComponent<ToggleMenu>();
+        gm.GroupMenu.gameObject.AddComponent<UIToggle>();
+        UIBox chatBox = Hidden(gui, "ChatBox").AddComponent<UIBox>();
+        gm.chat = Child(chatBox.gameObject, "Chat").AddComponent<ChatClient>();
+        gm.chat.box = chatBox;
+        GameObject partage = Hidden(gui, "PartagePanel");
+        partage.AddComponent<PartageCallbacks>();
+        Child(partage, "PartageText").AddComponent<UITextField>().controlName = "partage";
+        Child(partage, "MessageScrollList").AddComponent<ScrollPartage>();
+        Child(partage, "FiltreRadio").AddComponent<UIRadioButton>();
+        GameObject moderation = Child(partage, "ModerationPopup");
+        moderation.AddComponent<UIBox>();
+        moderation.AddComponent<ModerationPopupCallbacks>();
+        Child(moderation, "CategorieRadio").AddComponent<UIRadioButton>();
+
+        var data = new GameObject("ClientData");
+        data.AddComponent<UserData>();
+        data.AddComponent<GroupData>();
+        data.AddComponent<MessagerieData>();
+        data.AddComponent<PartageData>();
+        data.AddComponent<QuestData>();
+        data.AddComponent<ShopData>();
+        data.AddComponent<PNJDialogueClient>().videoPanelCallbacks = video;
+
+        var lobby = new GameObject("LobbyClient");
+        LoginClient login = lobby.AddComponent<LoginClient>();
+        lobby.AddComponent<GameClient>();
+        login.version = "1.0";
+        login.existingAccountCallbacks = connexion.gameObject.AddComponent<ExistingAccountCallbacks>();
+        login.newAccountCallbacks = Hidden(gui, "NewAccount").AddComponent<NewAccountCallbacks>();
+        login.chooseLocationCallbacks = Hidden(gui, "ChooseLocation").AddComponent<ChooseLocationCallbacks>();
+        login.joinInstanceBoxCallbacks = Hidden(gui, "JoinInstanceBox").AddComponent<JoinInstanceBoxCallbacks>();
+
+        var sound = new GameObject("Sound");
+        sound.AddComponent<SoundManager>().source = sound.AddComponent<AudioSource>();
+        new GameObject("ClientManager").AddComponent<PlayerManagerOnClient>();
+        MainCamera();
+    }
+
+    static Language Lang(string ext, string culture)
+    {
+        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "lang", ext + ".txt");
+        return new Language { LanguageExtension = ext, CultureInfoString = culture, LangFile = new TextAsset(File.ReadAllText(file)) };
+    }
+
+    static void MainCamera()
+    {
+        var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+        cam.AddComponent<Camera>();
+    }
+
+    // Under the GUI, inactive until shown: a panel whose control is T.
+    static T Panel<T>(GameObject gui, string name) where T : UIControl
+    {
+        GameObject p = Hidden(gui, name);
+        p.AddComponent<GUI_Panel>();
+        return p.AddComponent<T>();
+    }
+
+    static GameObject Hidden(GameObject gui, string name) { return Child(gui, name, false); }
+
+    static UIButton Button(UIControl parent, string label, GameObject to, string call, string parameter)
+    {
+        UIButton b = Child(parent.gameObject, label).AddComponent<UIButton>();
+        b.content.text = label;
+        b.OnClickMessage.MessageDestination = to;
+        b.OnClickMessage.functionToCall = call;
+        b.OnClickMessage.useParameter = parameter != null;
+        b.OnClickMessage.parameter = parameter ?? "";
+        return b;
+    }
+
+    static void Watch()
+    {
+        GUIManager gm = GUIManager.Instance;
+        var login = UnityEngine.Object.FindObjectOfType<LoginClient>();
+        if (gm != null)
+        {
+            string panels = string.Join(" + ", gm.currentlyDisplayed.ConvertAll(p => p.PanelName).ToArray());
+            if (gm.currentlyDisplayed.Count > 0)
+                foreach (UIControl c in gm.currentlyDisplayed[gm.currentlyDisplayed.Count - 1].GetComponentsInChildren<UIControl>())
+                    panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">" : "";
+            Show("screen", panels);
+            Show("status", gm.labConn.content.text);
+        }
+        if (login != null) Show("lobby", login.currentState.ToString());
+    }
+
+    static void Show(string what, string now)
+    {
+        string was;
+        shown.TryGetValue(what, out was);
+        if ((was ?? "") == now) return;
+        shown[what] = now;
+        Console.WriteLine("[" + what + "] " + now);
+    }
+}

@@ -1,0 +1,106 @@
+// A game instance's scenes: LoadServer's (index 0), then the room scene s<N>_server (index N = room id);
+// the rooms' places, which the client's room scenes share; the network prefabs, registered in Resources
+// under their names on both sides.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class GameScenes
+{
+    public static readonly int[] Rooms = { 1, 2 };
+    static readonly List<GameObject> made = new List<GameObject>();
+    static GameObject door, gaspard, gaspardProxy;
+
+    public static void Register()
+    {
+        Prefabs();
+        Engine.RegisterScene(0, "LoadServer", () => new GameObject("LoadServer").AddComponent<LoadServer>());
+        foreach (int n in Rooms)
+            Engine.RegisterScene(n, "s" + n + "_server", () =>
+            {
+                var g = new GameObject("GameServer");
+                GameServer server = g.AddComponent<GameServer>();
+                g.AddComponent<PorteLegendeManager>().modelePorte = door;
+                g.AddComponent<InteractiveObjectManager>();
+                g.AddComponent<PathFindManager>();
+                if (n == 1) server.PNJNameList.Add(new PNJ { name = "gaspard", ownerPrefab = gaspard, proxyPrefab = gaspardProxy });
+                Layout(n);
+            });
+    }
+
+    // Ground on layer 8, the start point, and the objects the database names in the room; gives back
+    // those a player acts on (details, exits, PNJ spot, legend door).
+    public static GameObject[] Layout(int room)
+    {
+        GameObject ground = Put("Sol", 0, -0.5f, 0, 40, 1, 40);
+        ground.layer = 8;
+        ground.AddComponent<Collider>();
+        Put("Entree", 0, 0, 0).tag = "Entrance";
+        if (room != 1)
+        {
+            Put("Entree_Place", 0, 0, 10);
+            Put("Arrivee_Legende", 5, 0, 0);
+            return new[] { Put("Sortie_Place", 0, 1.1f, 14, 4, 2, 1) };
+        }
+        Put("Entree_Bibliotheque", 0, 0, -10);
+        Put("ZonePorte_Place", 11, 1.1f, 0, 4, 2, 4).AddComponent<Collider>();
+        return new[] { Put("PNJ_Pos_gaspard", 5, 0, 5), Put("Fontaine", -5, 1, 5, 2, 2, 2), Put("Affiche", -5, 1, -5, 1, 2, 0.2f),
+                       Put("Sortie_Bibliotheque", 0, 1.1f, -14, 4, 2, 1), Put("PorteLegende_Place", 14, 0, 0) };
+    }
+
+    // The avatars (server: Creator, clients: Owner and Proxy), the PNJ and the legend door.
+    public static void Prefabs()
+    {
+        foreach (string sex in new[] { "Homme", "Femme" })
+        {
+            GameObject creator = Body(sex + "@Creator");
+            creator.AddComponent<PlayerOnServer>().animController = creator.GetComponent<Animator>();
+            creator.AddComponent<LocalChatServer>();
+            GameObject owner = Chat(Body(sex + "@Owner")), proxy = Chat(Body(sex + "@Proxy"));
+            owner.AddComponent<PlayerOwner>().animController = owner.GetComponent<Animator>();
+            proxy.AddComponent<PlayerProxy>().animController = proxy.GetComponent<Animator>();
+        }
+        (gaspard = Body("gaspard@Owner")).AddComponent<PNJOnServer>();
+        gaspardProxy = Body("gaspard@Proxy");
+        gaspardProxy.AddComponent<AudioSource>();
+        gaspardProxy.AddComponent<PNJOnProxy>().animController = gaspardProxy.GetComponent<Animator>();
+        made.Add(door = new GameObject("porte_de_legende"));
+        door.AddComponent<AudioSource>();
+        foreach (GameObject p in made) Engine.RegisterResource(p.name, p);
+        made.Clear();
+    }
+
+    static GameObject Body(string name)
+    {
+        var g = new GameObject(name);
+        g.AddComponent<CharacterController>();
+        g.AddComponent<Animator>();
+        made.Add(g);
+        return g;
+    }
+
+    // LocalChat, with its speech bubble's anchor and icon.
+    static GameObject Chat(GameObject g)
+    {
+        LocalChat chat = g.AddComponent<LocalChat>();
+        chat.dummyBulle = Child(g, "Bulle");
+        chat.dummyBulle.transform.localPosition = new Vector3(0, 2, 0);
+        chat.iconeToDisplay = Child(g, "Icone", false).AddComponent<UIBitmap>();
+        return g;
+    }
+
+    public static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        var g = new GameObject(name);
+        g.transform.parent = parent.transform;
+        g.SetActive(active);
+        return g;
+    }
+
+    static GameObject Put(string name, float x, float y, float z, float sx = 1, float sy = 1, float sz = 1)
+    {
+        var g = new GameObject(name);
+        g.transform.position = new Vector3(x, y, z);
+        g.transform.localScale = new Vector3(sx, sy, sz);
+        return g;
+    }
+}
