@@ -69,6 +69,7 @@ public static class ClientScene
         UIBox chatBox = Hidden(gui, "ChatBox").AddComponent<UIBox>();
         gm.chat = Child(chatBox.gameObject, "Chat").AddComponent<ChatClient>();
         gm.chat.box = chatBox;
+        gm.chat.overrideSkin.skin = new GUISkin();
         GameObject partage = Hidden(gui, "PartagePanel");
         partage.AddComponent<PartageCallbacks>();
         Child(partage, "PartageText").AddComponent<UITextField>().controlName = "partage";
@@ -79,14 +80,50 @@ public static class ClientScene
         moderation.AddComponent<ModerationPopupCallbacks>();
         Child(moderation, "CategorieRadio").AddComponent<UIRadioButton>();
 
+        gm.logo = Hidden(gui, "Logo").AddComponent<UIBitmap>();
+        gm.leftCorner = Hidden(gui, "LeftCorner").AddComponent<UIBitmap>();
+        gm.rightCorner = Hidden(gui, "RightCorner").AddComponent<UIBitmap>();
+
         var data = new GameObject("ClientData");
-        data.AddComponent<UserData>();
-        data.AddComponent<GroupData>();
+        UserData user = data.AddComponent<UserData>();
+        GroupData group = data.AddComponent<GroupData>();
         data.AddComponent<MessagerieData>();
         data.AddComponent<PartageData>();
-        data.AddComponent<QuestData>();
+        QuestData quests = data.AddComponent<QuestData>();
         data.AddComponent<ShopData>();
         data.AddComponent<PNJDialogueClient>().videoPanelCallbacks = video;
+        user.gData = group;
+        group.uData = user;
+
+        // What the login's replies fill: the group panel (no group), the quest and travel panels, the quest box.
+        GroupPanel groupPanel = group.panel = Panel<UIBox>(gui, "GroupPanel").gameObject.AddComponent<GroupPanel>();
+        groupPanel.data = group;
+        groupPanel.uData = user;
+        groupPanel.noGroup = Child(groupPanel.gameObject, "NoGroup").AddComponent<UIEmptyNode>();
+        groupPanel.userGroup = Child(groupPanel.gameObject, "UserGroup").AddComponent<UIEmptyNode>();
+        groupPanel.createGroupe = Child(groupPanel.gameObject, "CreateGroupe").AddComponent<UIEmptyNode>();
+        QuestPanelManager questPanel = quests.panel = Panel<UIBox>(gui, "QuestPanel").gameObject.AddComponent<QuestPanelManager>();
+        questPanel.manager = quests;
+        questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();
+        questPanel.descriptionQuest = Child(questPanel.gameObject, "Description").AddComponent<UILabel>();
+        questPanel.recompenseQuest = Child(questPanel.gameObject, "Recompense").AddComponent<UILabel>();
+        questPanel.cacheQuest = Child(questPanel.gameObject, "Cacher").AddComponent<UIButton>();
+        UIBox travel = Panel<UIBox>(gui, "TravelPanel");
+        TravelPanel travelPanel = quests.teleportPanel = travel.gameObject.AddComponent<TravelPanel>();
+        travelPanel.panel = travel.GetComponent<GUI_Panel>();
+        travelPanel.qData = quests;
+        travelPanel.choice = Child(travel.gameObject, "Choix").AddComponent<ScrollRadio>();
+        travelPanel.menuButton = Child(gm.UserMenu.gameObject, "Voyager").AddComponent<UIButton>();
+        UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBox");
+        EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
+        quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
+        endQuest.box = endBox;
+        endBox.OnClickYes.functionToCall = "OnOk";
+        endBox.OnClickNo.functionToCall = "OnCancel";
+        endQuest.qData = quests;
+        endQuest.queteTitle = Child(endBox.gameObject, "Titre").AddComponent<UILabel>();
+        endQuest.description = Child(endBox.gameObject, "Description").AddComponent<UILabel>();
+        endQuest.gains = Child(endBox.gameObject, "Gains").AddComponent<UILabel>();
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();

@@ -47,7 +47,7 @@ public static class GameScenes
                        Put("Sortie_Bibliotheque", 0, 1.1f, -14, 4, 2, 1), Put("PorteLegende_Place", 14, 0, 0) };
     }
 
-    // The avatars (server: Creator, clients: Owner and Proxy), the PNJ and the legend door.
+    // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJ and the legend door.
     public static void Prefabs()
     {
         foreach (string sex in new[] { "Homme", "Femme" })
@@ -56,6 +56,8 @@ public static class GameScenes
             creator.AddComponent<PlayerOnServer>().animController = creator.GetComponent<Animator>();
             creator.AddComponent<LocalChatServer>();
             GameObject owner = Chat(Body(sex + "@Owner")), proxy = Chat(Body(sex + "@Proxy"));
+            owner.AddComponent<Customizer>();
+            proxy.AddComponent<Customizer>();
             owner.AddComponent<PlayerOwner>().animController = owner.GetComponent<Animator>();
             proxy.AddComponent<PlayerProxy>().animController = proxy.GetComponent<Animator>();
         }

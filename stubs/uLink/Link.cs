@@ -1,8 +1,9 @@
 // Not part of uLink's API: what the uLink, uLobby and uZone stand-ins share. A Link is one TCP
 // connection on loopback carrying length-prefixed frames; its thread queues what arrives, and the
-// library pumps its queue on the main thread. Calls delivers messages to methods found by name.
+// libraries' queues are emptied together on the main thread. Calls delivers messages to methods found by name.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -18,6 +19,51 @@ namespace uLink
         public Link link;
         public Ev kind;
         public byte[] data;
+        public long seq;
+    }
+
+    // A library's queue of what its links receive. All the queues of the process are emptied together on
+    // the main thread at the start of each frame, in the order things arrived, so that a message the lobby
+    // sent before a client connected is handled first; a closed queue (uLink's isMessageQueueRunning)
+    // keeps its messages.
+    internal class Inbox
+    {
+        private static readonly List<Inbox> all = new List<Inbox>();
+        private static long count;
+        private readonly ConcurrentQueue<Received> queue = new ConcurrentQueue<Received>();
+        private readonly Func<bool> open;
+        private readonly Action<Received> handle;
+
+        internal Inbox(Func<bool> open, Action<Received> handle)
+        {
+            this.open = open;
+            this.handle = handle;
+            if (all.Count == 0) Engine.BeforeUpdate += Pump;
+            all.Add(this);
+        }
+
+        internal void Add(Received m)
+        {
+            lock (all)
+            {
+                m.seq = ++count;
+                queue.Enqueue(m);
+            }
+        }
+
+        private static void Pump()
+        {
+            while (true)
+            {
+                Inbox next = null;
+                Received head, first = null;
+                foreach (Inbox i in all)
+                    if (i.open() && i.queue.TryPeek(out head) && (first == null || head.seq < first.seq)) { next = i; first = head; }
+                if (next == null) return;
+                next.queue.TryDequeue(out head);
+                next.handle(head);
+            }
+        }
     }
 
     internal class Link
@@ -26,17 +72,17 @@ namespace uLink
         public object tag; // the peer or player at the other end
         public IPEndPoint remote;
         public bool closing; // closed from this side
-        private readonly ConcurrentQueue<Received> inbox;
+        private readonly Inbox inbox;
         private NetworkStream stream;
 
-        private Link(TcpClient tcp, ConcurrentQueue<Received> inbox, object tag)
+        private Link(TcpClient tcp, Inbox inbox, object tag)
         {
             this.tcp = tcp;
             this.inbox = inbox;
             this.tag = tag;
         }
 
-        public static TcpListener Listen(int port, ConcurrentQueue<Received> inbox)
+        public static TcpListener Listen(int port, Inbox inbox)
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, port);
             l.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
@@ -57,7 +103,7 @@ namespace uLink
         }
 
         // Connects in the background, sends `first` as the first frame, then reads.
-        public static Link Connect(string host, int port, byte[] first, ConcurrentQueue<Received> inbox, object tag)
+        public static Link Connect(string host, int port, byte[] first, Inbox inbox, object tag)
         {
             Link c = new Link(new TcpClient(), inbox, tag);
             Spawn(() =>
@@ -69,7 +115,7 @@ namespace uLink
                 }
                 catch (Exception)
                 {
-                    inbox.Enqueue(new Received { link = c, kind = Ev.Failed });
+                    inbox.Add(new Received { link = c, kind = Ev.Failed });
                     return;
                 }
                 c.Read();
@@ -103,17 +149,17 @@ namespace uLink
             tcp.NoDelay = true;
             remote = (IPEndPoint)tcp.Client.RemoteEndPoint;
             NetworkStream s = tcp.GetStream();
-            inbox.Enqueue(new Received { link = this, kind = Ev.Opened });
+            inbox.Add(new Received { link = this, kind = Ev.Opened });
             try
             {
                 while (true)
                 {
                     byte[] data = ReadFull(s, BitConverter.ToInt32(ReadFull(s, 4), 0));
-                    inbox.Enqueue(new Received { link = this, kind = Ev.Data, data = data });
+                    inbox.Add(new Received { link = this, kind = Ev.Data, data = data });
                 }
             }
             catch (Exception) { }
-            inbox.Enqueue(new Received { link = this, kind = Ev.Closed });
+            inbox.Add(new Received { link = this, kind = Ev.Closed });
         }
 
         private static byte[] ReadFull(NetworkStream s, int n)

@@ -3,7 +3,6 @@
 // One authoritative server; a client talks to the server only. Global events go to every script
 // of the scene, per-object ones (instantiation, state sync, RPCs) to every script of the object.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -97,7 +96,7 @@ namespace uLink
 
         private const double SyncInterval = 1.0 / 15;
         private static readonly DateTime epoch = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        private static readonly ConcurrentQueue<Received> inbox = new ConcurrentQueue<Received>();
+        private static readonly Inbox inbox = new Inbox(() => isMessageQueueRunning, Receive);
         private static readonly Dictionary<int, NetworkView> views = new Dictionary<int, NetworkView>();
         private static readonly List<NetworkPlayer> players = new List<NetworkPlayer>(); // server: the connected clients
         private static readonly Dictionary<int, NetworkPlayer> owners = new Dictionary<int, NetworkPlayer>(); // client
@@ -221,19 +220,20 @@ namespace uLink
             link = Link.Connect(host, port, s.ToArray(), inbox, null);
         }
 
+        private static void Receive(Received m)
+        {
+            try
+            {
+                if (isServer) OnServer(m);
+                else if (m.link == link) OnClient(m);
+            }
+            catch (Exception e) { Debug.LogError("uLink: " + e); }
+        }
+
+        // After the messages of the frame.
         private static void Pump()
         {
             frame++;
-            Received m;
-            while (isMessageQueueRunning && inbox.TryDequeue(out m))
-            {
-                try
-                {
-                    if (isServer) OnServer(m);
-                    else if (m.link == link) OnClient(m);
-                }
-                catch (Exception e) { Debug.LogError("uLink: " + e); }
-            }
             if (isServer && time - lastSync >= SyncInterval)
             {
                 lastSync = time;

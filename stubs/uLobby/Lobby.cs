@@ -3,7 +3,6 @@
 // uLobby_On… events to the listeners, over loopback TCP (uLink/Link.cs). No encryption: the security
 // calls only raise their events.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using uLink;
 using UnityEngine;
@@ -36,9 +35,7 @@ namespace uLobby
         internal static int port = 45000;
         private static readonly List<object> listeners = new List<object>();
         private static readonly List<LobbyPeer> peers = new List<LobbyPeer>(); // lobby: the peers that said who they are
-        private static readonly ConcurrentQueue<Received> inbox = new ConcurrentQueue<Received>();
-
-        static Lobby() { Engine.BeforeUpdate += Pump; }
+        private static readonly Inbox inbox = new Inbox(() => true, Pump);
 
         public static LobbyPeer lobby { get; private set; }
 
@@ -102,14 +99,10 @@ namespace uLobby
             to.link.Send(s.ToArray());
         }
 
-        private static void Pump()
+        private static void Pump(Received m)
         {
-            Received m;
-            while (inbox.TryDequeue(out m))
-            {
-                try { Handle(m); }
-                catch (Exception e) { Debug.LogError("uLobby: " + e); }
-            }
+            try { Handle(m); }
+            catch (Exception e) { Debug.LogError("uLobby: " + e); }
         }
 
         private static void Handle(Received m)
