@@ -1,8 +1,8 @@
 // The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
-// change: the panels shown (and the buttons and text fields of the one on top), the connection status
-// label and the lobby connection state.
+// change: the panels shown (and the buttons and text fields of the one on top), the `log` label of the
+// one on top, the connection status label and the lobby connection state.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,6 +49,30 @@ public static class ClientScene
         Button(options, "English", gui, "SetLanguage", "1");
         UIBox connexion = Panel<UIBox>(gui, "Connexion");
         gm.labConn = Child(connexion.gameObject, "labConn").AddComponent<UILabel>();
+        // Log in, or open the account creation (its preview: one blank variant of each hair and skin).
+        ExistingAccountCallbacks existing = connexion.gameObject.AddComponent<ExistingAccountCallbacks>();
+        existing.id = Field(connexion, "login", false);
+        existing.mdp = Field(connexion, "password", true);
+        existing.log = Child(connexion.gameObject, "log").AddComponent<UILabel>();
+        Button(connexion, "Se connecter", connexion.gameObject, "OnMouseUpAsButton", null);
+        UIBox account = Panel<UIBox>(gui, "NewAccount");
+        Button(connexion, "Créer un compte", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = account.GetComponent<GUI_Panel>();
+        NewAccountCallbacks create = account.gameObject.AddComponent<NewAccountCallbacks>();
+        create.id = Field(account, "newlogin", false);
+        create.mail = Field(account, "mail", false);
+        create.mdp = Field(account, "newpassword", true);
+        create.confirmationMdp = Field(account, "confirmation", true);
+        create.description = Field(account, "description", false);
+        create.parrain = Field(account, "parrain", false);
+        create.genre = Child(account.gameObject, "Genre").AddComponent<UIGenreButton>();
+        create.genre.overrideSkin.skin = new GUISkin();
+        create.classe = Child(account.gameObject, "Classe").AddComponent<UIRadioButton>();
+        create.log = Child(account.gameObject, "log").AddComponent<UILabel>();
+        Button(account, "Créer", account.gameObject, "OnMouseUpAsButton", null);
+        User3DDisplay display = gm.display3D = create.genre.display = Hidden(gui, "Display3D").AddComponent<User3DDisplay>();
+        (display.homme = Child(display.gameObject, "Homme")).AddComponent<Customizer>();
+        (display.femme = Child(display.gameObject, "Femme")).AddComponent<Customizer>();
+        gm.maxManHair = gm.maxManSkin = gm.maxWomanHair = gm.maxWomanSkin = 1;
         UIBitmap screen = Panel<UIBitmap>(gui, "Video");
         VideoPanelCallbacks video = screen.gameObject.AddComponent<VideoPanelCallbacks>();
         video.bitmap = screen;
@@ -60,7 +84,7 @@ public static class ClientScene
         UIButton skip = Button(screen, "passer_button", screen.gameObject, "OnClicPasserIntro", null);
         skip.hasKey = true;
         skip.keyContent.text = "Video_Passer";
-        gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel };
+        gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>() };
 
         gm.UserMenu = Hidden(gui, "UserMenu").AddComponent<ToggleMenu>();
         gm.UserMenu.gameObject.AddComponent<UIToggle>();
@@ -129,8 +153,8 @@ public static class ClientScene
         LoginClient login = lobby.AddComponent<LoginClient>();
         lobby.AddComponent<GameClient>();
         login.version = "1.0";
-        login.existingAccountCallbacks = connexion.gameObject.AddComponent<ExistingAccountCallbacks>();
-        login.newAccountCallbacks = Hidden(gui, "NewAccount").AddComponent<NewAccountCallbacks>();
+        login.existingAccountCallbacks = existing;
+        login.newAccountCallbacks = create;
         login.chooseLocationCallbacks = Hidden(gui, "ChooseLocation").AddComponent<ChooseLocationCallbacks>();
         login.joinInstanceBoxCallbacks = Hidden(gui, "JoinInstanceBox").AddComponent<JoinInstanceBoxCallbacks>();
 
@@ -160,6 +184,14 @@ public static class ClientScene
         return p.AddComponent<T>();
     }
 
+    static UITextField Field(UIControl panel, string name, bool password)
+    {
+        UITextField f = Child(panel.gameObject, name).AddComponent<UITextField>();
+        f.controlName = name;
+        f.passwordField = password;
+        return f;
+    }
+
     static GameObject Hidden(GameObject gui, string name) { return Child(gui, name, false); }
 
     static UIButton Button(UIControl parent, string label, GameObject to, string call, string parameter)
@@ -179,11 +211,15 @@ public static class ClientScene
         var login = UnityEngine.Object.FindObjectOfType<LoginClient>();
         if (gm != null)
         {
-            string panels = string.Join(" + ", gm.currentlyDisplayed.ConvertAll(p => p.PanelName).ToArray());
+            string panels = string.Join(" + ", gm.currentlyDisplayed.ConvertAll(p => p.PanelName).ToArray()), log = "";
             if (gm.currentlyDisplayed.Count > 0)
                 foreach (UIControl c in gm.currentlyDisplayed[gm.currentlyDisplayed.Count - 1].GetComponentsInChildren<UIControl>())
+                {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">" : "";
+                    if (c is UILabel && c.name == "log") log = c.content.text;
+                }
             Show("screen", panels);
+            Show("log", log);
             Show("status", gm.labConn.content.text);
         }
         if (login != null) Show("lobby", login.currentState.ToString());

@@ -25,13 +25,16 @@ public static class Program
     static void ReadActions()
     {
         string line;
-        while ((line = Console.ReadLine()) != null)
-        {
-            string[] w = line.Trim().Split(new[] { ' ' }, 2);
-            string[] t = w.Length > 1 ? w[1].Split(new[] { ' ' }, 2) : w;
-            if (w[0] == "click" && w.Length > 1) Engine.Click(w[1]);
-            else if (w[0] == "type" && w.Length > 1) Engine.Type(t[0], t.Length > 1 ? t[1] : "");
-            else if (w[0] != "") Console.WriteLine("? click <button label> | type <control name> <text>");
-        }
+        while ((line = Console.ReadLine()) != null) Act(line);
+    }
+
+    // One line of the user's input.
+    public static void Act(string line)
+    {
+        string[] w = line.Trim().Split(new[] { ' ' }, 2);
+        string[] t = w.Length > 1 ? w[1].Split(new[] { ' ' }, 2) : w;
+        if (w[0] == "click" && w.Length > 1) Engine.Click(w[1]);
+        else if (w[0] == "type" && w.Length > 1) Engine.Type(t[0], t.Length > 1 ? t[1] : "");
+        else if (w[0] != "") Console.WriteLine("? click <button label> | type <control name> <text>");
     }
 }

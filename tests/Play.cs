@@ -1,49 +1,59 @@
 // Runs the program as it is joined: the lobby (and the game instances it starts) as the host starts
 // them, in another process against the test database; the client in this process, from the host's
-// own client scene, stepped frame by frame and fed the user's clicks and typing.
+// own client scene, stepped frame by frame and fed the user's clicks and typing; another client, when
+// a test needs two, as a process fed its user's lines.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Threading;
+using MySql.Data.MySqlClient;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public sealed class LobbyProcess : IDisposable
+// A host process: the lobby by default, or a client ("client", ready once connected to the lobby).
+public sealed class HostProcess : IDisposable
 {
     public static readonly string Root = FindRoot();
     readonly Process process;
     readonly StringWriter log = new StringWriter();
+    readonly StreamWriter input;
 
-    public LobbyProcess()
+    public HostProcess(string role = "lobby", string ready = "Lobby initialized")
     {
-        var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe") + "\" lobby")
+        var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe") + "\" " + role)
         {
             UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true,
-            WorkingDirectory = Root
+            WorkingDirectory = Root, StandardOutputEncoding = Encoding.UTF8
         };
+        start.EnvironmentVariables["WWW_ROOT"] = Path.Combine(Root, "stubs", "www");
         process = Process.Start(start);
+        input = new StreamWriter(process.StandardInput.BaseStream, new UTF8Encoding(false)) { AutoFlush = true };
         process.OutputDataReceived += (s, e) => { lock (log) log.WriteLine(e.Data); };
         process.ErrorDataReceived += (s, e) => { lock (log) log.WriteLine(e.Data); };
         process.BeginOutputReadLine();
         process.BeginErrorReadLine();
-        Wait(() => Log.Contains("Lobby initialized"), "the lobby to start");
+        Wait(() => Log.Contains(ready), role + " to start");
     }
 
     public string Log { get { lock (log) return log.ToString(); } }
 
+    // The user's lines (a client's "click …", "type …").
+    public void Send(params string[] lines) { foreach (string l in lines) input.WriteLine(l); }
+
     public void Wait(Func<bool> done, string what)
     {
         for (var clock = Stopwatch.StartNew(); !done(); Thread.Sleep(50))
-            if (clock.Elapsed.TotalSeconds > 60 || process.HasExited) throw new TimeoutException("waiting for " + what + "; lobby log:\n" + Log);
+            if (clock.Elapsed.TotalSeconds > 60 || process.HasExited) throw new TimeoutException("waiting for " + what + "; log:\n" + Log);
     }
 
     public void Dispose()
     {
         if (!process.HasExited) process.Kill();
         process.WaitForExit();
-        Thread.Sleep(2000); // its game instances end when it is gone
+        Thread.Sleep(2000); // a lobby's game instances end when it is gone
     }
 
     static string FindRoot()
@@ -56,10 +66,12 @@ public sealed class LobbyProcess : IDisposable
 
 public static class Client
 {
-    // A new client as the host starts it, its web pages read from wwwRoot.
+    // A new client as the host starts it, its web pages read from wwwRoot; the one before quits first
+    // (closing its connections, as the end of its process would).
     public static void Start(string wwwRoot = null)
     {
-        Environment.SetEnvironmentVariable("WWW_ROOT", wwwRoot ?? Path.Combine(LobbyProcess.Root, "stubs", "www"));
+        Environment.SetEnvironmentVariable("WWW_ROOT", wwwRoot ?? Path.Combine(HostProcess.Root, "stubs", "www"));
+        Engine.Quit();
         Engine.Reset();
         ClientScene.Register();
         Engine.LoadScene(0);
@@ -82,4 +94,54 @@ public static class Client
     public static string Status { get { return GUIManager.Instance.labConn.content.text; } }
 
     public static LoginClient Login { get { return UnityEngine.Object.FindObjectOfType<LoginClient>(); } }
+
+    // A new client, in French, at the connection panel once connected to the lobby.
+    public static void Connect()
+    {
+        Start();
+        StepUntil(() => Shows("Options"), "the language choice");
+        Engine.Click("Français");
+        StepUntil(() => Shows("Connexion") && Login.currentState == LobbyState.LogIn, "the connection panel");
+    }
+
+    // From the account-creation panel, as the user's lines; the error text shown, or null once in the game.
+    public static string CreateAccount(string login, string password) { return Answer(Login.newAccountCallbacks.log, CreateLines(login, password)); }
+
+    public static string[] CreateLines(string login, string password)
+    {
+        return new[] { "click Créer un compte", "type newlogin " + login, "type mail " + login + "@example.org", "type newpassword " + password,
+                       "type confirmation " + password, "type description Nouveau", "click Créer" };
+    }
+
+    // From the connection panel; the error text shown, or null once in the game.
+    public static string LogIn(string login, string password)
+    {
+        return Answer(Login.existingAccountCallbacks.log, "type login " + login, "type password " + password, "click Se connecter");
+    }
+
+    static string Answer(UILabel log, params string[] lines)
+    {
+        log.content.text = "";
+        foreach (string line in lines) Program.Act(line);
+        StepUntil(() => log.content.text != "" || Login.currentState == LobbyState.Game, "the lobby's answer");
+        return Login.currentState == LobbyState.Game ? null : log.content.text;
+    }
+
+    // A login no earlier run has used.
+    public static string NewLogin(string prefix) { return prefix + DateTime.UtcNow.Ticks / 10000 % 100000000; }
+}
+
+public static class Db
+{
+    // The first value a query gives, its parameters @p0, @p1, … from values.
+    public static long Value(string sql, params object[] values)
+    {
+        using (var connection = new MySqlConnection(Environment.GetEnvironmentVariable("DB_CONNECTION")))
+        using (var command = new MySqlCommand(sql, connection))
+        {
+            connection.Open();
+            for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
+            return Convert.ToInt64(command.ExecuteScalar());
+        }
+    }
 }

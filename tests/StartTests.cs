@@ -7,7 +7,7 @@ public class StartTests
     [Fact]
     public void ClientTakesALanguagePassesTheVersionCheckAndConnects()
     {
-        using (new LobbyProcess())
+        using (new HostProcess())
         {
             Client.Start();
             Client.StepUntil(() => Client.Shows("Options"), "the language choice");

@@ -524,6 +524,7 @@ public class AccountManager : MonoBehaviour  {
 					this.StartCoroutine(MySQLAccess.AddEcusToPlayer(newPlayer.PlayerId, 5));
 				}
 				this.OnLogInEvent(newPlayer.Name, idRequest, BDDError.Success);
+				newPlayer.IsConnected = true; // as LogUser does after a login
 			}
 			else
 			{
