@@ -30,14 +30,16 @@ INSERT INTO evenement (id, nom, type, log_evenement_fr, nom_en, log_evenement_en
 -- Teleport destinations, unlocked by each room's NewRoom event.
 INSERT INTO voyage_lieu (id_evenement, id_lieu) VALUES (1, 1), (2, 2);
 
--- Quests. Quest 1 starts with the account, quest 2 when Gaspard has been met.
+-- Quests. Quest 1 starts with the account (its goals: the fountain's and the poster's details), quest 2 when
+-- Gaspard has been met. Ending quest 1 (its event 10) gives an object.
 INSERT INTO quete (id, nom_fr, description_fr, type, prestigeObtenu, ecusObtenu, eventDeclenche, eventTermine, nom_en, description_en) VALUES
-(1, 'Premiers pas', 'Examinez la fontaine et parlez à Gaspard.', 0, 5, 10, -1, 10, 'First steps', 'Examine the fountain and talk to Gaspard.'),
+(1, 'Premiers pas', 'Examinez la fontaine et lisez l''affiche du marché.', 0, 5, 10, -1, 10, 'First steps', 'Examine the fountain and read the market poster.'),
 (2, 'La carte de Gaspard', 'Obtenez la carte de Gaspard et trouvez la bibliothèque.', 1, 5, 10, 6, 11, '', '');
-INSERT INTO but_quete (id_quete, id_evenement) VALUES (1, 3), (1, 6), (2, 7), (2, 2);
--- Crossing the legend door needs the map or having met Gaspard; studying the map needs the map.
-INSERT INTO evenement_requis (id_ev, id_requis, ou) VALUES (8, 7, 1), (8, 6, 1), (12, 7, 0);
-INSERT INTO obtient (id_evenement, id_objet) VALUES (7, 1);
+INSERT INTO but_quete (id_quete, id_evenement) VALUES (1, 3), (1, 4), (2, 7), (2, 2);
+-- Crossing the legend door needs the map or having met Gaspard; studying the map needs the map; the poster
+-- counts once the fountain has been examined.
+INSERT INTO evenement_requis (id_ev, id_requis, ou) VALUES (8, 7, 1), (8, 6, 1), (12, 7, 0), (4, 3, 0);
+INSERT INTO obtient (id_evenement, id_objet) VALUES (7, 1), (10, 6);
 
 -- Room 1: a legend door to room 2 (keywords said in the local chat in front of it) and its major event.
 INSERT INTO porte_de_legende (id, id_depart, id_arrivee, ref_unity_depart, ref_unity_arrivee, motcle, ref_unity_zone_depart, event_triggered) VALUES
@@ -68,7 +70,7 @@ INSERT INTO closure_table_dialogue (id_parent, id_enfant) VALUES (5, 6);
 INSERT INTO recompense (id_dialogue, id_evenement) VALUES (1, 6), (6, 7);
 INSERT INTO requis (id_dialogue, id_evenement) VALUES (7, 3);
 
--- Objects. 1: quest object (not sold); 2-5: accessories and tops in the shop; 14-46: the starting outfits
+-- Objects. 1, 6: quest objects (not sold); 2-5: accessories and tops in the shop; 14-46: the starting outfits
 -- AccountManager.CreateAccount gives (top, pants, shoes in its order; id_unity = the top/pants/shoes value it sets).
 INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, equival, prix, ev_a_lancer, nom_en,
   desc_erudit_fr, desc_aventurier_fr, desc_technophile_fr, desc_reporter_fr) VALUES
@@ -76,7 +78,8 @@ INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, equiv
 (2, 'Foulard', 5, 'icone_accessoire', 0, 1, 3, 0, -1, 'Scarf', 'Un foulard de soie.', 'Un foulard de soie.', 'Un foulard de soie.', 'Un foulard de soie.'),
 (3, 'Chapeau', 5, 'icone_accessoire', 0, 0, 2, 0, -1, 'Hat', 'Un chapeau de feutre.', 'Un chapeau de feutre.', 'Un chapeau de feutre.', 'Un chapeau de feutre.'),
 (4, 'Tunique brodée', 2, 'icone_haut', 2, 1, 5, 10, -1, 'Embroidered tunic', 'Une tunique brodée.', 'Une tunique brodée.', 'Une tunique brodée.', 'Une tunique brodée.'),
-(5, 'Chemise brodée', 2, 'icone_haut', 1, 0, 4, 10, -1, 'Embroidered shirt', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.');
+(5, 'Chemise brodée', 2, 'icone_haut', 1, 0, 4, 10, -1, 'Embroidered shirt', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.'),
+(6, 'Insigne du marché', 1, 'icone_quete', 0, -1, -1, -1, -1, 'Market badge', 'L''insigne des habitués du marché.', 'L''insigne des habitués du marché.', 'L''insigne des habitués du marché.', 'L''insigne des habitués du marché.');
 -- Women (genre 1).
 INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_aventurier_fr) VALUES
 (25, 'Veste de l''aventurière', 2, 'icone_haut', 4, 1, 'Tenue de départ.'),

@@ -1,8 +1,8 @@
 // The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
-// change: the panels shown (and the buttons and text fields of the one on top), the `log` label of the
-// one on top, the connection status label and the lobby connection state.
+// change: the panels shown (and the buttons, text fields and other labels' text of the one on top), the
+// `log` label of the one on top, the connection status label, the detail window and the lobby connection state.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -138,7 +138,7 @@ public static class ClientScene
         travelPanel.qData = quests;
         travelPanel.choice = Child(travel.gameObject, "Choix").AddComponent<ScrollRadio>();
         travelPanel.menuButton = Child(gm.UserMenu.gameObject, "Voyager").AddComponent<UIButton>();
-        UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBox");
+        UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
         endQuest.box = endBox;
@@ -148,6 +148,25 @@ public static class ClientScene
         endQuest.queteTitle = Child(endBox.gameObject, "Titre").AddComponent<UILabel>();
         endQuest.description = Child(endBox.gameObject, "Description").AddComponent<UILabel>();
         endQuest.gains = Child(endBox.gameObject, "Gains").AddComponent<UILabel>();
+
+        // What a detail's click and a quest's rewards reach: the detail window (active until its Start
+        // hides it) and its images, the user panel (closed) and the chat.
+        DetailOpener details = gm.details = Child(gui, "Details").AddComponent<DetailOpener>();
+        details.overrideSkin.skin = new GUISkin();
+        details.btn = Button(details, "Fermer", details.gameObject, "ClicFerme", null);
+        details.currentStack = Child(gui, "DetailStack").AddComponent<DetailStack>();
+        UserPanel userPanel = user.panel = Panel<UIBox>(gui, "UserPanel").gameObject.AddComponent<UserPanel>();
+        userPanel.userData = user;
+        userPanel.titre = Child(userPanel.gameObject, "Titre").AddComponent<UILabel>();
+        userPanel.classe = Child(userPanel.gameObject, "Classe").AddComponent<UILabel>();
+        userPanel.prestige = Child(userPanel.gameObject, "Prestige").AddComponent<UILabel>();
+        userPanel.ecus = Child(userPanel.gameObject, "Ecus").AddComponent<UILabel>();
+        userPanel.description = Child(userPanel.gameObject, "Description").AddComponent<ScrollLabel>();
+        userPanel.groupName = Child(userPanel.gameObject, "Groupe").AddComponent<ScrollLabel>();
+        userPanel.display = display;
+        display.hCust = display.homme.GetComponent<Customizer>();
+        display.wCust = display.femme.GetComponent<Customizer>();
+        user.chat = gm.chat;
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
@@ -211,18 +230,31 @@ public static class ClientScene
         var login = UnityEngine.Object.FindObjectOfType<LoginClient>();
         if (gm != null)
         {
-            string panels = string.Join(" + ", gm.currentlyDisplayed.ConvertAll(p => p.PanelName).ToArray()), log = "";
+            string panels = string.Join(" + ", gm.currentlyDisplayed.ConvertAll(p => p.PanelName).ToArray()), log = "", boxButtons = "";
             if (gm.currentlyDisplayed.Count > 0)
                 foreach (UIControl c in gm.currentlyDisplayed[gm.currentlyDisplayed.Count - 1].GetComponentsInChildren<UIControl>())
                 {
-                    panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">" : "";
+                    panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
+                        : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\"" : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
+                    if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
+            panels += boxButtons;
             Show("screen", panels);
             Show("log", log);
             Show("status", gm.labConn.content.text);
+            DetailOpener d = gm.details;
+            Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + " [" + d.btn.content.text + "]" : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
+    }
+
+    // The buttons a message box draws itself.
+    static string Buttons(UIMessageBox box)
+    {
+        Language l = LanguageManager.CurrentLanguage;
+        return box.type == MessageBoxType.OkButton ? " [" + l.GetEntry("General_Ok") + "]"
+            : box.type == MessageBoxType.YesNoButton ? " [" + l.GetEntry("General_Yes") + "] [" + l.GetEntry("General_No") + "]" : "";
     }
 
     static void Show(string what, string now)

@@ -43,7 +43,8 @@ public static class GameScenes
         }
         Put("Entree_Bibliotheque", 0, 0, -10);
         Put("ZonePorte_Place", 11, 1.1f, 0, 4, 2, 4).AddComponent<Collider>();
-        return new[] { Put("PNJ_Pos_gaspard", 5, 0, 5), Put("Fontaine", -5, 1, 5, 2, 2, 2), Put("Affiche", -5, 1, -5, 1, 2, 0.2f),
+        // The two details within reach (2.5) of the entrance: a player who cannot walk can click them.
+        return new[] { Put("PNJ_Pos_gaspard", 5, 0, 5), Put("Fontaine", -1.5f, 1, 1, 2, 2, 2), Put("Affiche", 1.5f, 1, 1, 1, 2, 0.2f),
                        Put("Sortie_Bibliotheque", 0, 1.1f, -14, 4, 2, 1), Put("PorteLegende_Place", 14, 0, 0) };
     }
 

@@ -127,6 +127,23 @@ public static class Client
         return Login.currentState == LobbyState.Game ? null : log.content.text;
     }
 
+    // A new account (created from the connection panel), once its avatar is in room 1; its login.
+    public static string EnterWithNewAccount(string prefix)
+    {
+        string login = NewLogin(prefix);
+        Connect();
+        Assert.Null(CreateAccount(login, "secret1"));
+        StepUntil(() => UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>()?.ownPlayer != null, "the player's avatar");
+        return login;
+    }
+
+    // The user's click on the interaction button of a room's object, once the player is near enough for it to be on.
+    public static void ClickNear(string label)
+    {
+        StepUntil(() => GameObject.Find(label).transform.GetComponentInChildren<UIButtonInteraction>().enabled, label + "'s button");
+        Program.Act("click " + label);
+    }
+
     // A login no earlier run has used.
     public static string NewLogin(string prefix) { return prefix + DateTime.UtcNow.Ticks / 10000 % 100000000; }
 }

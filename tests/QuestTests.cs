@@ -1,0 +1,92 @@
+using UnityEngine;
+using Xunit;
+
+// Quests (P40, P41, P43): the first quest given at login, its goals reached by clicks on room 1's details
+// (the fountain, then the poster), its end shown and acknowledged, its rewards written.
+public class QuestTests
+{
+    static QuestData Quests { get { return Object.FindObjectOfType<QuestData>(); } }
+
+    // The end-of-quest box, once shown with this title; OK closes it.
+    static void Acknowledge(string title)
+    {
+        Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the end-of-quest box");
+        Assert.Equal(title, Quests.endQuestBox.queteTitle.content.text);
+        Program.Act("click OK");
+        Client.StepUntil(() => !Client.Shows("EndQuestBoxPanel"), "the box to close");
+    }
+
+    // A click on a detail, once its window shows it; then closed.
+    static void Examine(string label, string title)
+    {
+        Client.ClickNear(label);
+        Client.StepUntil(() => GUIManager.Instance.details.show, label + "'s window");
+        Assert.Equal(title, GUIManager.Instance.details.cTitle.text);
+        Program.Act("click Fermer");
+        Client.StepUntil(() => !GUIManager.Instance.details.show, label + "'s window to close");
+    }
+
+    static int Count(int idEvent) { return Quests.evenements.FindAll(e => e.evenement.id == idEvent).Count; }
+
+    static long Quest(string what, string login)
+    {
+        return Db.Value("SELECT q." + what + " FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.id_quete = 1", login);
+    }
+
+    [Fact]
+    public void TheFirstQuestEndsWithTheFountainAndThePosterAndGivesItsRewards()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("qute");
+            Acknowledge("Nouvelle quête : Premiers pas");
+            Assert.Single(Quests.quetes);
+            Assert.Equal(GalvinorQuest.QuestState.Ongoing, Quests.quetes[0].etat);
+            Client.StepUntil(() => Quest("active", login) == 0, "the quest seen");
+
+            Examine("Fontaine", "Fontaine des Tisserands");
+            Client.StepUntil(() => Count(3) == 1, "the fountain's event");
+            Assert.Equal(GalvinorQuest.QuestState.Ongoing, Quests.quetes[0].etat);
+            Examine("Affiche", "Affiche du marché");
+            Acknowledge("Quête terminée : Premiers pas");
+            Assert.Equal(GalvinorQuest.QuestState.Done, Quests.quetes[0].etat);
+            UserData user = Object.FindObjectOfType<UserData>();
+            Client.StepUntil(() => user.player.objects.Contains(6), "the quest's object");
+            Assert.Equal(5, user.player.Prestige);
+            Assert.Equal(10, user.player.Ecus);
+
+            Client.StepUntil(() => Quest("active", login) == 0, "the end seen");
+            Assert.Equal(1, Quest("etat", login));
+            Assert.Equal(1, Quest("show_q", login));
+            Assert.Equal(4, Db.Value("SELECT COUNT(*) FROM realise_evenement e JOIN utilisateur u ON u.id = e.id_utilisateur WHERE u.login = @p0 AND e.id_evenement IN (1, 3, 4, 10)", login));
+            Assert.Equal(5, Db.Value("SELECT prestige FROM utilisateur WHERE login = @p0", login));
+            Assert.Equal(10, Db.Value("SELECT ecus FROM utilisateur WHERE login = @p0", login));
+            Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM possede_objet o JOIN utilisateur u ON u.id = o.id WHERE u.login = @p0 AND o.id_Objet_d_inventaire = 6", login));
+        }
+    }
+
+    // The poster counts only once the fountain has been examined; a detail examined twice counts once.
+    // Each event reaches the client in the order of the clicks, so a wrong one has arrived by the next.
+    [Fact]
+    public void AnEventWithoutItsRequirementIsRefusedAndAnEventCountsOnce()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("qreq");
+            Acknowledge("Nouvelle quête : Premiers pas");
+            Examine("Affiche", "Affiche du marché");
+            Examine("Fontaine", "Fontaine des Tisserands");
+            Client.StepUntil(() => Count(3) == 1, "the fountain's event");
+            Assert.Equal(0, Count(4));
+            Assert.Equal(GalvinorQuest.QuestState.Ongoing, Quests.quetes[0].etat);
+
+            Examine("Fontaine", "Fontaine des Tisserands");
+            Examine("Affiche", "Affiche du marché");
+            Acknowledge("Quête terminée : Premiers pas");
+            Client.StepUntil(() => Count(10) == 1, "the quest's end event");
+            Assert.Equal(1, Count(3));
+            Assert.Equal(1, Count(4));
+            Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.etat = 1", login));
+        }
+    }
+}
