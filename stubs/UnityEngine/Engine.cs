@@ -2,7 +2,7 @@
 // type): the frame loop, the lifecycle messages, messages found by name, coroutines and Invoke,
 // scene loading, the Resources registry, the GUI input the host queues, and box-collider triggers.
 //
-// A frame (Step): posted actions, BeforeUpdate, trigger enter/exit, Start of new scripts, Update,
+// A frame (Step): posted actions, BeforeUpdate, Start of new scripts, trigger enter/exit, Update,
 // coroutines and Invoke, LateUpdate, OnGUI (once, as a Repaint), then due Destroys and a pending
 // level load. Inside a frame, AddComponent/SetActive/enabled run Awake/OnEnable/OnDisable at once;
 // objects made outside a frame (a scene build, host or test set-up) get them at the next frame or
@@ -112,8 +112,8 @@ namespace UnityEngine
                 lock (posted) { actions = posted.ToArray(); posted.Clear(); }
                 foreach (Action a in actions) Try(a);
                 if (BeforeUpdate != null) foreach (Action a in BeforeUpdate.GetInvocationList()) Try(a);
-                Triggers();
                 ForEachOn(mb => { if (!mb.started) { mb.started = true; Call(mb, "Start"); } });
+                Triggers();
                 ForEachOn(mb => { if (mb.started) Call(mb, "Update"); });
                 Resume();
                 ForEachOn(mb => { if (mb.started) Call(mb, "LateUpdate"); });
