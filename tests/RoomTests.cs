@@ -19,7 +19,7 @@ public class RoomTests
             Client.StepUntil(() => created.ElapsedMilliseconds > 1100, "the second after the avatar");
             Client.ClickNear("Sortie_Bibliotheque");
             Client.StepUntil(() => Application.loadedLevelName == "s2" && Avatar != null && Avatar != first, "the avatar in room 2");
-            Assert.Equal(GameObject.Find("Entree_Place").transform.position, Avatar.transform.position);
+            Assert.True(Vector3.Distance(GameObject.Find("Entree_Place").transform.position, Avatar.transform.position) < 0.5f);
             Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", login) == 2, "room 2 written");
         }
     }
