@@ -2,10 +2,12 @@
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields and other labels' text of the one on top), the
-// `log` label of the one on top, the connection status label, the detail window and the lobby connection state.
+// `log` label of the one on top, the connection status label, the detail window, the lobby connection state
+// and the chat's new lines.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using static GameScenes;
 
@@ -94,6 +96,22 @@ public static class ClientScene
         gm.chat = Child(chatBox.gameObject, "Chat").AddComponent<ChatClient>();
         gm.chat.box = chatBox;
         gm.chat.overrideSkin.skin = new GUISkin();
+        // The chat's controls, closed (as CloseChat leaves them) until "Chat" opens it: the line, sent by
+        // its return key or "Envoyer", the output channel ("Canal": Room, Group, World) and the filters.
+        // (Drawn in this order, so the lines "click Chat", "click Canal", "type chat …", "click Envoyer" act in turn.)
+        ChatClient chat = gm.chat;
+        chat.ouvre = Button(chatBox, "Chat", chat.gameObject, "OpenChat", null);
+        chat.zone = Button(chatBox, "Canal", chat.gameObject, "ChangeZone", null);
+        chat.txtField = Field(chatBox, "chat", false);
+        chat.txtField.OnReturnKeyMessage.MessageDestination = chat.gameObject;
+        chat.txtField.OnReturnKeyMessage.functionToCall = "EnterMessage";
+        chat.ok = Button(chatBox, "Envoyer", chat.gameObject, "EnterMessage", null);
+        chat.txtField.enabled = chat.ok.enabled = false;
+        (chat.ferme = Button(chatBox, "Fermer le chat", chat.gameObject, "CloseChat", null)).gameObject.SetActive(false);
+        chat.topBar = Child(chatBox.gameObject, "TopBar").AddComponent<UIEmptyNode>();
+        chat.localTg = Child(chatBox.gameObject, "Local").AddComponent<UIToggle>();
+        chat.groupeTg = Child(chatBox.gameObject, "Groupe").AddComponent<UIToggle>();
+        chat.mondeTg = Child(chatBox.gameObject, "Monde").AddComponent<UIToggle>();
         GameObject partage = Hidden(gui, "PartagePanel");
         partage.AddComponent<PartageCallbacks>();
         Child(partage, "PartageText").AddComponent<UITextField>().controlName = "partage";
@@ -247,6 +265,20 @@ public static class ClientScene
             Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + " [" + d.btn.content.text + "]" : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
+        if (gm != null && gm.chat != null) Chat(gm.chat);
+    }
+
+    // Each new line of the chat, with its channel (its colour on screen).
+    static readonly FieldInfo allMsg = typeof(ChatClient).GetField("allMsg", BindingFlags.NonPublic | BindingFlags.Instance);
+    static ChatClient.MessageLine lastLine;
+
+    static void Chat(ChatClient chat)
+    {
+        var lines = (LinkedList<ChatClient.MessageLine>)allMsg.GetValue(chat);
+        var news = new List<string>();
+        for (var n = lines.Last; n != null && n.Value != lastLine; n = n.Previous) news.Insert(0, "[chat] " + n.Value.canal + ": " + n.Value.content.text);
+        if (lines.Last != null) lastLine = lines.Last.Value;
+        foreach (string l in news) Console.WriteLine(l);
     }
 
     // The buttons a message box draws itself.
