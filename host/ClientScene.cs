@@ -141,9 +141,27 @@ public static class ClientScene
         GroupPanel groupPanel = group.panel = Panel<UIBox>(gui, "GroupPanel").gameObject.AddComponent<GroupPanel>();
         groupPanel.data = group;
         groupPanel.uData = user;
-        groupPanel.noGroup = Child(groupPanel.gameObject, "NoGroup").AddComponent<UIEmptyNode>();
-        groupPanel.userGroup = Child(groupPanel.gameObject, "UserGroup").AddComponent<UIEmptyNode>();
-        groupPanel.createGroupe = Child(groupPanel.gameObject, "CreateGroupe").AddComponent<UIEmptyNode>();
+        // Opened from the group menu ("Groupe", then "Mon groupe"); no group: "Nouveau" opens the creation form
+        // (name, description, "Créer" or "Annuler"); the player's group: its name, prestige, description.
+        gm.GroupMenu.GetComponent<UIToggle>().content.text = "Groupe";
+        Button(gm.GroupMenu.GetComponent<UIToggle>(), "Mon groupe", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = groupPanel.GetComponent<GUI_Panel>();
+        gm.referencedPanels = new List<GUI_Panel>(gm.referencedPanels) { groupPanel.GetComponent<GUI_Panel>() }.ToArray();
+        UIEmptyNode noGroup = groupPanel.noGroup = Child(groupPanel.gameObject, "NoGroup").AddComponent<UIEmptyNode>();
+        Button(noGroup, "Nouveau", groupPanel.gameObject, "OnCreateChoice", null);
+        UIEmptyNode form = groupPanel.createGroupe = Child(groupPanel.gameObject, "CreateGroupe").AddComponent<UIEmptyNode>();
+        groupPanel.createNameTF = Field(form, "groupname", false);
+        groupPanel.createDescriptionTF = Field(form, "groupdescription", false);
+        groupPanel.createBtn = Button(form, "Créer", groupPanel.gameObject, "OnCreateGroup", null);
+        groupPanel.cancelBtn = Button(form, "Annuler", groupPanel.gameObject, "OnCancelCreation", null);
+        UIEmptyNode mine = groupPanel.userGroup = Child(groupPanel.gameObject, "UserGroup").AddComponent<UIEmptyNode>();
+        groupPanel.titre = Child(mine.gameObject, "Titre").AddComponent<UILabel>();
+        groupPanel.prestige = Child(mine.gameObject, "Prestige").AddComponent<UILabel>();
+        groupPanel.description = Child(mine.gameObject, "Description").AddComponent<ScrollLabel>();
+        groupPanel.chefOptions = Child(mine.gameObject, "Chef").AddComponent<UIEmptyNode>();
+        groupPanel.logLBL = Child(groupPanel.gameObject, "log").AddComponent<UILabel>();
+        // What LoadGroup resets: the mail panel's message.
+        MessageriePanel mails = data.GetComponent<MessagerieData>().panel = Hidden(gui, "MessageriePanel").AddComponent<MessageriePanel>();
+        mails.error = Child(mails.gameObject, "Erreur").AddComponent<UILabel>();
         QuestPanelManager questPanel = quests.panel = Panel<UIBox>(gui, "QuestPanel").gameObject.AddComponent<QuestPanelManager>();
         questPanel.manager = quests;
         questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();

@@ -1,8 +1,8 @@
 // Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, Event)
 // and its input devices (Input, Screen, Cursor). Nothing is drawn and there is no pointing device:
 // drawing calls do nothing, and input comes from the host through Engine.Click and Engine.Type. A
-// button returns true once for a queued click on its label; a text or password field returns the
-// text queued for its control name; the other controls return the value they are given.
+// button returns true once for a queued click on its label, a toggle flips for one; a text or password
+// field returns the text queued for its control name; the other controls return the value they are given.
 using System;
 using System.Collections.Generic;
 
@@ -40,8 +40,8 @@ namespace UnityEngine
         public static void DragWindow() { }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Engine.TakeClick(text); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Engine.TakeClick(text) ? !value : value; }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style) { return selected; }
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
         public static void SetNextControlName(string name) { next = name; }
