@@ -2,8 +2,8 @@
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields and other labels' text of the one on top), the
-// `log` label of the one on top, the connection status label, the detail window, the lobby connection state
-// and the chat's new lines.
+// `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
+// the chat's new lines and the mails come in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -159,9 +159,24 @@ public static class ClientScene
         groupPanel.description = Child(mine.gameObject, "Description").AddComponent<ScrollLabel>();
         groupPanel.chefOptions = Child(mine.gameObject, "Chef").AddComponent<UIEmptyNode>();
         groupPanel.logLBL = Child(groupPanel.gameObject, "log").AddComponent<UILabel>();
-        // What LoadGroup resets: the mail panel's message.
-        MessageriePanel mails = data.GetComponent<MessagerieData>().panel = Hidden(gui, "MessageriePanel").AddComponent<MessageriePanel>();
-        mails.error = Child(mails.gameObject, "Erreur").AddComponent<UILabel>();
+        // The mail panel, opened from the user menu ("Joueur", then "Courrier", which blinks when a mail comes):
+        // "Écrire" opens the form (recipients, subject, text, "Expédier"); its message (LoadGroup resets it) says how it went.
+        MessagerieData mailData = data.GetComponent<MessagerieData>();
+        MessageriePanel mails = mailData.panel = Panel<UIBox>(gui, "MessageriePanel").gameObject.AddComponent<MessageriePanel>();
+        mails.data = mailData;
+        gm.UserMenu.GetComponent<UIToggle>().content.text = "Joueur";
+        UIButton courrier = Button(gm.UserMenu.GetComponent<UIToggle>(), "Courrier", null, "OnMouseUp", null);
+        courrier.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = mails.GetComponent<GUI_Panel>();
+        gm.toBlinkOnMessage = new UIControl[] { courrier };
+        gm.referencedPanels = new List<GUI_Panel>(gm.referencedPanels) { mails.GetComponent<GUI_Panel>() }.ToArray();
+        Button(mails.GetComponent<UIBox>(), "Écrire", mails.gameObject, "OnWriteMessage", null);
+        mails.affichageMessage = Child(mails.gameObject, "Message", false).AddComponent<UIEmptyNode>();
+        UIEmptyNode write = mails.nouveauMessage = Child(mails.gameObject, "NouveauMessage", false).AddComponent<UIEmptyNode>();
+        mails.destinataires = Field(write, "maildest", false);
+        mails.objet = Field(write, "mailobjet", false);
+        mails.contenu = Field(write, "mailtexte", false);
+        mails.envoyer = Button(write, "Expédier", mails.gameObject, "OnSendMessage", null);
+        mails.error = Child(mails.gameObject, "log").AddComponent<UILabel>();
         QuestPanelManager questPanel = quests.panel = Panel<UIBox>(gui, "QuestPanel").gameObject.AddComponent<QuestPanelManager>();
         questPanel.manager = quests;
         questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();
@@ -284,6 +299,17 @@ public static class ClientScene
         }
         if (login != null) Show("lobby", login.currentState.ToString());
         if (gm != null && gm.chat != null) Chat(gm.chat);
+        MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
+        if (mails != null) Mails(mails);
+    }
+
+    // Each mail come in unread: its sender and subject.
+    static readonly HashSet<SelleDex.InternMail> seen = new HashSet<SelleDex.InternMail>();
+
+    static void Mails(MessagerieData data)
+    {
+        for (int i = data.mailsReceivedUnRead.Count - 1; i >= 0; i--)
+            if (seen.Add(data.mailsReceivedUnRead[i])) Console.WriteLine("[mail] " + data.mailsReceivedUnRead[i].source + " : " + data.mailsReceivedUnRead[i].mailObject);
     }
 
     // Each new line of the chat, with its channel (its colour on screen).
