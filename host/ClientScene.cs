@@ -1,7 +1,7 @@
 // The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
-// change: the panels shown (and the buttons, text fields and other labels' text of the one on top), the
+// change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
 // the chat's new lines and the mails come in.
 using System;
@@ -187,8 +187,13 @@ public static class ClientScene
         TravelPanel travelPanel = quests.teleportPanel = travel.gameObject.AddComponent<TravelPanel>();
         travelPanel.panel = travel.GetComponent<GUI_Panel>();
         travelPanel.qData = quests;
+        // Opened from the user menu ("Voyager", on once two places are known): a place's "<monument> : <name>", then "Partir".
         travelPanel.choice = Child(travel.gameObject, "Choix").AddComponent<ScrollRadio>();
-        travelPanel.menuButton = Child(gm.UserMenu.gameObject, "Voyager").AddComponent<UIButton>();
+        travelPanel.choice.overrideSkin.skin = new GUISkin();
+        Button(travel, "Partir", travel.gameObject, "Teleportation", null);
+        travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
+        travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
+        gm.referencedPanels = new List<GUI_Panel>(gm.referencedPanels) { travelPanel.panel }.ToArray();
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -286,7 +291,8 @@ public static class ClientScene
                 foreach (UIControl c in gm.currentlyDisplayed[gm.currentlyDisplayed.Count - 1].GetComponentsInChildren<UIControl>())
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
-                        : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\"" : "";
+                        : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }

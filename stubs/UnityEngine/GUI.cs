@@ -42,7 +42,11 @@ namespace UnityEngine
         public static bool Button(Rect position, string text, GUIStyle style) { return Engine.TakeClick(text); }
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text) ? !value : value; }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Engine.TakeClick(text) ? !value : value; }
-        public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style) { return selected; }
+        public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
+        {
+            for (int i = 0; i < contents.Length; i++) if (contents[i] != null && Engine.TakeClick(contents[i].text)) return i;
+            return selected;
+        }
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
         public static void SetNextControlName(string name) { next = name; }
         public static void FocusControl(string name) { focus = name; }
