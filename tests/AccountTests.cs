@@ -12,7 +12,7 @@ public class AccountTests
             string login = Client.NewLogin("crea");
             Client.Connect();
             Assert.Null(Client.CreateAccount(login, "secret1"));
-            Client.StepUntil(() => Object.FindObjectOfType<PlayerManagerOnClient>()?.ownPlayer != null, "the player's avatar");
+            Client.StepUntil(() => Client.Avatar != null, "the player's avatar");
             Assert.Equal(LobbyState.Game, Client.Login.currentState);
             Assert.Equal("s1", Application.loadedLevelName);
             Assert.NotNull(GameObject.Find("Homme@Owner(Clone)"));

@@ -133,8 +133,23 @@ public static class Client
         string login = NewLogin(prefix);
         Connect();
         Assert.Null(CreateAccount(login, "secret1"));
-        StepUntil(() => UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>()?.ownPlayer != null, "the player's avatar");
+        StepUntil(() => Avatar != null, "the player's avatar");
         return login;
+    }
+
+    // The player's own avatar in the loaded room.
+    public static PlayerOwner Avatar { get { return UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>()?.ownPlayer; } }
+
+    // Through room 1's exit to the library (refused in the avatar's first second, ValideTraverse), until
+    // the new avatar stands in room 2 and the database has the account there.
+    public static void ExitToRoom2(string login)
+    {
+        PlayerOwner first = Avatar;
+        var created = Stopwatch.StartNew();
+        StepUntil(() => created.ElapsedMilliseconds > 1100, "the second after the avatar");
+        ClickNear("Sortie_Bibliotheque");
+        StepUntil(() => Application.loadedLevelName == "s2" && Avatar != null && Avatar != first, "the avatar in room 2");
+        StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", login) == 2, "room 2 written");
     }
 
     // The user's click on the interaction button of a room's object, once the player is near enough for it to be on.

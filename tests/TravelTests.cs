@@ -5,22 +5,16 @@ using Xunit;
 // "Voyager" opens the travel panel, where he chooses room 1 and leaves ("Partir"): the lobby hands him over to room 1.
 public class TravelTests
 {
-    static PlayerOwner Avatar { get { return Object.FindObjectOfType<PlayerManagerOnClient>()?.ownPlayer; } }
-
     [Fact]
     public void TheTravelPanelTakesThePlayerBackToRoom1()
     {
         using (new HostProcess())
         {
             string login = Client.EnterWithNewAccount("travel");
-            var created = System.Diagnostics.Stopwatch.StartNew();
-            Client.StepUntil(() => created.ElapsedMilliseconds > 1100, "the second after the avatar");
-            Client.ClickNear("Sortie_Bibliotheque");
-            Client.StepUntil(() => Application.loadedLevelName == "s2" && Avatar != null, "the avatar in room 2");
-            Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", login) == 2, "room 2 written");
+            Client.ExitToRoom2(login);
             TravelPanel travel = Object.FindObjectOfType<QuestData>().teleportPanel;
             Client.StepUntil(() => travel.menuButton.localEnableState && travel.choice.contentList.Count == 2, "the travel button and both places");
-            PlayerOwner inRoom2 = Avatar;
+            PlayerOwner inRoom2 = Client.Avatar;
             foreach (string line in new[] { "click Joueur", "click Voyager" }) Program.Act(line);
             Client.StepUntil(() => Client.Shows("TravelPanel"), "the travel panel");
             // The first place is chosen at first: a click on the other, then back on room 1's.
@@ -28,7 +22,7 @@ public class TravelTests
             Client.StepUntil(() => travel.choice.SelectedButton == 1, "room 2 chosen");
             Program.Act("click Fontaine des Tisserands : Place du Marché");
             Program.Act("click Partir");
-            Client.StepUntil(() => Application.loadedLevelName == "s1" && Avatar != null && Avatar != inRoom2, "the avatar in room 1");
+            Client.StepUntil(() => Application.loadedLevelName == "s1" && Client.Avatar != null && Client.Avatar != inRoom2, "the avatar in room 1");
             Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", login) == 1, "room 1 written");
         }
     }
