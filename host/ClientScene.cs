@@ -86,7 +86,6 @@ public static class ClientScene
         UIButton skip = Button(screen, "passer_button", screen.gameObject, "OnClicPasserIntro", null);
         skip.hasKey = true;
         skip.keyContent.text = "Video_Passer";
-        gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>() };
 
         gm.UserMenu = Hidden(gui, "UserMenu").AddComponent<ToggleMenu>();
         gm.UserMenu.gameObject.AddComponent<UIToggle>();
@@ -145,7 +144,6 @@ public static class ClientScene
         // (name, description, "Créer" or "Annuler"); the player's group: its name, prestige, description.
         gm.GroupMenu.GetComponent<UIToggle>().content.text = "Groupe";
         Button(gm.GroupMenu.GetComponent<UIToggle>(), "Mon groupe", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = groupPanel.GetComponent<GUI_Panel>();
-        gm.referencedPanels = new List<GUI_Panel>(gm.referencedPanels) { groupPanel.GetComponent<GUI_Panel>() }.ToArray();
         UIEmptyNode noGroup = groupPanel.noGroup = Child(groupPanel.gameObject, "NoGroup").AddComponent<UIEmptyNode>();
         Button(noGroup, "Nouveau", groupPanel.gameObject, "OnCreateChoice", null);
         UIEmptyNode form = groupPanel.createGroupe = Child(groupPanel.gameObject, "CreateGroupe").AddComponent<UIEmptyNode>();
@@ -168,7 +166,6 @@ public static class ClientScene
         UIButton courrier = Button(gm.UserMenu.GetComponent<UIToggle>(), "Courrier", null, "OnMouseUp", null);
         courrier.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = mails.GetComponent<GUI_Panel>();
         gm.toBlinkOnMessage = new UIControl[] { courrier };
-        gm.referencedPanels = new List<GUI_Panel>(gm.referencedPanels) { mails.GetComponent<GUI_Panel>() }.ToArray();
         Button(mails.GetComponent<UIBox>(), "Écrire", mails.gameObject, "OnWriteMessage", null);
         mails.affichageMessage = Child(mails.gameObject, "Message", false).AddComponent<UIEmptyNode>();
         UIEmptyNode write = mails.nouveauMessage = Child(mails.gameObject, "NouveauMessage", false).AddComponent<UIEmptyNode>();
@@ -193,7 +190,8 @@ public static class ClientScene
         Button(travel, "Partir", travel.gameObject, "Teleportation", null);
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
-        gm.referencedPanels = new List<GUI_Panel>(gm.referencedPanels) { travelPanel.panel }.ToArray();
+        gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
+                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
