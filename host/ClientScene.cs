@@ -174,6 +174,28 @@ public static class ClientScene
         mails.contenu = Field(write, "mailtexte", false);
         mails.envoyer = Button(write, "Expédier", mails.gameObject, "OnSendMessage", null);
         mails.error = Child(mails.gameObject, "log").AddComponent<UILabel>();
+        // The mails received, unread ("NonLus") then read ("Lus"), a row "<SUBJECT> De : <sender>" each; a click on one
+        // opens it in the reading view: header, subject, text, "Répondre", "Répondre à tous", "Supprimer"
+        // (an invitation's "Accepter", "Refuser" instead of "Supprimer").
+        mails.gData = group;
+        mails.uData = user;
+        foreach (bool read in new[] { false, true })
+        {
+            ScrollMessages list = Child(mails.gameObject, read ? "Lus" : "NonLus").AddComponent<ScrollMessages>();
+            list.data = mailData;
+            list.panel = mails;
+            list.readMails = read;
+            list.overrideSkin.skin = new GUISkin();
+        }
+        UIControl view = mails.affichageMessage;
+        mails.enTete = Child(view.gameObject, "EnTete").AddComponent<UILabel>();
+        mails.titreMail = Child(view.gameObject, "Titre").AddComponent<UILabel>();
+        mails.corpsDeTexte = Child(view.gameObject, "Texte").AddComponent<ScrollLabel>();
+        mails.repondre = Button(view, "Répondre", mails.gameObject, "OnRepondre", null);
+        mails.repondreTous = Button(view, "Répondre à tous", mails.gameObject, "OnRepondreATous", null);
+        mails.supprime = Button(view, "Supprimer", mails.gameObject, "OnSupprime", null);
+        mails.accepte = Button(view, "Accepter", mails.gameObject, "OnAccepte", null);
+        mails.refuse = Button(view, "Refuser", mails.gameObject, "OnRefuse", null);
         QuestPanelManager questPanel = quests.panel = Panel<UIBox>(gui, "QuestPanel").gameObject.AddComponent<QuestPanelManager>();
         questPanel.manager = quests;
         questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();
@@ -290,7 +312,8 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is ScrollMessages ? " " + c.name + ":" + Rows((ScrollMessages)c) : c is ScrollLabel && c.content.text != "" ? " \"" + c.content.text + "\"" : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -314,6 +337,13 @@ public static class ClientScene
     {
         for (int i = data.mailsReceivedUnRead.Count - 1; i >= 0; i--)
             if (seen.Add(data.mailsReceivedUnRead[i])) Console.WriteLine("[mail] " + data.mailsReceivedUnRead[i].source + " : " + data.mailsReceivedUnRead[i].mailObject);
+    }
+
+    // A mail list's rows as clicked: "<SUBJECT> De : <sender>".
+    static string Rows(ScrollMessages list)
+    {
+        List<SelleDex.InternMail> l = list.readMails ? list.data.mailsReceivedRead : list.data.mailsReceivedUnRead;
+        return string.Concat(l.ConvertAll(m => " (" + m.mailObject.ToUpper() + " De : " + m.source + ")").ToArray());
     }
 
     // Each new line of the chat, with its channel (its colour on screen).

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +34,83 @@ public class MailTests
             Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM message_ref r JOIN utilisateur u ON u.id = r.id_destinataire WHERE r.id_message = @p0 AND u.login = @p1 AND r.lu = 0", mail, to));
             other.Wait(() => other.Log.Contains("[mail] " + login + " : " + subject), "the mail at the other player");
         }
+    }
+
+    // Receive at login (P31), read (P32), delete (P34): the mails sent while the player was away are listed unread
+    // ("Courrier" blinks); one read and one deleted are so in the database, and at the next login.
+    [Fact]
+    public void TheMailsSentWhileAwayAreListedAtLoginAndStayReadOrDeletedAtTheNext()
+    {
+        using (var lobby = new HostProcess())
+        using (var other = new HostProcess("client", "[lobby] LogIn"))
+        {
+            string from = Client.NewLogin("mlfr");
+            other.Send("click Français");
+            other.Send(Client.CreateLines(from, "secret1"));
+            other.Wait(() => other.Log.Contains("[lobby] Game"), "the other player in the game");
+            string login = Client.EnterWithNewAccount("mlaw");
+            Client.Connect();
+            other.Send("click Joueur", "click Courrier");
+            foreach (string subject in new[] { "Un", "Deux", "Trois" }) Write(other, login, subject, "Texte " + subject);
+
+            lobby.Wait(() => lobby.Log.Contains(login + " log out"), "the player away");
+            Assert.Null(Client.LogIn(login, "secret1"));
+            MessagerieData data = Object.FindObjectOfType<MessagerieData>();
+            Assert.Equal(new[] { "Trois", "Deux", "Un" }, Subjects(data.mailsReceivedUnRead, 3));
+            Assert.Empty(data.mailsReceivedRead);
+            Assert.True(GUIManager.Instance.toBlinkOnMessage[0].Blink);
+            const string state = "SELECT r.{0} FROM message_ref r JOIN messagerie m ON m.id = r.id_message JOIN utilisateur u ON u.id = r.id_destinataire WHERE u.login = @p0 AND m.objet = @p1";
+
+            MessageriePanel panel = Open();
+            Program.Act("click UN De : " + from);
+            Client.StepUntil(() => data.mailsReceivedRead.Count == 1, "the mail read");
+            Assert.Equal("UN", panel.titreMail.content.text);
+            Assert.Equal("Texte Un", panel.corpsDeTexte.content.text);
+            Assert.StartsWith("De " + from + ", le ", panel.enTete.content.text);
+            Assert.Equal(new[] { "Trois", "Deux" }, Subjects(data.mailsReceivedUnRead, 2));
+            Client.StepUntil(() => Db.Value(string.Format(state, "lu"), login, "Un") == 1, "the mail read in the database");
+
+            Program.Act("click DEUX De : " + from);
+            Client.StepUntil(() => panel.currentMail.mailObject == "Deux" && panel.affichageMessage.gameObject.activeInHierarchy, "the second mail");
+            Program.Act("click Supprimer");
+            Client.StepUntil(() => Db.Value(string.Format(state, "supprime"), login, "Deux") == 1, "the mail deleted in the database");
+            Assert.Equal(new[] { "Un" }, Subjects(data.mailsReceivedRead, 1));
+            Assert.False(panel.affichageMessage.gameObject.activeInHierarchy);
+            Assert.Equal(0, Db.Value(string.Format(state, "lu"), login, "Trois"));
+
+            Client.Connect();
+            lobby.Wait(() => lobby.Log.Split(new[] { login + " log out" }, System.StringSplitOptions.None).Length == 3, "the player away again");
+            Assert.Null(Client.LogIn(login, "secret1"));
+            data = Object.FindObjectOfType<MessagerieData>();
+            Assert.Equal(new[] { "Trois" }, Subjects(data.mailsReceivedUnRead, 1));
+            Assert.Equal(new[] { "Un" }, Subjects(data.mailsReceivedRead, 1));
+        }
+    }
+
+    // The subjects of a list, once it holds n mails (and a moment after, for any more).
+    static string[] Subjects(List<SelleDex.InternMail> mails, int n)
+    {
+        Client.StepUntil(() => mails.Count >= n, n + " mails");
+        for (int i = 0; i < 20; i++) Engine.Step();
+        return mails.ConvertAll(m => m.mailObject).ToArray();
+    }
+
+    // The mail panel, from the user menu.
+    static MessageriePanel Open()
+    {
+        foreach (string line in new[] { "click Joueur", "click Courrier" }) Program.Act(line);
+        Client.StepUntil(() => Client.Shows("MessageriePanel"), "the mail panel");
+        return Object.FindObjectOfType<MessagerieData>().panel;
+    }
+
+    // From another client's open mail panel: "Écrire", the recipients, subject and text, "Expédier", until it says sent.
+    static void Write(HostProcess client, string dest, string subject, string text)
+    {
+        int sent = client.Log.Split(new[] { "[log] Message envoyé." }, System.StringSplitOptions.None).Length;
+        client.Send("click Écrire", "type maildest " + dest, "type mailobjet " + subject, "type mailtexte " + text);
+        Thread.Sleep(500);
+        client.Send("click Expédier");
+        client.Wait(() => client.Log.Split(new[] { "[log] Message envoyé." }, System.StringSplitOptions.None).Length > sent, "the mail sent");
     }
 
     // "Écrire", the recipient, subject and text, then "Expédier" once the fields hold them; the panel's message.
