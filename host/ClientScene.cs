@@ -1,7 +1,7 @@
 // The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
-// change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
+// change: the panels shown (and the buttons, text fields, other labels' text, (choices) and mail lists' (rows) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
 // the chat's new lines and the mails come in.
 using System;

@@ -87,6 +87,84 @@ public class MailTests
         }
     }
 
+    // Send to several players, reply to all, reply (P33), with the other player online and a third away: one mail
+    // written for its recipients, each of whom has it (the online one at once); the replies go to the right ones.
+    [Fact]
+    public void AMailToTwoPlayersIsRepliedToAllThenReplied()
+    {
+        using (new HostProcess())
+        using (var other = new HostProcess("client", "[lobby] LogIn"))
+        {
+            string to = Client.NewLogin("mlre");
+            other.Send("click Français");
+            other.Send(Client.CreateLines(to, "secret1"));
+            other.Wait(() => other.Log.Contains("[lobby] Game"), "the other player in the game");
+            other.Send("click Joueur", "click Courrier");
+            string third = Client.EnterWithNewAccount("mltr"), login = Client.EnterWithNewAccount("mlsd");
+            MessageriePanel panel = Open();
+            // The recipients of a mail, by login (their prefixes order them).
+            const string refs = "SELECT GROUP_CONCAT(u.login ORDER BY u.login) FROM message_ref r JOIN messagerie m ON m.id = r.id_message JOIN utilisateur s ON s.id = m.id_utilisateur_source JOIN utilisateur u ON u.id = r.id_destinataire WHERE s.login = @p0 AND m.objet = @p1";
+
+            Assert.Equal("Message envoyé.", Send(panel, to + "; " + third, "Nouvelles", "Pour vous deux"));
+            Assert.Equal(to + "," + third, Db.Text(refs, login, "Nouvelles"));
+            Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM messagerie m JOIN utilisateur u ON u.id = m.id_utilisateur_source WHERE u.login = @p0", login));
+            other.Wait(() => other.Log.Contains("[mail] " + login + " : Nouvelles"), "the mail at the other player");
+
+            other.Send("click NOUVELLES De : " + login, "click Répondre à tous", "type mailtexte Bien reçu");
+            Thread.Sleep(500);
+            other.Send("click Expédier");
+            MessagerieData data = Object.FindObjectOfType<MessagerieData>();
+            Assert.Equal(new[] { "Re:Nouvelles" }, Subjects(data.mailsReceivedUnRead, 1));
+            Assert.Equal(login + "," + third, Db.Text(refs, to, "Re:Nouvelles"));
+
+            Program.Act("click RE:NOUVELLES De : " + to);
+            Client.StepUntil(() => panel.currentMail != null && panel.affichageMessage.gameObject.activeInHierarchy, "the reply");
+            Assert.Equal("Bien reçu", panel.corpsDeTexte.content.text);
+            // A mail come in live is read under the reference the lobby gave it: the player's, not the third's.
+            Client.StepUntil(() => Db.Text(refs.Replace("u.login ORDER", "r.lu ORDER"), to, "Re:Nouvelles") == "1,0", "the reply read in the database");
+            Program.Act("click Répondre");
+            Client.StepUntil(() => panel.destinataires.content.text == to && panel.objet.content.text == "Re:Re:Nouvelles", "the reply form");
+            Program.Act("type mailtexte Parfait");
+            Client.StepUntil(() => panel.contenu.content.text == "Parfait", "the text in its field");
+            panel.error.content.text = "";
+            Program.Act("click Expédier");
+            Client.StepUntil(() => panel.error.content.text == "Message envoyé.", "the reply sent");
+            Assert.Equal(to, Db.Text(refs, login, "Re:Re:Nouvelles"));
+            other.Wait(() => other.Log.Contains("[mail] " + login + " : Re:Re:Nouvelles"), "the reply at the other player");
+        }
+    }
+
+    // The recipients (P33): up to ten logins, apart by "," or ";", spaces and case aside (a login may repeat);
+    // eleven, or an unknown one among them, and nothing is written.
+    [Fact]
+    public void AMailGoesToUpToTenKnownLoginsApartByCommasOrSemicolons()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("mlrc");
+            MessageriePanel panel = Open();
+            const string refs = "SELECT COUNT(*) FROM message_ref r JOIN messagerie m ON m.id = r.id_message JOIN utilisateur u ON u.id = m.id_utilisateur_source WHERE u.login = @p0";
+
+            Assert.Equal("Trop de destinataires.", Send(panel, string.Join(",", Repeat(login, 11)), "Onze", "Trop"));
+            Assert.Equal("Destinataire inconnu : personne", Send(panel, login + ";personne", "Deux", "Un de trop"));
+            Assert.Equal(0, Db.Value(refs, login));
+
+            Assert.Equal("Message envoyé.", Send(panel, login.ToUpper() + " , " + login + ";" + login, "Trois", "A moi"));
+            Assert.Equal(3, Db.Value(refs, login));
+            Assert.Equal("Message envoyé.", Send(panel, string.Join(", ", Repeat(login, 10)), "Dix", "A moi"));
+            Assert.Equal(13, Db.Value(refs, login));
+            Assert.Equal(2, Db.Value(refs.Replace("COUNT(*)", "COUNT(DISTINCT m.id)"), login));
+            Assert.Equal(13, Subjects(Object.FindObjectOfType<MessagerieData>().mailsReceivedUnRead, 13).Length);
+        }
+    }
+
+    static string[] Repeat(string login, int n)
+    {
+        var l = new string[n];
+        for (int i = 0; i < n; i++) l[i] = login;
+        return l;
+    }
+
     // The subjects of a list, once it holds n mails (and a moment after, for any more).
     static string[] Subjects(List<SelleDex.InternMail> mails, int n)
     {

@@ -176,4 +176,16 @@ public static class Db
             return Convert.ToInt64(command.ExecuteScalar());
         }
     }
+
+    // The same, as text.
+    public static string Text(string sql, params object[] values)
+    {
+        using (var connection = new MySqlConnection(Environment.GetEnvironmentVariable("DB_CONNECTION")))
+        using (var command = new MySqlCommand(sql, connection))
+        {
+            connection.Open();
+            for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
+            return Convert.ToString(command.ExecuteScalar());
+        }
+    }
 }
