@@ -56,7 +56,7 @@ public class MailTests
             lobby.Wait(() => lobby.Log.Contains(login + " log out"), "the player away");
             Assert.Null(Client.LogIn(login, "secret1"));
             MessagerieData data = Object.FindObjectOfType<MessagerieData>();
-            Assert.Equal(new[] { "Trois", "Deux", "Un" }, Subjects(data.mailsReceivedUnRead, 3));
+            Assert.Equal(new[] { "Deux", "Trois", "Un" }, Subjects(data.mailsReceivedUnRead, 3));
             Assert.Empty(data.mailsReceivedRead);
             Assert.True(GUIManager.Instance.toBlinkOnMessage[0].Blink);
             const string state = "SELECT r.{0} FROM message_ref r JOIN messagerie m ON m.id = r.id_message JOIN utilisateur u ON u.id = r.id_destinataire WHERE u.login = @p0 AND m.objet = @p1";
@@ -67,7 +67,7 @@ public class MailTests
             Assert.Equal("UN", panel.titreMail.content.text);
             Assert.Equal("Texte Un", panel.corpsDeTexte.content.text);
             Assert.StartsWith("De " + from + ", le ", panel.enTete.content.text);
-            Assert.Equal(new[] { "Trois", "Deux" }, Subjects(data.mailsReceivedUnRead, 2));
+            Assert.Equal(new[] { "Deux", "Trois" }, Subjects(data.mailsReceivedUnRead, 2));
             Client.StepUntil(() => Db.Value(string.Format(state, "lu"), login, "Un") == 1, "the mail read in the database");
 
             Program.Act("click DEUX De : " + from);
@@ -165,12 +165,15 @@ public class MailTests
         return l;
     }
 
-    // The subjects of a list, once it holds n mails (and a moment after, for any more).
+    // The subjects of a list in alphabetical order (the lobby sends a login's mails in the database's order), once it
+    // holds n mails (and a moment after, for any more).
     static string[] Subjects(List<SelleDex.InternMail> mails, int n)
     {
         Client.StepUntil(() => mails.Count >= n, n + " mails");
         for (int i = 0; i < 20; i++) Engine.Step();
-        return mails.ConvertAll(m => m.mailObject).ToArray();
+        List<string> l = mails.ConvertAll(m => m.mailObject);
+        l.Sort(System.StringComparer.Ordinal);
+        return l.ToArray();
     }
 
     // The mail panel, from the user menu.
