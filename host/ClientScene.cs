@@ -190,8 +190,6 @@ public static class ClientScene
         Button(travel, "Partir", travel.gameObject, "Teleportation", null);
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
-        gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
-                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -221,6 +219,68 @@ public static class ClientScene
         display.hCust = display.homme.GetComponent<Customizer>();
         display.wCust = display.femme.GetComponent<Customizer>();
         user.chat = gm.chat;
+        // The own profile ("Joueur", then "Profil"): "Modifier" opens the description's field, "Valider" saves it.
+        userPanel.mPanel_GUI = mails.GetComponent<GUI_Panel>();
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Profil", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = userPanel.GetComponent<GUI_Panel>();
+        userPanel.descriptionNode = Child(userPanel.gameObject, "DescriptionNode").AddComponent<UIEmptyNode>();
+        Button(userPanel.descriptionNode, "Modifier", userPanel.gameObject, "OnEditDescription", null);
+        userPanel.descriptionEdition = Child(userPanel.gameObject, "DescriptionEdition", false).AddComponent<UIEmptyNode>();
+        userPanel.descriptionTF = Field(userPanel.descriptionEdition, "profildescription", false);
+        Button(userPanel.descriptionEdition, "Valider", userPanel.gameObject, "OnValideDescription", null);
+        Button(userPanel.descriptionEdition, "Annuler", userPanel.gameObject, "OnCancelDescription", null);
+        // The player list ("Joueur", then "Joueurs"): search field, "Sans groupe" filter, sort buttons; a name's
+        // row opens that player's profile ("Écrire" a mail, "Inviter" into the leader's group).
+        UIBox info = Panel<UIBox>(gui, "UserInfoPanel");
+        UserInfoPanel infoPanel = info.gameObject.AddComponent<UserInfoPanel>();
+        infoPanel.data = user;
+        infoPanel.gData = group;
+        infoPanel.display = display;
+        infoPanel.mPanel_GUI = mails.GetComponent<GUI_Panel>();
+        infoPanel.msgPanel = mails;
+        mails.gData = group;
+        infoPanel.nom = Child(info.gameObject, "Nom").AddComponent<UILabel>();
+        infoPanel.classe = Child(info.gameObject, "Classe").AddComponent<UILabel>();
+        infoPanel.prestige = Child(info.gameObject, "Prestige").AddComponent<UILabel>();
+        infoPanel.ecus = Child(info.gameObject, "Ecus").AddComponent<UILabel>();
+        infoPanel.description = Child(info.gameObject, "Description").AddComponent<UILabel>();
+        infoPanel.membre = Child(info.gameObject, "Groupe").AddComponent<UILabel>();
+        Button(info, "Écrire", info.gameObject, "OnSendMessage", null);
+        infoPanel.invite = Button(info, "Inviter", info.gameObject, "OnInvite", null);
+        UIBox players = Panel<UIBox>(gui, "UsersPanel");
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Joueurs", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = players.GetComponent<GUI_Panel>();
+        UsersScrollList list = user.allUserPanel = Child(players.gameObject, "Liste").AddComponent<UsersScrollList>();
+        list.overrideSkin.skin = new GUISkin();
+        list.data = user;
+        list.gData = group;
+        list.panel = infoPanel;
+        list.UserInfoWindow = info.GetComponent<GUI_Panel>();
+        list.searchfield = Field(players, "search", false);
+        (list.filter = Child(players.gameObject, "Filtre").AddComponent<UIToggle>()).content.text = "Sans groupe";
+        list.filter.OnToggleChange.MessageDestination = list.gameObject;
+        list.filter.OnToggleChange.functionToCall = "RefreshSorting";
+        list.sortBar = Child(players.gameObject, "Tri").AddComponent<SearchSortBar>();
+        list.sortBar.callbacksReceiver = list.gameObject;
+        foreach (string sort in new[] { "Trier par nom:SortByName", "Trier par classe:SortByClass", "Trier par groupe:SortByGroupName" })
+        {
+            UIMultiStatesButton b = Child(list.sortBar.gameObject, sort.Split(':')[0]).AddComponent<UIMultiStatesButton>();
+            b.content.text = sort.Split(':')[0];
+            list.sortBar.sortButtons.Add(b);
+            list.sortBar.sortButtonsCallbacks.Add(sort.Split(':')[1]);
+        }
+        list.sName = list.sortBar.sortButtons[0];
+        list.sClass = list.sortBar.sortButtons[1];
+        list.sGroup = list.sortBar.sortButtons[2];
+        // The small options ("Joueur", then "Options"): the language, the forum and help links.
+        UIBox smallOptions = Panel<UIBox>(gui, "SmallOptions");
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Options", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = smallOptions.GetComponent<GUI_Panel>();
+        Button(smallOptions, "Français", gui, "SetLanguage", "0");
+        Button(smallOptions, "English", gui, "SetLanguage", "1");
+        Button(smallOptions, "Forum", gui, "OpenForum", null);
+        Button(smallOptions, "Aide", gui, "OpenAide", null);
+        gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
+                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
+                                      userPanel.GetComponent<GUI_Panel>(), info.GetComponent<GUI_Panel>(), players.GetComponent<GUI_Panel>(),
+                                      smallOptions.GetComponent<GUI_Panel>() };
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
@@ -232,7 +292,10 @@ public static class ClientScene
         login.joinInstanceBoxCallbacks = Hidden(gui, "JoinInstanceBox").AddComponent<JoinInstanceBoxCallbacks>();
 
         var sound = new GameObject("Sound");
-        sound.AddComponent<SoundManager>().source = sound.AddComponent<AudioSource>();
+        SoundManager sounds = sound.AddComponent<SoundManager>();
+        sounds.source = sound.AddComponent<AudioSource>();
+        sounds.click = new AudioClip { name = "click" };
+        sounds.eventHappens = new AudioClip { name = "event" };
         new GameObject("ClientManager").AddComponent<PlayerManagerOnClient>();
         MainCamera();
     }
@@ -288,9 +351,10 @@ public static class ClientScene
             if (gm.currentlyDisplayed.Count > 0)
                 foreach (UIControl c in gm.currentlyDisplayed[gm.currentlyDisplayed.Count - 1].GetComponentsInChildren<UIControl>())
                 {
-                    panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
+                    panels += c is UIButton || c is UIMultiStatesButton || c is UIToggle ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is UsersScrollList ? string.Concat(Engine.Drawn(c).ConvertAll(t => " (" + t + ")").ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }

@@ -23,6 +23,7 @@ public sealed class HostProcess : IDisposable
 
     public HostProcess(string role = "lobby", string ready = "Lobby initialized")
     {
+        Client.ForgetLanguage();
         var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe") + "\" " + role)
         {
             UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true,
@@ -67,15 +68,20 @@ public sealed class HostProcess : IDisposable
 public static class Client
 {
     // A new client as the host starts it, its web pages read from wwwRoot; the one before quits first
-    // (closing its connections, as the end of its process would).
-    public static void Start(string wwwRoot = null)
+    // (closing its connections, as the end of its process would). The language saved before is forgotten
+    // unless the start is a restart.
+    public static void Start(string wwwRoot = null, bool restart = false)
     {
+        if (!restart) ForgetLanguage();
         Environment.SetEnvironmentVariable("WWW_ROOT", wwwRoot ?? Path.Combine(HostProcess.Root, "stubs", "www"));
         Engine.Quit();
         Engine.Reset();
         ClientScene.Register();
         Engine.LoadScene(0);
     }
+
+    // The user's saved preferences (the language), gone: the language is asked at the next start.
+    public static void ForgetLanguage() { File.Delete(Path.Combine(Application.persistentDataPath, "prefs")); }
 
     public static void StepUntil(Func<bool> done, string what)
     {

@@ -140,6 +140,7 @@ public class LanguageManager : MonoBehaviour {
         {
             _currentLanguage = SupportedLanguages[i];
             currentID = i;
+            PlayerPrefs.SetInt("Lang", i);
             GUIManager.Instance.ClosePanel("Options");
             GUIManager.Instance.ClosePanel("SmallOptions");
             if (!init)

@@ -1,7 +1,7 @@
 // Stands in for Unity's built-in components and assets that the scripts touch (Camera, Light,
 // AudioSource, GUIText, GUITexture, Renderer, Animator, colliders, Rigidbody, Physics, textures,
-// materials, shaders, SystemInfo). There is no renderer, no sound and no simulation: they hold the
-// values set on them. Colliders are boxes (see Collider); Physics.Raycast and the triggers use them.
+// materials, shaders, SystemInfo). There is no renderer, no speaker and no simulation: they hold the
+// values set on them; a sound played prints its clip's name. Colliders are boxes (see Collider); Physics.Raycast and the triggers use them.
 using System;
 using System.Collections.Generic;
 
@@ -35,7 +35,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1;
-        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip) { Console.WriteLine("[sound] " + (clip == null ? "" : clip.name)); }
     }
     public class AudioClip : Object { }
     public class GUIText : Behaviour { public string text = ""; }

@@ -1,8 +1,10 @@
 // Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, Event)
 // and its input devices (Input, Screen, Cursor). Nothing is drawn and there is no pointing device:
 // drawing calls do nothing, and input comes from the host through Engine.Click and Engine.Type. A
-// button returns true once for a queued click on its label, a toggle flips for one; a text or password
+// button returns true once for a queued click on its label, a toggle flips for one; a click on a label
+// drawn over a button or toggle (a list's row) works that control at the next frame; a text or password
 // field returns the text queued for its control name; the other controls return the value they are given.
+// Engine.Drawn(script) gives the labels a script drew in its last OnGUI.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +14,11 @@ namespace UnityEngine
     {
         public delegate void WindowFunction(int id);
         internal static string next, focus;
+        internal static readonly Dictionary<MonoBehaviour, List<string>> drawn = new Dictionary<MonoBehaviour, List<string>>();
+        static readonly HashSet<KeyValuePair<MonoBehaviour, int>> rowClicks = new HashSet<KeyValuePair<MonoBehaviour, int>>();
+        static MonoBehaviour owner;
+        static int controls;
+        static Rect row;
         public static Color color { get; set; }
         public static Color backgroundColor { get; set; }
         public static Color contentColor { get; set; }
@@ -21,7 +28,17 @@ namespace UnityEngine
         public static GUISkin skin { get; set; } = new GUISkin();
 
         // Before each script's OnGUI, as for one Repaint event.
-        internal static void Begin() { enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event(); }
+        internal static void Begin(MonoBehaviour script)
+        {
+            enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event();
+            owner = script; controls = 0; row = new Rect(); drawn[script] = new List<string>();
+        }
+        // A button or toggle: clicked by its label, or by a label drawn over it in the frame before.
+        static bool Clicked(Rect position, string text)
+        {
+            row = position;
+            return Engine.TakeClick(text) | rowClicks.Remove(new KeyValuePair<MonoBehaviour, int>(owner, controls++));
+        }
         internal static string Typed(string text, int maxLength)
         {
             string name = next;
@@ -34,14 +51,19 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return scrollPosition; }
         public static void EndScrollView() { }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Label(position, content == null ? null : content.text, style); }
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            if (owner != null) drawn[owner].Add(text);
+            if (controls > 0 && row.Contains(new Vector2(position.x, position.y)) && Engine.TakeClick(text))
+                rowClicks.Add(new KeyValuePair<MonoBehaviour, int>(owner, controls - 1));
+        }
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
         public static void DragWindow() { }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text); }
-        public static bool Button(Rect position, string text, GUIStyle style) { return Engine.TakeClick(text); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text) ? !value : value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Engine.TakeClick(text) ? !value : value; }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Clicked(position, content == null ? null : content.text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(position, text); }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Clicked(position, content == null ? null : content.text) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Clicked(position, text) ? !value : value; }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
         {
             for (int i = 0; i < contents.Length; i++) if (contents[i] != null && Engine.TakeClick(contents[i].text)) return i;
