@@ -30,7 +30,10 @@ public static class ClientScene
                     b.enabled = false;
                 }
                 new GameObject("ClientManager").AddComponent<PlayerManagerOnClient>();
-                MainCamera();
+                // Above the middle of the room, looking down: a click on the screen points at the ground under it.
+                Transform cam = MainCamera().transform;
+                cam.position = new Vector3(0, 20, 0);
+                cam.rotation = Quaternion.AngleAxis(90, new Vector3(1, 0, 0));
             });
         Engine.BeforeUpdate += Watch;
     }
@@ -243,10 +246,11 @@ public static class ClientScene
         return new Language { LanguageExtension = ext, CultureInfoString = culture, LangFile = new TextAsset(File.ReadAllText(file)) };
     }
 
-    static void MainCamera()
+    static GameObject MainCamera()
     {
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
         cam.AddComponent<Camera>();
+        return cam;
     }
 
     // Under the GUI, inactive until shown: a panel whose control is T.

@@ -2,7 +2,7 @@
 // type): the frame loop, the lifecycle messages, messages found by name, coroutines and Invoke,
 // scene loading, the Resources registry, the GUI input the host queues, and box-collider triggers.
 //
-// A frame (Step): posted actions, BeforeUpdate, Start of new scripts, trigger enter/exit, Update,
+// A frame (Step): posted actions, a queued click of the mouse, BeforeUpdate, Start of new scripts, trigger enter/exit, Update,
 // coroutines and Invoke, LateUpdate, OnGUI (once, as a Repaint), then due Destroys and a pending
 // level load. Inside a frame, AddComponent/SetActive/enabled run Awake/OnEnable/OnDisable at once;
 // objects made outside a frame (a scene build, host or test set-up) get them at the next frame or
@@ -31,6 +31,7 @@ namespace UnityEngine
         static readonly List<Action> posted = new List<Action>();
         static readonly List<string> clicks = new List<string>();
         static readonly List<KeyValuePair<string, string>> typed = new List<KeyValuePair<string, string>>();
+        static readonly List<Vector3> points = new List<Vector3>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -61,6 +62,9 @@ namespace UnityEngine
         public static void Click(string label) { lock (clicks) clicks.Add(label); }
         // The GUI.TextField/PasswordField next drawn under this name (GUI.SetNextControlName) returns text once.
         public static void Type(string controlName, string text) { lock (typed) typed.Add(new KeyValuePair<string, string>(controlName, text)); }
+
+        // A click of the mouse at this point of the screen (pixels from the bottom left), taken by the next frame.
+        public static void Point(float x, float y) { lock (points) points.Add(new Vector3(x, y, 0)); }
 
         internal static bool TakeClick(string label)
         {
@@ -111,6 +115,11 @@ namespace UnityEngine
                 Action[] actions;
                 lock (posted) { actions = posted.ToArray(); posted.Clear(); }
                 foreach (Action a in actions) Try(a);
+                lock (points)
+                {
+                    Input.up = points.Count > 0;
+                    if (Input.up) { Input.mousePosition = points[0]; points.RemoveAt(0); }
+                }
                 if (BeforeUpdate != null) foreach (Action a in BeforeUpdate.GetInvocationList()) Try(a);
                 ForEachOn(mb => { if (!mb.started) { mb.started = true; Call(mb, "Start"); } });
                 Triggers();
@@ -159,6 +168,7 @@ namespace UnityEngine
             lock (posted) posted.Clear();
             lock (clicks) clicks.Clear();
             lock (typed) typed.Clear();
+            lock (points) points.Clear();
             pendingLevel = Application.loadedLevel = -1;
             Application.loadedLevelName = "";
         }

@@ -143,18 +143,20 @@ namespace UnityEngine
     public enum EventType { KeyUp = 5, Repaint = 7, Used = 12 }
     public enum KeyCode { None = 0, Return = 13, KeypadEnter = 271 }
 
-    // No keyboard, mouse or touch screen: nothing is ever pressed.
+    // No keyboard or touch screen: nothing is ever pressed. The mouse is where the host's last click at a
+    // point of the screen (Engine.Point) put it, its left button up in the frame that took the click.
     public static class Input
     {
+        internal static bool up;
         public static string inputString { get { return ""; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 mousePosition { get; internal set; }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static float GetAxis(string axisName) { return 0; }
         public static bool GetKey(string name) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
     }
     public struct Touch { public TouchPhase phase; }
     public enum TouchPhase { Began }
