@@ -4,7 +4,10 @@
 -- Rooms. evenement: the NewRoom event a player gets on entering.
 INSERT INTO lieu (id_lieu, nom_fr, monument_fr, isPublic, joueursMax, niveauDeLegende, evenement, nom_en, monument_en) VALUES
 (1, 'Place du Marché', 'Fontaine des Tisserands', 1, 20, 0, 1, 'Market Square', 'Weavers'' Fountain'),
-(2, 'Bibliothèque', 'Salle des Cartes', 1, 20, 0, 2, 'Library', '');
+(2, 'Bibliothèque', 'Salle des Cartes', 1, 20, 0, 2, 'Library', ''),
+-- Room 3 holds one player an instance; room 4 is a group room (one group an instance).
+(3, 'Tour de Guet', 'Beffroi', 1, 1, 0, -1, 'Watchtower', 'Belfry'),
+(4, 'Atelier', 'Salle des Métiers', 0, 20, 0, -1, 'Workshop', 'Guild Hall');
 
 -- Events. type: 1 Porte, 2 Clic, 3 Objet, 4 Dialogue, 6 Special, 7 Groupe, 8 Parrain, 10 NewRoom, 11 BranchEvent.
 INSERT INTO evenement (id, nom, type, log_evenement_fr, nom_en, log_evenement_en) VALUES

@@ -193,8 +193,14 @@ public static class ClientScene
         Button(travel, "Partir", travel.gameObject, "Teleportation", null);
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
+        // The start location's choice (at login, when group mates are in other rooms): a place, then "Valider".
+        UIBox locations = Panel<UIBox>(gui, "ChooseLocation");
+        ChooseLocationCallbacks choose = locations.gameObject.AddComponent<ChooseLocationCallbacks>();
+        choose.panel = locations.GetComponent<GUI_Panel>();
+        choose.location = Child(locations.gameObject, "Lieux").AddComponent<UIRadioButton>();
+        Button(locations, "Valider", locations.gameObject, "OnMouseUpAsButton", null);
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
-                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
+                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel, choose.panel };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -231,8 +237,14 @@ public static class ClientScene
         login.version = "1.0";
         login.existingAccountCallbacks = existing;
         login.newAccountCallbacks = create;
-        login.chooseLocationCallbacks = Hidden(gui, "ChooseLocation").AddComponent<ChooseLocationCallbacks>();
-        login.joinInstanceBoxCallbacks = Hidden(gui, "JoinInstanceBox").AddComponent<JoinInstanceBoxCallbacks>();
+        login.chooseLocationCallbacks = choose;
+        // A group mate's invitation to his new instance of the room: "Oui" joins it, "Non" stays.
+        UIMessageBox joinBox = Panel<UIMessageBox>(gui, "JoinInstanceBox");
+        JoinInstanceBoxCallbacks join = login.joinInstanceBoxCallbacks = joinBox.gameObject.AddComponent<JoinInstanceBoxCallbacks>();
+        join.panel = joinBox.GetComponent<GUI_Panel>();
+        join.messageBox = joinBox;
+        joinBox.OnClickYes.functionToCall = "OnClickYes";
+        joinBox.OnClickNo.functionToCall = "OnClickNo";
 
         var sound = new GameObject("Sound");
         sound.AddComponent<SoundManager>().source = sound.AddComponent<AudioSource>();
@@ -294,7 +306,8 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is UIRadioButton ? string.Concat(((UIRadioButton)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -333,12 +346,12 @@ public static class ClientScene
         foreach (string l in news) Console.WriteLine(l);
     }
 
-    // The buttons a message box draws itself.
+    // The message and the buttons a message box draws itself.
     static string Buttons(UIMessageBox box)
     {
         Language l = LanguageManager.CurrentLanguage;
-        return box.type == MessageBoxType.OkButton ? " [" + l.GetEntry("General_Ok") + "]"
-            : box.type == MessageBoxType.YesNoButton ? " [" + l.GetEntry("General_Yes") + "] [" + l.GetEntry("General_No") + "]" : "";
+        return (box.message != "" ? " \"" + box.message + "\"" : "") + (box.type == MessageBoxType.OkButton ? " [" + l.GetEntry("General_Ok") + "]"
+            : box.type == MessageBoxType.YesNoButton ? " [" + l.GetEntry("General_Yes") + "] [" + l.GetEntry("General_No") + "]" : "");
     }
 
     static void Show(string what, string now)

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class GameScenes
 {
-    public static readonly int[] Rooms = { 1, 2 };
+    public static readonly int[] Rooms = { 1, 2, 3, 4 };
     static readonly List<GameObject> made = new List<GameObject>();
     static GameObject door, gaspard, gaspardProxy;
 

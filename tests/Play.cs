@@ -159,12 +159,37 @@ public static class Client
         Program.Act("click " + label);
     }
 
+    // A client process of an existing account, logged in, in the game (in its own room when asked for a place).
+    public static HostProcess Other(string login)
+    {
+        var other = new HostProcess("client", "[lobby] LogIn");
+        other.Send("click Français", "type login " + login, "type password secret1", "click Se connecter");
+        other.Wait(() => other.Log.Contains("[lobby] Game") || other.Log.Contains("[Valider]"), login + " logged in");
+        if (!other.Log.Contains("[lobby] Game")) other.Send("click Valider");
+        other.Wait(() => other.Log.Contains("Owner Set!!!"), login + "'s avatar");
+        return other;
+    }
+
     // A login no earlier run has used.
     public static string NewLogin(string prefix) { return prefix + DateTime.UtcNow.Ticks / 10000 % 100000000; }
 }
 
 public static class Db
 {
+    // Before the lobby starts (it loads the accounts once): a new group and its members (password "secret1",
+    // one class each, the first the leader), each last in the room given; their logins.
+    public static string[] Group(string prefix, params int[] rooms)
+    {
+        string name = Client.NewLogin(prefix);
+        Value("INSERT INTO groupe (nom, description) VALUES (@p0, '')", name);
+        long id = Value("SELECT id FROM groupe WHERE nom = @p0", name);
+        var logins = new string[rooms.Length];
+        for (int i = 0; i < rooms.Length; i++)
+            Value("INSERT INTO utilisateur (login, loginDisplay, mail, classe, mdp, description, chef, id_Groupe, id_lieu) VALUES (@p0, @p0, "
+                  + "CONCAT(@p0, '@example.org'), @p1, MD5('secret1SALT_KEY_PLACEHOLDER'), '', @p1 = 0, @p2, @p3)", logins[i] = name + "m" + i, i, id, rooms[i]);
+        return logins;
+    }
+
     // The first value a query gives, its parameters @p0, @p1, … from values.
     public static long Value(string sql, params object[] values)
     {

@@ -24,7 +24,10 @@ public class ChooseLocationCallbacks : MonoBehaviour {
 
 	public void UpdateRadio(string locName, string locMonument, Int32 mdl, String[] groupLocations, Int32[] locationIds)
 	{
-		locationsList = new List<Int32>(locationIds);
+		// un lieu par choix : le sien, puis un par lieu des membres (locationIds en a un par membre)
+		locationsList = new List<Int32>();
+		locationsList.Add(locationIds[0]);
+		int prevId = -1;
 		location.contentList.Add(new GUIContent(LanguageManager.CurrentLanguage.GetEntry("ChooseLoc_Choice1") + locName + ", " + locMonument + ", " + ULinkUtil.MDLIntToString(mdl)));
 		String names = String.Empty;
 		String prevDesc = String.Empty;
@@ -40,19 +43,25 @@ public class ChooseLocationCallbacks : MonoBehaviour {
 			{
 				names = groupLocations[i];
 				prevDesc = desc; // je prépare la description du prochain lieu
+				prevId = locationIds[i / 6 + 1];
 			}
 			else // c'est un nouveau lieu
 			{
 				// on peut ajouter un lieu avec les membres
 				location.contentList.Add(new GUIContent(LanguageManager.CurrentLanguage.GetEntry("ChooseLoc_Choice2").Replace("%player%", names).Replace("%room%", prevDesc)));
+				locationsList.Add(prevId);
 				// on prépare
 				names = groupLocations[i];
 				prevDesc = desc;
+				prevId = locationIds[i / 6 + 1];
 			}
 		}
 		// Affichage du dernier lieu des membres
 		if (!(names == String.Empty)) // s'il y avait des membres de guilde
+		{
 			location.contentList.Add (new GUIContent (LanguageManager.CurrentLanguage.GetEntry ("ChooseLoc_Choice2").Replace ("%player%", names).Replace ("%room%", prevDesc)));
+			locationsList.Add(prevId);
+		}
 		// sinon, le default param est toujours là
 	}
 
