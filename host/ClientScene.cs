@@ -30,7 +30,10 @@ public static class ClientScene
                     b.enabled = false;
                 }
                 new GameObject("ClientManager").AddComponent<PlayerManagerOnClient>();
-                MainCamera();
+                // Above the middle of the room, looking down: a click on the screen points at the ground under it.
+                Transform cam = MainCamera().transform;
+                cam.position = new Vector3(0, 20, 0);
+                cam.rotation = Quaternion.AngleAxis(90, new Vector3(1, 0, 0));
             });
         Engine.BeforeUpdate += Watch;
     }
@@ -212,6 +215,12 @@ public static class ClientScene
         Button(travel, "Partir", travel.gameObject, "Teleportation", null);
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
+        // The start location's choice (at login, when group mates are in other rooms): a place, then "Valider".
+        UIBox locations = Panel<UIBox>(gui, "ChooseLocation");
+        ChooseLocationCallbacks choose = locations.gameObject.AddComponent<ChooseLocationCallbacks>();
+        choose.panel = locations.GetComponent<GUI_Panel>();
+        choose.location = Child(locations.gameObject, "Lieux").AddComponent<UIRadioButton>();
+        Button(locations, "Valider", locations.gameObject, "OnMouseUpAsButton", null);
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -301,7 +310,7 @@ public static class ClientScene
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
                                       groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
                                       userPanel.GetComponent<GUI_Panel>(), info.GetComponent<GUI_Panel>(), players.GetComponent<GUI_Panel>(),
-                                      smallOptions.GetComponent<GUI_Panel>() };
+                                      smallOptions.GetComponent<GUI_Panel>(), choose.panel };
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
@@ -309,8 +318,14 @@ public static class ClientScene
         login.version = "1.0";
         login.existingAccountCallbacks = existing;
         login.newAccountCallbacks = create;
-        login.chooseLocationCallbacks = Hidden(gui, "ChooseLocation").AddComponent<ChooseLocationCallbacks>();
-        login.joinInstanceBoxCallbacks = Hidden(gui, "JoinInstanceBox").AddComponent<JoinInstanceBoxCallbacks>();
+        login.chooseLocationCallbacks = choose;
+        // A group mate's invitation to his new instance of the room: "Oui" joins it, "Non" stays.
+        UIMessageBox joinBox = Panel<UIMessageBox>(gui, "JoinInstanceBox");
+        JoinInstanceBoxCallbacks join = login.joinInstanceBoxCallbacks = joinBox.gameObject.AddComponent<JoinInstanceBoxCallbacks>();
+        join.panel = joinBox.GetComponent<GUI_Panel>();
+        join.messageBox = joinBox;
+        joinBox.OnClickYes.functionToCall = "OnClickYes";
+        joinBox.OnClickNo.functionToCall = "OnClickNo";
 
         var sound = new GameObject("Sound");
         SoundManager sounds = sound.AddComponent<SoundManager>();
@@ -327,10 +342,11 @@ public static class ClientScene
         return new Language { LanguageExtension = ext, CultureInfoString = culture, LangFile = new TextAsset(File.ReadAllText(file)) };
     }
 
-    static void MainCamera()
+    static GameObject MainCamera()
     {
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
         cam.AddComponent<Camera>();
+        return cam;
     }
 
     // Under the GUI, inactive until shown: a panel whose control is T.
@@ -376,7 +392,8 @@ public static class ClientScene
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
                         : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
                         : c is ScrollMessages ? " " + c.name + ":" + Rows((ScrollMessages)c) : c is ScrollLabel && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is UsersScrollList ? string.Concat(Engine.Drawn(c).ConvertAll(t => " (" + t + ")").ToArray()) : "";
+                        : c is UsersScrollList ? string.Concat(Engine.Drawn(c).ConvertAll(t => " (" + t + ")").ToArray())
+                        : c is UIRadioButton ? string.Concat(((UIRadioButton)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -422,12 +439,12 @@ public static class ClientScene
         foreach (string l in news) Console.WriteLine(l);
     }
 
-    // The buttons a message box draws itself.
+    // The message and the buttons a message box draws itself.
     static string Buttons(UIMessageBox box)
     {
         Language l = LanguageManager.CurrentLanguage;
-        return box.type == MessageBoxType.OkButton ? " [" + l.GetEntry("General_Ok") + "]"
-            : box.type == MessageBoxType.YesNoButton ? " [" + l.GetEntry("General_Yes") + "] [" + l.GetEntry("General_No") + "]" : "";
+        return (box.message != "" ? " \"" + box.message + "\"" : "") + (box.type == MessageBoxType.OkButton ? " [" + l.GetEntry("General_Ok") + "]"
+            : box.type == MessageBoxType.YesNoButton ? " [" + l.GetEntry("General_Yes") + "] [" + l.GetEntry("General_No") + "]" : "");
     }
 
     static void Show(string what, string now)
