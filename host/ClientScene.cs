@@ -3,7 +3,7 @@
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
-// the chat's new lines and the mails come in.
+// the chat's new lines, the mails come in and the news list.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -111,15 +111,27 @@ public static class ClientScene
         chat.localTg = Child(chatBox.gameObject, "Local").AddComponent<UIToggle>();
         chat.groupeTg = Child(chatBox.gameObject, "Groupe").AddComponent<UIToggle>();
         chat.mondeTg = Child(chatBox.gameObject, "Monde").AddComponent<UIToggle>();
-        GameObject partage = Hidden(gui, "PartagePanel");
+        // The news panel (GUIInit links its children), opened from the user menu ("Joueur", then "Partage"): the
+        // text and "Partager"; the filter ("Récents", "Votes", "Auteurs"); the messages, each with "Voter" and
+        // "Signaler", which opens the report box: a category ("Hors charte", "Hors sujet", "Spam", "Spoiler"),
+        // then "Signaler ce message" or "Retour".
+        GameObject partage = Panel<UIBox>(gui, "PartagePanel").gameObject;
         partage.AddComponent<PartageCallbacks>();
         Child(partage, "PartageText").AddComponent<UITextField>().controlName = "partage";
-        Child(partage, "MessageScrollList").AddComponent<ScrollPartage>();
-        Child(partage, "FiltreRadio").AddComponent<UIRadioButton>();
+        Button(partage.GetComponent<UIBox>(), "Partager", partage, "OnClicPartage", null);
+        ScrollPartage newsList = Child(partage, "MessageScrollList").AddComponent<ScrollPartage>();
+        newsList.overrideSkin.skin = new GUISkin();
+        UIRadioButton filtre = Child(partage, "FiltreRadio").AddComponent<UIRadioButton>();
+        foreach (string f in new[] { "Récents", "Votes", "Auteurs" }) filtre.contentList.Add(new GUIContent(f));
+        filtre.OnClickMessage.MessageDestination = newsList.gameObject;
+        filtre.OnClickMessage.functionToCall = "OnFiltreChange";
         GameObject moderation = Child(partage, "ModerationPopup");
         moderation.AddComponent<UIBox>();
         moderation.AddComponent<ModerationPopupCallbacks>();
-        Child(moderation, "CategorieRadio").AddComponent<UIRadioButton>();
+        UIRadioButton categorie = Child(moderation, "CategorieRadio").AddComponent<UIRadioButton>();
+        foreach (string c in new[] { "Hors charte", "Hors sujet", "Spam", "Spoiler" }) categorie.contentList.Add(new GUIContent(c));
+        Button(moderation.GetComponent<UIBox>(), "Signaler ce message", moderation, "OnClicVoteModeration", null);
+        Button(moderation.GetComponent<UIBox>(), "Retour", moderation, "OnClicRetourModeration", null);
 
         gm.logo = Hidden(gui, "Logo").AddComponent<UIBitmap>();
         gm.leftCorner = Hidden(gui, "LeftCorner").AddComponent<UIBitmap>();
@@ -174,6 +186,8 @@ public static class ClientScene
         mails.contenu = Field(write, "mailtexte", false);
         mails.envoyer = Button(write, "Expédier", mails.gameObject, "OnSendMessage", null);
         mails.error = Child(mails.gameObject, "log").AddComponent<UILabel>();
+        newsList.data = data.GetComponent<PartageData>();
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Partage", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = partage.GetComponent<GUI_Panel>();
         QuestPanelManager questPanel = quests.panel = Panel<UIBox>(gui, "QuestPanel").gameObject.AddComponent<QuestPanelManager>();
         questPanel.manager = quests;
         questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();
@@ -191,7 +205,7 @@ public static class ClientScene
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
-                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
+                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel, partage.GetComponent<GUI_Panel>() };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -305,6 +319,20 @@ public static class ClientScene
         if (gm != null && gm.chat != null) Chat(gm.chat);
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
+        PartageData news = UnityEngine.Object.FindObjectOfType<PartageData>();
+        if (news != null && news.PartageList != null) Show("partage", News(news));
+    }
+
+    // The news as their list draws them (from its end, hidden ones left out), with the buttons on for this player.
+    static string News(PartageData data)
+    {
+        var news = new List<string>();
+        for (int i = data.PartageList.Count - 1; i >= 0; i--)
+        {
+            GarmeRix.PartageMessage m = data.PartageList[i];
+            if (!m.Hide) news.Add(m.AuthorName + " : " + m.Text + " (" + m.NbVote + ")" + (m.CanVote ? " [Voter]" : "") + (m.CanModere ? " [Signaler]" : ""));
+        }
+        return string.Join(" | ", news.ToArray());
     }
 
     // Each mail come in unread: its sender and subject.
