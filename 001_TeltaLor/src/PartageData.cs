@@ -2,7 +2,7 @@
  * Holds the client's copy of the shared news messages and keeps it ordered by the last chosen
  * filter. The server sends the full list through ReceiveAllPartage and each new message through
  * ReceiveNewPartage. Both resort with lastFiltre, so a filter picked in the UI stays in force as
- * messages arrive. Votes are sent to the server by index and are not applied to the local list.
+ * messages arrive. Votes are sent to the server by message id and are not applied to the local list.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -52,7 +52,7 @@ public class PartageData : MonoBehaviour {
 	 * Vote pour une action partagée
 	 */
 	public void VotePartage(int index){
-		uLobby.Lobby.RPC("VotePartage", uLobby.Lobby.lobby, index);
+		uLobby.Lobby.RPC("VotePartage", uLobby.Lobby.lobby, PartageList[index].Id);
 	}
     
 	/**

@@ -115,7 +115,7 @@ public class PartageManager :  MonoBehaviour, IAccountListener  {
 	bool CanVote(PartageMessage messageInfo, PlayerInfo player){
 		PlayerInfo author = accounts.GetAccountFromId (messageInfo.IdAuthor).player;
 		if (author.PlayerId == player.PlayerId || (player.GroupId != -1 && author.GroupId == player.GroupId) 
-		    || (author.LastPartageVote.Date == DateTime.Now.Date) || messageInfo.VoteList.Contains(player.PlayerId))
+		    || (player.LastPartageVote.Date == DateTime.Now.Date) || messageInfo.VoteList.Contains(player.PlayerId))
 				return false;
 			return true;
 	}
@@ -135,13 +135,13 @@ public class PartageManager :  MonoBehaviour, IAccountListener  {
 	}
 
 	[RPC]
-	public void VotePartage(int index, LobbyMessageInfo info) {
+	public void VotePartage(int idMessage, LobbyMessageInfo info) {
 		GalvinorAccount sender = accounts.GetAccount (info.sender);
 		if (sender != null) {
 			PlayerInfo player = sender.player;
-			if (index < 0 || index >= partageList.Count)
+			PartageMessage partage = partageList.Find (m => m.Id == idMessage);
+			if (partage == null)
 				return;
-			PartageMessage partage = partageList [index];
 			if (!CanVote(partage, player))
 				return;
 			
