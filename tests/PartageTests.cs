@@ -17,8 +17,8 @@ public sealed class NewsLobby : IDisposable
     {
         Other.Send("click Français");
         Other.Send(Client.CreateLines(OtherLogin, "secret1"));
-        Other.Wait(() => Other.Log.Contains("[lobby] Game"), "the other player in the game");
-        Other.Send("click Joueur", "click Partage");
+        Other.Wait(() => Other.Log.Contains("[lobby] Game") && Other.Log.Contains("Nouvelle quête"), "the other player in the game");
+        Other.Send("click OK", "click Joueur", "click Partage");
         Other.Wait(() => Other.Log.Contains("PartagePanel <partage> [Partager]"), "the other player's news panel");
         Post(Client.NewLogin("Bienvenue "));
     }
@@ -138,9 +138,12 @@ public class PartageTests : IClassFixture<NewsLobby>
         news.Other.Wait(() => !news.News.Contains(text), "the message gone at the other player");
     }
 
-    // The user menu's "Partage", until the news panel shows.
+    // OK on the new quest's box (shown on top otherwise), then the user menu's "Partage", until the news panel shows.
     static void Open()
     {
+        Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the new quest's box");
+        Program.Act("click OK");
+        Client.StepUntil(() => !Client.Shows("EndQuestBoxPanel"), "the box to close");
         foreach (string line in new[] { "click Joueur", "click Partage" }) Program.Act(line);
         Client.StepUntil(() => Client.Shows("PartagePanel"), "the news panel");
     }
