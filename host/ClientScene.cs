@@ -3,7 +3,7 @@
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
-// the chat's new lines and the mails come in.
+// the chat's new lines (and whether it is open, its channel and the channels it shows) and the mails come in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -111,6 +111,19 @@ public static class ClientScene
         chat.localTg = Child(chatBox.gameObject, "Local").AddComponent<UIToggle>();
         chat.groupeTg = Child(chatBox.gameObject, "Groupe").AddComponent<UIToggle>();
         chat.mondeTg = Child(chatBox.gameObject, "Monde").AddComponent<UIToggle>();
+        // The channel toggles, one on at a time as tabs ("Chat local" at first): ChangeCanal shows the lines of
+        // the one turned on (and the info lines) and writes to its channel; only a click calls it.
+        chat.localTg.content.text = "Chat local";
+        chat.groupeTg.content.text = "Chat groupe";
+        chat.mondeTg.content.text = "Chat monde";
+        foreach (UIToggle t in new[] { chat.localTg, chat.groupeTg, chat.mondeTg })
+        {
+            t.onlyByGUI = true;
+            t.OnToggleChange.MessageDestination = chat.gameObject;
+            t.OnToggleChange.functionToCall = "ChangeCanal";
+        }
+        chat.localTg.state = true;
+        chat.grp_msg_enabled = chat.world_msg_enabled = false;
         GameObject partage = Hidden(gui, "PartagePanel");
         partage.AddComponent<PartageCallbacks>();
         Child(partage, "PartageText").AddComponent<UITextField>().controlName = "partage";
@@ -327,6 +340,8 @@ public static class ClientScene
         for (var n = lines.Last; n != null && n.Value != lastLine; n = n.Previous) news.Insert(0, "[chat] " + n.Value.canal + ": " + n.Value.content.text);
         if (lines.Last != null) lastLine = lines.Last.Value;
         foreach (string l in news) Console.WriteLine(l);
+        Show("chatbox", (chat.displayed ? "open" : "closed") + ", writes " + chat.currentCanal + ", shows" + (chat.room_msg_enabled ? " Room" : "")
+            + (chat.grp_msg_enabled ? " Group" : "") + (chat.world_msg_enabled ? " World" : "") + (chat.info_msg_enabled ? " Info" : ""));
     }
 
     // The buttons a message box draws itself.
