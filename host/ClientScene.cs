@@ -190,8 +190,30 @@ public static class ClientScene
         Button(travel, "Partir", travel.gameObject, "Teleportation", null);
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
+        // The shop ("Joueur", then "Boutique"): the écus, a row an object on sale (its name opens its detail) and its
+        // "Acheter : <prix> écus". The inventory ("Joueur", then "Inventaire"): a row an object owned (its name
+        // examines it), and its toggle (the name then " +") that wears it.
+        ShopData shop = user.sData = data.GetComponent<ShopData>();
+        shop.uData = user;
+        shop.gData = group;
+        ShopPanel shopPanel = Panel<UIBox>(gui, "ShopPanel").gameObject.AddComponent<ShopPanel>();
+        shopPanel.uData = user;
+        shopPanel.ecusdispo = Child(shopPanel.gameObject, "Ecus").AddComponent<UILabel>();
+        ScrollShopObjects onSale = Child(shopPanel.gameObject, "Objets").AddComponent<ScrollShopObjects>();
+        onSale.overrideSkin.skin = new GUISkin();
+        onSale.data = shop;
+        onSale.uData = user;
+        onSale.panel = shopPanel;
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Boutique", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = shopPanel.GetComponent<GUI_Panel>();
+        UIBox inventory = Panel<UIBox>(gui, "InventairePanel");
+        ScrollInventaire owned = Child(inventory.gameObject, "Objets").AddComponent<ScrollInventaire>();
+        owned.overrideSkin.skin = new GUISkin();
+        owned.data = shop;
+        owned.uData = user;
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Inventaire", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = inventory.GetComponent<GUI_Panel>();
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
-                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
+                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
+                                      shopPanel.GetComponent<GUI_Panel>(), inventory.GetComponent<GUI_Panel>() };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -290,7 +312,8 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is ScrollShopObjects || c is ScrollInventaire ? " " + string.Join(" ", Engine.Controls(c).ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }

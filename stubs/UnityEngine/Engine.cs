@@ -62,6 +62,9 @@ namespace UnityEngine
         // The GUI.TextField/PasswordField next drawn under this name (GUI.SetNextControlName) returns text once.
         public static void Type(string controlName, string text) { lock (typed) typed.Add(new KeyValuePair<string, string>(controlName, text)); }
 
+        // The buttons and toggles the script drew in its last OnGUI.
+        public static List<string> Controls(MonoBehaviour script) { List<string> l; return GUI.controls.TryGetValue(script, out l) ? l : new List<string>(); }
+
         internal static bool TakeClick(string label)
         {
             lock (clicks) return GUI.enabled && label != null && clicks.Remove(label);
@@ -117,7 +120,7 @@ namespace UnityEngine
                 ForEachOn(mb => { if (mb.started) Call(mb, "Update"); });
                 Resume();
                 ForEachOn(mb => { if (mb.started) Call(mb, "LateUpdate"); });
-                ForEachOn(mb => { if (mb.started) { GUI.Begin(); Call(mb, "OnGUI"); } });
+                ForEachOn(mb => { if (mb.started) { GUI.Begin(mb); Call(mb, "OnGUI"); } });
                 List<KeyValuePair<Object, float>> due = destroys.FindAll(d => d.Value <= Time.time);
                 destroys.RemoveAll(d => d.Value <= Time.time);
                 foreach (var d in due) DestroyNow(d.Key);
@@ -159,6 +162,7 @@ namespace UnityEngine
             lock (posted) posted.Clear();
             lock (clicks) clicks.Clear();
             lock (typed) typed.Clear();
+            GUI.controls.Clear();
             pendingLevel = Application.loadedLevel = -1;
             Application.loadedLevelName = "";
         }

@@ -3,6 +3,8 @@
 // drawing calls do nothing, and input comes from the host through Engine.Click and Engine.Type. A
 // button returns true once for a queued click on its label, a toggle flips for one; a text or password
 // field returns the text queued for its control name; the other controls return the value they are given.
+// A toggle drawn without a label takes a click on the label of the button drawn before it followed by " +".
+// Engine.Controls(script) gives the buttons and toggles a script drew in its last OnGUI.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +14,9 @@ namespace UnityEngine
     {
         public delegate void WindowFunction(int id);
         internal static string next, focus;
+        internal static readonly Dictionary<MonoBehaviour, List<string>> controls = new Dictionary<MonoBehaviour, List<string>>();
+        static MonoBehaviour owner;
+        static string last;
         public static Color color { get; set; }
         public static Color backgroundColor { get; set; }
         public static Color contentColor { get; set; }
@@ -21,7 +26,22 @@ namespace UnityEngine
         public static GUISkin skin { get; set; } = new GUISkin();
 
         // Before each script's OnGUI, as for one Repaint event.
-        internal static void Begin() { enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event(); }
+        internal static void Begin(MonoBehaviour script)
+        {
+            enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event();
+            owner = script; last = null; controls[script] = new List<string>();
+        }
+        // A button ([label], {label} when disabled), or a toggle (label then x when on, _ when off).
+        static bool Clicked(string text, string state = "")
+        {
+            if (owner != null) controls[owner].Add((enabled ? "[" + text + "]" : "{" + text + "}") + state);
+            if (state == "") last = text;
+            return Engine.TakeClick(text);
+        }
+        static bool Toggled(bool value, string text)
+        {
+            return Clicked(string.IsNullOrEmpty(text) ? last + " +" : text, value ? "x" : "_") ? !value : value;
+        }
         internal static string Typed(string text, int maxLength)
         {
             string name = next;
@@ -38,10 +58,10 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
         public static void DragWindow() { }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text); }
-        public static bool Button(Rect position, string text, GUIStyle style) { return Engine.TakeClick(text); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text) ? !value : value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Engine.TakeClick(text) ? !value : value; }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return content != null && Clicked(content.text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null ? Toggled(value, content.text) : value; }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggled(value, text); }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
         {
             for (int i = 0; i < contents.Length; i++) if (contents[i] != null && Engine.TakeClick(contents[i].text)) return i;
