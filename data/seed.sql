@@ -21,6 +21,7 @@ INSERT INTO evenement (id, nom, type, log_evenement_fr, nom_en, log_evenement_en
 (11, 'Carte de Gaspard accomplie', 6, 'Quête « La carte de Gaspard » terminée.', '', ''),
 (12, 'Carte examinée', 3, 'Vous avez étudié la carte.', '', ''),
 (13, 'Filleul parrainé', 8, 'Un filleul vous a rejoint.', '', ''),
+(14, 'Boussole examinée', 3, 'Vous avez étudié la boussole.', '', ''),
 (1000, 'Création du groupe', 7, 'Le groupe a été créé.', '', ''),
 (1001, 'Nouveau membre', 7, 'Un membre a rejoint le groupe.', '', ''),
 (1002, 'Membre exclu', 7, 'Un membre a été exclu du groupe.', '', ''),
@@ -80,6 +81,12 @@ INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, equiv
 (4, 'Tunique brodée', 2, 'icone_haut', 2, 1, 5, 10, -1, 'Embroidered tunic', 'Une tunique brodée.', 'Une tunique brodée.', 'Une tunique brodée.', 'Une tunique brodée.'),
 (5, 'Chemise brodée', 2, 'icone_haut', 1, 0, 4, 10, -1, 'Embroidered shirt', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.', 'Une chemise brodée.'),
 (6, 'Insigne du marché', 1, 'icone_quete', 0, -1, -1, -1, -1, 'Market badge', 'L''insigne des habitués du marché.', 'L''insigne des habitués du marché.', 'L''insigne des habitués du marché.', 'L''insigne des habitués du marché.');
+-- For sale to all: a free compass that triggers an event when examined, a cape for 5 of prestige; a free waistcoat for men.
+INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, prix, prestige, ev_a_lancer,
+  desc_erudit_fr, desc_aventurier_fr, desc_technophile_fr, desc_reporter_fr) VALUES
+(7, 'Boussole', 5, 'icone_accessoire', 0, -1, 0, 0, 14, 'Une boussole de cuivre.', 'Une boussole de cuivre.', 'Une boussole de cuivre.', 'Une boussole de cuivre.'),
+(8, 'Cape du héros', 5, 'icone_accessoire', 0, -1, 0, 5, -1, 'Une cape rouge.', 'Une cape rouge.', 'Une cape rouge.', 'Une cape rouge.'),
+(9, 'Gilet', 2, 'icone_haut', 2, 0, 0, 0, -1, 'Un gilet de laine.', 'Un gilet de laine.', 'Un gilet de laine.', 'Un gilet de laine.');
 -- Women (genre 1).
 INSERT INTO objet_d_inventaire (id, nom, type, ref_unity, id_unity, genre, desc_aventurier_fr) VALUES
 (25, 'Veste de l''aventurière', 2, 'icone_haut', 4, 1, 'Tenue de départ.'),

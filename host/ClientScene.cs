@@ -2,7 +2,7 @@
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
-// `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
+// `log` label of the one on top, the connection status label, the detail window, the lobby connection state, the clothes the avatar wears,
 // the chat's new lines and the mails come in.
 using System;
 using System.Collections.Generic;
@@ -191,8 +191,8 @@ public static class ClientScene
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
         // The shop ("Joueur", then "Boutique"): the écus, a row an object on sale (its name opens its detail) and its
-        // "Acheter : <prix> écus". The inventory ("Joueur", then "Inventaire"): a row an object owned (its name
-        // examines it), and its toggle (the name then " +") that wears it.
+        // "Acheter <prix>écus" ("<name> + Acheter <prix>écus"). The inventory ("Joueur", then "Inventaire"): a row an
+        // object owned (its name examines it) and its toggle ("<name> +") that wears it.
         ShopData shop = user.sData = data.GetComponent<ShopData>();
         shop.uData = user;
         shop.gData = group;
@@ -325,9 +325,17 @@ public static class ClientScene
             Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + " [" + d.btn.content.text + "]" : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
+        PlayerManagerOnClient players = UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>();
+        if (players != null && players.ownPlayer != null) Show("avatar", Worn(players.ownPlayer.GetComponent<Customizer>()));
         if (gm != null && gm.chat != null) Chat(gm.chat);
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
+    }
+
+    // The clothes the avatar wears: the top, pants and shoes shown.
+    static string Worn(Customizer c)
+    {
+        return "haut " + Array.FindIndex(c.tops, p => p.activeInHierarchy) + ", bas " + Array.FindIndex(c.pants, p => p.activeInHierarchy) + ", chaussures " + Array.FindIndex(c.shoes, p => p.activeInHierarchy);
     }
 
     // Each mail come in unread: its sender and subject.

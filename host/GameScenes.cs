@@ -57,8 +57,8 @@ public static class GameScenes
             creator.AddComponent<PlayerOnServer>().animController = creator.GetComponent<Animator>();
             creator.AddComponent<LocalChatServer>();
             GameObject owner = Chat(Body(sex + "@Owner")), proxy = Chat(Body(sex + "@Proxy"));
-            owner.AddComponent<Customizer>();
-            proxy.AddComponent<Customizer>();
+            Dress(owner.AddComponent<Customizer>());
+            Dress(proxy.AddComponent<Customizer>());
             owner.AddComponent<PlayerOwner>().animController = owner.GetComponent<Animator>();
             proxy.AddComponent<PlayerProxy>().animController = proxy.GetComponent<Animator>();
         }
@@ -70,6 +70,14 @@ public static class GameScenes
         door.AddComponent<AudioSource>();
         foreach (GameObject p in made) Engine.RegisterResource(p.name, p);
         made.Clear();
+    }
+
+    // Blank clothes, 8 of each piece; the Customizer shows the one worn.
+    static void Dress(Customizer c)
+    {
+        GameObject[][] pieces = { c.tops = new GameObject[8], c.pants = new GameObject[8], c.shoes = new GameObject[8] };
+        foreach (GameObject[] piece in pieces)
+            for (int i = 0; i < piece.Length; i++) piece[i] = Child(c.gameObject, "Habit" + i, false);
     }
 
     static GameObject Body(string name)

@@ -2261,7 +2261,8 @@ public static class MySQLAccess
 
     public static IEnumerator EquipeObject(TeltaLor.PlayerInfo p,int idUser, int idObject, bool equipe)
     {
-        string query = "UPDATE utilisateur SET top=@top, pants=@pants, shoes=@shoes WHERE id=@id";
+        string query = "UPDATE utilisateur SET top=@top, pants=@pants, shoes=@shoes WHERE id=@id; "
+            + "UPDATE possede_objet SET equipe=@equipe WHERE id=@id AND id_Objet_d_inventaire=@idObject";
         using (var command = new MySqlCommand())
         {
             using (var conn = new MySqlConnection(connectionString))
@@ -2271,6 +2272,8 @@ public static class MySQLAccess
 
                 command.Connection.Open();
                 command.Parameters.AddWithValue("@id", idUser);
+                command.Parameters.AddWithValue("@idObject", idObject);
+                command.Parameters.AddWithValue("@equipe", equipe);
                 command.Parameters.AddWithValue("@top", p.top);
                 command.Parameters.AddWithValue("@pants", p.pants);
                 command.Parameters.AddWithValue("@shoes", p.shoes);

@@ -3,7 +3,8 @@
 // drawing calls do nothing, and input comes from the host through Engine.Click and Engine.Type. A
 // button returns true once for a queued click on its label, a toggle flips for one; a text or password
 // field returns the text queued for its control name; the other controls return the value they are given.
-// A toggle drawn without a label takes a click on the label of the button drawn before it followed by " +".
+// A button or toggle also takes a click on the label of the button drawn before it, " +" and its own label
+// (a list's row: "<row> +" for an unlabelled toggle, "<row> + <label>" for a button on the row).
 // Engine.Controls(script) gives the buttons and toggles a script drew in its last OnGUI.
 using System;
 using System.Collections.Generic;
@@ -31,17 +32,15 @@ namespace UnityEngine
             enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event();
             owner = script; last = null; controls[script] = new List<string>();
         }
-        // A button ([label], {label} when disabled), or a toggle (label then x when on, _ when off).
+        // A button ([label], {label} when disabled, [+] unlabelled), or a toggle (then x when on, _ when off).
         static bool Clicked(string text, string state = "")
         {
-            if (owner != null) controls[owner].Add((enabled ? "[" + text + "]" : "{" + text + "}") + state);
+            string row = last == null ? null : last + " +" + (text == "" ? "" : " " + text);
+            if (owner != null) controls[owner].Add((enabled ? "[" : "{") + (text == "" ? "+" : text) + (enabled ? "]" : "}") + state);
             if (state == "") last = text;
-            return Engine.TakeClick(text);
+            return (text != "" && Engine.TakeClick(text)) | Engine.TakeClick(row);
         }
-        static bool Toggled(bool value, string text)
-        {
-            return Clicked(string.IsNullOrEmpty(text) ? last + " +" : text, value ? "x" : "_") ? !value : value;
-        }
+        static bool Toggled(bool value, string text) { return Clicked(text ?? "", value ? "x" : "_") ? !value : value; }
         internal static string Typed(string text, int maxLength)
         {
             string name = next;
