@@ -33,14 +33,19 @@ namespace UnityEngine
             owner = script; last = null; controls[script] = new List<string>();
         }
         // A button ([label], {label} when disabled, [+] unlabelled), or a toggle (then x when on, _ when off).
-        static bool Clicked(string text, string state = "")
+        static bool Clicked(string text, bool toggle = false)
         {
             string row = last == null ? null : last + " +" + (text == "" ? "" : " " + text);
-            if (owner != null) controls[owner].Add((enabled ? "[" : "{") + (text == "" ? "+" : text) + (enabled ? "]" : "}") + state);
-            if (state == "") last = text;
+            if (owner != null) controls[owner].Add((enabled ? "[" : "{") + (text == "" ? "+" : text) + (enabled ? "]" : "}"));
+            if (!toggle) last = text;
             return (text != "" && Engine.TakeClick(text)) | Engine.TakeClick(row);
         }
-        static bool Toggled(bool value, string text) { return Clicked(text ?? "", value ? "x" : "_") ? !value : value; }
+        static bool Toggled(bool value, string text)
+        {
+            bool on = Clicked(text ?? "", true) ? !value : value;
+            if (owner != null) controls[owner][controls[owner].Count - 1] += on ? "x" : "_";
+            return on;
+        }
         internal static string Typed(string text, int maxLength)
         {
             string name = next;
