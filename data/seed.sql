@@ -56,6 +56,13 @@ INSERT INTO objet_interactif (id, nom_fr, ref_unity, type, id_lieu, id_destinati
   'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', ''),
 (3, 'Vers la bibliothèque', 'Sortie_Bibliotheque', 3, 1, 2, 'Entree_Place', 5, 'To the library', '', '', '', '', ''),
 (4, 'Vers la place', 'Sortie_Place', 3, 2, 1, 'Entree_Bibliotheque', -1, 'To the square', '', '', '', '', '');
+-- Room 1, within reach of the entrance: a chest (and its open lid) once the fountain has been examined, a lantern
+-- until then, a statue (a detail with image) for adventurers only.
+INSERT INTO objet_interactif (id, nom_fr, ref_unity, aventurierOnly, type, id_lieu, dispo_si_event, non_dispo_si_event, ref_affiche_cache,
+  desc_erudit_fr, desc_aventurier_fr, desc_technophile_fr, desc_reporter_fr) VALUES
+(5, 'Coffre des marchands', 'Coffre', 0, 2, 1, 3, -1, 'Coffre_Ouvert', 'Le coffre est ouvert.', 'Le coffre est ouvert.', 'Le coffre est ouvert.', 'Le coffre est ouvert.'),
+(6, 'Lanterne', 'Lanterne', 0, 2, 1, -1, 3, '', 'Une lanterne éteinte.', 'Une lanterne éteinte.', 'Une lanterne éteinte.', 'Une lanterne éteinte.'),
+(7, 'Statue du fondateur', 'Statue', 1, 1, 1, -1, -1, '', '', 'Une statue couverte de mousse.', '', '');
 
 -- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child.
 INSERT INTO pnj (id, nom, id_lieu, showAtStart) VALUES (1, 'Gaspard', 1, 1);

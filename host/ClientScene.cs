@@ -2,7 +2,8 @@
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
-// `log` label of the one on top, the connection status label, the detail window, the lobby connection state, the clothes the avatar wears,
+// `log` label of the one on top, the connection status label, the detail window, the room's buttons within reach, the lobby
+// connection state, the clothes the avatar wears,
 // the chat's new lines and the mails come in.
 using System;
 using System.Collections.Generic;
@@ -69,6 +70,7 @@ public static class ClientScene
         create.genre = Child(account.gameObject, "Genre").AddComponent<UIGenreButton>();
         create.genre.overrideSkin.skin = new GUISkin();
         create.classe = Child(account.gameObject, "Classe").AddComponent<UIRadioButton>();
+        foreach (string classe in new[] { "Aventurier", "Érudit", "Reporter", "Technophile" }) create.classe.contentList.Add(new GUIContent(classe));
         create.log = Child(account.gameObject, "log").AddComponent<UILabel>();
         Button(account, "Créer", account.gameObject, "OnMouseUpAsButton", null);
         User3DDisplay display = gm.display3D = create.genre.display = Hidden(gui, "Display3D").AddComponent<User3DDisplay>();
@@ -231,6 +233,7 @@ public static class ClientScene
         details.overrideSkin.skin = new GUISkin();
         details.btn = Button(details, "Fermer", details.gameObject, "ClicFerme", null);
         details.currentStack = Child(gui, "DetailStack").AddComponent<DetailStack>();
+        details.currentStack.details = new[] { new Texture2D(1, 1) { name = "Fontaine" }, new Texture2D(1, 1) { name = "Statue" } };
         UserPanel userPanel = user.panel = Panel<UIBox>(gui, "UserPanel").gameObject.AddComponent<UserPanel>();
         userPanel.userData = user;
         userPanel.titre = Child(userPanel.gameObject, "Titre").AddComponent<UILabel>();
@@ -322,15 +325,19 @@ public static class ClientScene
             Show("log", log);
             Show("status", gm.labConn.content.text);
             DetailOpener d = gm.details;
-            Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + " [" + d.btn.content.text + "]" : "");
+            Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + (d.content.image != null ? " (image " + d.content.image.name + ")" : "") + " [" + d.btn.content.text + "]" : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
+        Show("room", string.Concat(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UIButtonInteraction)), o => Near((UIButtonInteraction)o))).Trim());
         PlayerManagerOnClient players = UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>();
         if (players != null && players.ownPlayer != null) Show("avatar", Worn(players.ownPlayer.GetComponent<Customizer>()));
         if (gm != null && gm.chat != null) Chat(gm.chat);
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
     }
+
+    // A room's interaction button the player can click (shown, and near).
+    static string Near(UIButtonInteraction b) { return b.show && b.enabled ? " [" + b.content.text + "]" : ""; }
 
     // The clothes the avatar wears: the top, pants and shoes shown.
     static string Worn(Customizer c)

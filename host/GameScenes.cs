@@ -44,8 +44,11 @@ public static class GameScenes
         Put("Entree_Bibliotheque", 0, 0, -10);
         Put("ZonePorte_Place", 11, 1.1f, 0, 4, 2, 4).AddComponent<Collider>();
         // The two details within reach (2.5) of the entrance, and the exit's zone around it: a player who cannot walk can click them.
+        // Within reach too: the chest, its open lid (hidden), the lantern and the statue.
+        Child(Put("Coffre_Ouvert", 0, 1, 2), "Couvercle", false);
         return new[] { Put("PNJ_Pos_gaspard", 5, 0, 5), Put("Fontaine", -1.5f, 1, 1, 2, 2, 2), Put("Affiche", 1.5f, 1, 1, 1, 2, 0.2f),
-                       Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 14, 0, 0) };
+                       Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 14, 0, 0),
+                       Put("Coffre", 0, 1, 2), Put("Lanterne", -2, 1, 0, 0.5f, 0.5f, 0.5f), Put("Statue", 2, 1, 0, 0.5f, 2, 0.5f) };
     }
 
     // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJ and the legend door.
