@@ -1,11 +1,13 @@
 // Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, Event)
 // and its input devices (Input, Screen, Cursor). Nothing is drawn and there is no pointing device:
 // drawing calls do nothing, and input comes from the host through Engine.Click and Engine.Type. A
-// button returns true once for a queued click on its label, a toggle flips for one; a text or password
+// button returns true once for a queued click on its label, a toggle flips for one; a click on a label
+// drawn over a button or toggle (a list's row) works that control at the next frame; a text or password
 // field returns the text queued for its control name; the other controls return the value they are given.
-// A button or toggle also takes a click on the label of the button drawn before it, " +" and its own label
-// (a list's row: "<row> +" for an unlabelled toggle, "<row> + <label>" for a button on the row).
-// Engine.Controls(script) gives the buttons and toggles a script drew in its last OnGUI.
+// Engine.Drawn(script) gives the labels a script drew in its last OnGUI. A button or toggle also takes a click on
+// the label of the button drawn before it, " +" and its own label (a list's row: "<row> +" for an unlabelled
+// toggle, "<row> + <label>" for a button on the row); Engine.Controls(script) gives the buttons and toggles a
+// script drew in its last OnGUI.
 using System;
 using System.Collections.Generic;
 
@@ -15,8 +17,12 @@ namespace UnityEngine
     {
         public delegate void WindowFunction(int id);
         internal static string next, focus;
-        internal static readonly Dictionary<MonoBehaviour, List<string>> controls = new Dictionary<MonoBehaviour, List<string>>();
+        internal static readonly Dictionary<MonoBehaviour, List<string>> drawn = new Dictionary<MonoBehaviour, List<string>>();
+        static readonly HashSet<KeyValuePair<MonoBehaviour, int>> rowClicks = new HashSet<KeyValuePair<MonoBehaviour, int>>();
         static MonoBehaviour owner;
+        static int controls;
+        static Rect row;
+        internal static readonly Dictionary<MonoBehaviour, List<string>> buttons = new Dictionary<MonoBehaviour, List<string>>();
         static string last;
         public static Color color { get; set; }
         public static Color backgroundColor { get; set; }
@@ -30,20 +36,22 @@ namespace UnityEngine
         internal static void Begin(MonoBehaviour script)
         {
             enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event();
-            owner = script; last = null; controls[script] = new List<string>();
+            owner = script; controls = 0; row = new Rect(); drawn[script] = new List<string>(); buttons[script] = new List<string>(); last = null;
         }
-        // A button ([label], {label} when disabled, [+] unlabelled), or a toggle (then x when on, _ when off).
-        static bool Clicked(string text, bool toggle = false)
+        // A button or toggle: clicked by its label, by a label drawn over it in the frame before, or as "<row> + <label>".
+        // Recorded as [label] ({label} when disabled, [+] unlabelled), a toggle then x when on, _ when off.
+        static bool Clicked(Rect position, string text, bool toggle = false)
         {
-            string row = last == null ? null : last + " +" + (text == "" ? "" : " " + text);
-            if (owner != null) controls[owner].Add((enabled ? "[" : "{") + (text == "" ? "+" : text) + (enabled ? "]" : "}"));
-            if (!toggle) last = text;
-            return (text != "" && Engine.TakeClick(text)) | Engine.TakeClick(row);
+            row = position;
+            string label = text ?? "", after = last == null ? null : last + " +" + (label == "" ? "" : " " + label);
+            if (owner != null) buttons[owner].Add((enabled ? "[" : "{") + (label == "" ? "+" : label) + (enabled ? "]" : "}"));
+            if (!toggle) last = label;
+            return (label != "" && Engine.TakeClick(label)) | Engine.TakeClick(after) | rowClicks.Remove(new KeyValuePair<MonoBehaviour, int>(owner, controls++));
         }
-        static bool Toggled(bool value, string text)
+        static bool Toggled(Rect position, bool value, string text)
         {
-            bool on = Clicked(text ?? "", true) ? !value : value;
-            if (owner != null) controls[owner][controls[owner].Count - 1] += on ? "x" : "_";
+            bool on = Clicked(position, text, true) ? !value : value;
+            if (owner != null) buttons[owner][buttons[owner].Count - 1] += on ? "x" : "_";
             return on;
         }
         internal static string Typed(string text, int maxLength)
@@ -58,14 +66,19 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return scrollPosition; }
         public static void EndScrollView() { }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Label(position, content == null ? null : content.text, style); }
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            if (owner != null) drawn[owner].Add(text);
+            if (controls > 0 && row.Contains(new Vector2(position.x, position.y)) && Engine.TakeClick(text))
+                rowClicks.Add(new KeyValuePair<MonoBehaviour, int>(owner, controls - 1));
+        }
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
         public static void DragWindow() { }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return content != null && Clicked(content.text); }
-        public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null ? Toggled(value, content.text) : value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggled(value, text); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Clicked(position, content == null ? null : content.text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(position, text); }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Toggled(position, value, content == null ? null : content.text); }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggled(position, value, text); }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
         {
             for (int i = 0; i < contents.Length; i++) if (contents[i] != null && Engine.TakeClick(contents[i].text)) return i;
