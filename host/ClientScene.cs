@@ -2,7 +2,8 @@
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text, (choices) and mail lists' (rows) of the one on top), the
-// `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
+// `log` label of the one on top, the connection status label, the detail window, the room's buttons within reach, the lobby
+// connection state, the clothes the avatar wears,
 // the chat's new lines (and whether it is open, its channel and the channels it shows), the mails come in and the news list.
 using System;
 using System.Collections.Generic;
@@ -72,6 +73,7 @@ public static class ClientScene
         create.genre = Child(account.gameObject, "Genre").AddComponent<UIGenreButton>();
         create.genre.overrideSkin.skin = new GUISkin();
         create.classe = Child(account.gameObject, "Classe").AddComponent<UIRadioButton>();
+        foreach (string classe in new[] { "Aventurier", "Érudit", "Reporter", "Technophile" }) create.classe.contentList.Add(new GUIContent(classe));
         create.log = Child(account.gameObject, "log").AddComponent<UILabel>();
         Button(account, "Créer", account.gameObject, "OnMouseUpAsButton", null);
         User3DDisplay display = gm.display3D = create.genre.display = Hidden(gui, "Display3D").AddComponent<User3DDisplay>();
@@ -248,6 +250,27 @@ public static class ClientScene
         choose.panel = locations.GetComponent<GUI_Panel>();
         choose.location = Child(locations.gameObject, "Lieux").AddComponent<UIRadioButton>();
         Button(locations, "Valider", locations.gameObject, "OnMouseUpAsButton", null);
+        // The shop ("Joueur", then "Boutique"): the écus, a row an object on sale (its name opens its detail) and its
+        // "Acheter <prix>écus" ("<name> + Acheter <prix>écus"). The inventory ("Joueur", then "Inventaire"): a row an
+        // object owned (its name examines it) and its toggle ("<name> +") that wears it.
+        ShopData shop = user.sData = data.GetComponent<ShopData>();
+        shop.uData = user;
+        shop.gData = group;
+        ShopPanel shopPanel = Panel<UIBox>(gui, "ShopPanel").gameObject.AddComponent<ShopPanel>();
+        shopPanel.uData = user;
+        shopPanel.ecusdispo = Child(shopPanel.gameObject, "Ecus").AddComponent<UILabel>();
+        ScrollShopObjects onSale = Child(shopPanel.gameObject, "Objets").AddComponent<ScrollShopObjects>();
+        onSale.overrideSkin.skin = new GUISkin();
+        onSale.data = shop;
+        onSale.uData = user;
+        onSale.panel = shopPanel;
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Boutique", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = shopPanel.GetComponent<GUI_Panel>();
+        UIBox inventory = Panel<UIBox>(gui, "InventairePanel");
+        ScrollInventaire owned = Child(inventory.gameObject, "Objets").AddComponent<ScrollInventaire>();
+        owned.overrideSkin.skin = new GUISkin();
+        owned.data = shop;
+        owned.uData = user;
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Inventaire", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = inventory.GetComponent<GUI_Panel>();
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -265,6 +288,7 @@ public static class ClientScene
         details.overrideSkin.skin = new GUISkin();
         details.btn = Button(details, "Fermer", details.gameObject, "ClicFerme", null);
         details.currentStack = Child(gui, "DetailStack").AddComponent<DetailStack>();
+        details.currentStack.details = new[] { new Texture2D(1, 1) { name = "Fontaine" }, new Texture2D(1, 1) { name = "Statue" } };
         UserPanel userPanel = user.panel = Panel<UIBox>(gui, "UserPanel").gameObject.AddComponent<UserPanel>();
         userPanel.userData = user;
         userPanel.titre = Child(userPanel.gameObject, "Titre").AddComponent<UILabel>();
@@ -337,7 +361,8 @@ public static class ClientScene
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
                                       groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
                                       userPanel.GetComponent<GUI_Panel>(), info.GetComponent<GUI_Panel>(), players.GetComponent<GUI_Panel>(),
-                                      smallOptions.GetComponent<GUI_Panel>(), choose.panel, partage.GetComponent<GUI_Panel>() };
+                                      smallOptions.GetComponent<GUI_Panel>(), choose.panel, partage.GetComponent<GUI_Panel>(),
+                                      shopPanel.GetComponent<GUI_Panel>(), inventory.GetComponent<GUI_Panel>() };
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
@@ -420,7 +445,8 @@ public static class ClientScene
                         : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
                         : c is ScrollMessages ? " " + c.name + ":" + Rows((ScrollMessages)c) : c is ScrollLabel && c.content.text != "" ? " \"" + c.content.text + "\""
                         : c is UsersScrollList ? string.Concat(Engine.Drawn(c).ConvertAll(t => " (" + t + ")").ToArray())
-                        : c is UIRadioButton ? string.Concat(((UIRadioButton)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is UIRadioButton ? string.Concat(((UIRadioButton)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is ScrollShopObjects || c is ScrollInventaire ? " " + string.Join(" ", Engine.Controls(c).ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -429,9 +455,12 @@ public static class ClientScene
             Show("log", log);
             Show("status", gm.labConn.content.text);
             DetailOpener d = gm.details;
-            Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + " [" + d.btn.content.text + "]" : "");
+            Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + (d.content.image != null ? " (image " + d.content.image.name + ")" : "") + " [" + d.btn.content.text + "]" : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
+        Show("room", string.Concat(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UIButtonInteraction)), o => Near((UIButtonInteraction)o))).Trim());
+        PlayerManagerOnClient players = UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>();
+        if (players != null && players.ownPlayer != null) Show("avatar", Worn(players.ownPlayer.GetComponent<Customizer>()));
         if (gm != null && gm.chat != null) Chat(gm.chat);
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
@@ -449,6 +478,15 @@ public static class ClientScene
             if (!m.Hide) news.Add(m.AuthorName + " : " + m.Text + " (" + m.NbVote + ")" + (m.CanVote ? " [Voter]" : "") + (m.CanModere ? " [Signaler]" : ""));
         }
         return string.Join(" | ", news.ToArray());
+    }
+
+    // A room's interaction button the player can click (shown, and near).
+    static string Near(UIButtonInteraction b) { return b.show && b.enabled ? " [" + b.content.text + "]" : ""; }
+
+    // The clothes the avatar wears: the top, pants and shoes shown.
+    static string Worn(Customizer c)
+    {
+        return "haut " + Array.FindIndex(c.tops, p => p.activeInHierarchy) + ", bas " + Array.FindIndex(c.pants, p => p.activeInHierarchy) + ", chaussures " + Array.FindIndex(c.shoes, p => p.activeInHierarchy);
     }
 
     // Each mail come in unread: its sender and subject.

@@ -68,6 +68,8 @@ namespace UnityEngine
         public static List<string> Drawn(MonoBehaviour script) { List<string> l; return GUI.drawn.TryGetValue(script, out l) ? l : new List<string>(); }
         // A click of the mouse at this point of the screen (pixels from the bottom left), taken by the next frame.
         public static void Point(float x, float y) { lock (points) points.Add(new Vector3(x, y, 0)); }
+        // The buttons and toggles the script drew in its last OnGUI.
+        public static List<string> Controls(MonoBehaviour script) { List<string> l; return GUI.buttons.TryGetValue(script, out l) ? l : new List<string>(); }
 
         internal static bool TakeClick(string label)
         {
@@ -173,6 +175,7 @@ namespace UnityEngine
             lock (typed) typed.Clear();
             GUI.drawn.Clear();
             lock (points) points.Clear();
+            GUI.buttons.Clear();
             pendingLevel = Application.loadedLevel = -1;
             Application.loadedLevelName = "";
         }

@@ -4,7 +4,10 @@
 // button returns true once for a queued click on its label, a toggle flips for one; a click on a label
 // drawn over a button or toggle (a list's row) works that control at the next frame; a text or password
 // field returns the text queued for its control name; the other controls return the value they are given.
-// Engine.Drawn(script) gives the labels a script drew in its last OnGUI.
+// Engine.Drawn(script) gives the labels a script drew in its last OnGUI. A button or toggle also takes a click on
+// the label of the button drawn before it, " +" and its own label (a list's row: "<row> +" for an unlabelled
+// toggle, "<row> + <label>" for a button on the row); Engine.Controls(script) gives the buttons and toggles a
+// script drew in its last OnGUI.
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +22,8 @@ namespace UnityEngine
         static MonoBehaviour owner;
         static int controls;
         static Rect row;
+        internal static readonly Dictionary<MonoBehaviour, List<string>> buttons = new Dictionary<MonoBehaviour, List<string>>();
+        static string last;
         public static Color color { get; set; }
         public static Color backgroundColor { get; set; }
         public static Color contentColor { get; set; }
@@ -31,13 +36,23 @@ namespace UnityEngine
         internal static void Begin(MonoBehaviour script)
         {
             enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event();
-            owner = script; controls = 0; row = new Rect(); drawn[script] = new List<string>();
+            owner = script; controls = 0; row = new Rect(); drawn[script] = new List<string>(); buttons[script] = new List<string>(); last = null;
         }
-        // A button or toggle: clicked by its label, or by a label drawn over it in the frame before.
-        static bool Clicked(Rect position, string text)
+        // A button or toggle: clicked by its label, by a label drawn over it in the frame before, or as "<row> + <label>".
+        // Recorded as [label] ({label} when disabled, [+] unlabelled), a toggle then x when on, _ when off.
+        static bool Clicked(Rect position, string text, bool toggle = false)
         {
             row = position;
-            return Engine.TakeClick(text) | rowClicks.Remove(new KeyValuePair<MonoBehaviour, int>(owner, controls++));
+            string label = text ?? "", after = last == null ? null : last + " +" + (label == "" ? "" : " " + label);
+            if (owner != null) buttons[owner].Add((enabled ? "[" : "{") + (label == "" ? "+" : label) + (enabled ? "]" : "}"));
+            if (!toggle) last = label;
+            return (label != "" && Engine.TakeClick(label)) | Engine.TakeClick(after) | rowClicks.Remove(new KeyValuePair<MonoBehaviour, int>(owner, controls++));
+        }
+        static bool Toggled(Rect position, bool value, string text)
+        {
+            bool on = Clicked(position, text, true) ? !value : value;
+            if (owner != null) buttons[owner][buttons[owner].Count - 1] += on ? "x" : "_";
+            return on;
         }
         internal static string Typed(string text, int maxLength)
         {
@@ -62,8 +77,8 @@ namespace UnityEngine
         public static void DragWindow() { }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Clicked(position, content == null ? null : content.text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(position, text); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Clicked(position, content == null ? null : content.text) ? !value : value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Clicked(position, text) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Toggled(position, value, content == null ? null : content.text); }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggled(position, value, text); }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
         {
             for (int i = 0; i < contents.Length; i++) if (contents[i] != null && Engine.TakeClick(contents[i].text)) return i;
