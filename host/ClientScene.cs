@@ -2,8 +2,8 @@
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
-// `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
-// the chat's new lines and the mails come in.
+// `log` label of the one on top, the connection status label, the detail window, the appearance preview, the
+// lobby connection state, the chat's new lines and the mails come in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,7 @@ public static class ClientScene
 
     static void Build()
     {
-        (GameObject.Find("Quit") ?? new GameObject("Quit")).AddComponent<QuitFunction>();
+        QuitFunction quit = (GameObject.Find("Quit") ?? new GameObject("Quit")).AddComponent<QuitFunction>();
         var gui = new GameObject("GUI");
         GUIManager gm = gui.AddComponent<GUIManager>();
         LanguageManager lang = gui.AddComponent<LanguageManager>();
@@ -71,10 +71,22 @@ public static class ClientScene
         create.classe = Child(account.gameObject, "Classe").AddComponent<UIRadioButton>();
         create.log = Child(account.gameObject, "log").AddComponent<UILabel>();
         Button(account, "Créer", account.gameObject, "OnMouseUpAsButton", null);
+        // The choices: the gender's two pictures ("Homme", "Femme"), the class ("Aventurier", "Érudit", …),
+        // the appearance arrows ("Cheveux <", "Cheveux >", "Peau <", "Peau >") and the sponsor ("parrain");
+        // the preview shows the model of the gender with the variants of hair, skin and clothes chosen.
+        create.genre.manStyle = create.genre.manStyle_en = new GUIStyle { name = create.genre.manStyleName = "Homme" };
+        create.genre.womanStyle = create.genre.womanStyle_en = new GUIStyle { name = create.genre.womanStyleName = "Femme" };
+        create.classe.hasKeyList = true;
+        foreach (string key in new[] { "Aventurier", "Erudit", "Reporter", "Technophile" }) create.classe.contentKeyList.Add(new GUIContent(key));
+        Button(account, "Cheveux <", account.gameObject, "LeftHair", null);
+        Button(account, "Cheveux >", account.gameObject, "RightHair", null);
+        Button(account, "Peau <", account.gameObject, "LeftSkin", null);
+        Button(account, "Peau >", account.gameObject, "RightSkin", null);
         User3DDisplay display = gm.display3D = create.genre.display = Hidden(gui, "Display3D").AddComponent<User3DDisplay>();
-        (display.homme = Child(display.gameObject, "Homme")).AddComponent<Customizer>();
-        (display.femme = Child(display.gameObject, "Femme")).AddComponent<Customizer>();
-        gm.maxManHair = gm.maxManSkin = gm.maxWomanHair = gm.maxWomanSkin = 1;
+        Model(display.homme = Child(display.gameObject, "Homme"));
+        Model(display.femme = Child(display.gameObject, "Femme"));
+        gm.maxManHair = gm.maxWomanHair = 3;
+        gm.maxManSkin = gm.maxWomanSkin = 2;
         UIBitmap screen = Panel<UIBitmap>(gui, "Video");
         VideoPanelCallbacks video = screen.gameObject.AddComponent<VideoPanelCallbacks>();
         video.bitmap = screen;
@@ -190,6 +202,8 @@ public static class ClientScene
         Button(travel, "Partir", travel.gameObject, "Teleportation", null);
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
+        // Quit the game from the user menu ("Quitter").
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Quitter", quit.gameObject, "OnQuitGame", null);
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
                                       groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
@@ -243,6 +257,24 @@ public static class ClientScene
         return new Language { LanguageExtension = ext, CultureInfoString = culture, LangFile = new TextAsset(File.ReadAllText(file)) };
     }
 
+    // A model of the preview: blank variants of each part (as many as the arrows and the clothes of the classes reach).
+    static void Model(GameObject model)
+    {
+        Customizer c = model.AddComponent<Customizer>();
+        c.skins = Variants(model, "Peau", 2);
+        c.hairs = Variants(model, "Cheveux", 3);
+        c.tops = Variants(model, "Haut", 8);
+        c.pants = Variants(model, "Pantalon", 6);
+        c.shoes = Variants(model, "Chaussures", 5);
+    }
+
+    static GameObject[] Variants(GameObject model, string part, int count)
+    {
+        var parts = new GameObject[count];
+        for (int i = 0; i < count; i++) parts[i] = Child(model, part + i, i == 0);
+        return parts;
+    }
+
     static void MainCamera()
     {
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -290,7 +322,9 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is UIRadioButton ? string.Concat(((UIRadioButton)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is UIGenreButton ? " (" + ((UIGenreButton)c).manStyleName + ") (" + ((UIGenreButton)c).womanStyleName + ")" : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -300,6 +334,7 @@ public static class ClientScene
             Show("status", gm.labConn.content.text);
             DetailOpener d = gm.details;
             Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + " [" + d.btn.content.text + "]" : "");
+            Show("preview", gm.display3D != null && gm.display3D.gameObject.activeInHierarchy ? Preview(gm.display3D) : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
         if (gm != null && gm.chat != null) Chat(gm.chat);
@@ -327,6 +362,16 @@ public static class ClientScene
         for (var n = lines.Last; n != null && n.Value != lastLine; n = n.Previous) news.Insert(0, "[chat] " + n.Value.canal + ": " + n.Value.content.text);
         if (lines.Last != null) lastLine = lines.Last.Value;
         foreach (string l in news) Console.WriteLine(l);
+    }
+
+    // The 3D preview: the model shown and the variant of each part it wears.
+    static string Preview(User3DDisplay display)
+    {
+        GameObject model = display.homme.activeInHierarchy ? display.homme : display.femme;
+        Customizer c = model.GetComponent<Customizer>();
+        Func<GameObject[], int> worn = parts => Array.FindIndex(parts, p => p.activeInHierarchy);
+        return model.name + " : peau " + worn(c.skins) + ", cheveux " + worn(c.hairs) + ", haut " + worn(c.tops)
+            + ", pantalon " + worn(c.pants) + ", chaussures " + worn(c.shoes);
     }
 
     // The buttons a message box draws itself.

@@ -1,7 +1,7 @@
 // The start: the engine's part. Builds the role's scenes, loads the first and runs the frame loop.
 //   Host lobby | Host client | Host game <instance id> s<N>_server -LobbyIP … (started by the lobby's uZone stand-in)
 // The client reads the user's actions from standard input, one a line: "click <button label>",
-// "type <control name> <text>".
+// "type <control name> <text>"; "quit" closes its window.
 using System;
 using System.Text;
 using System.Threading;
@@ -35,6 +35,7 @@ public static class Program
         string[] t = w.Length > 1 ? w[1].Split(new[] { ' ' }, 2) : w;
         if (w[0] == "click" && w.Length > 1) Engine.Click(w[1]);
         else if (w[0] == "type" && w.Length > 1) Engine.Type(t[0], t.Length > 1 ? t[1] : "");
-        else if (w[0] != "") Console.WriteLine("? click <button label> | type <control name> <text>");
+        else if (w[0] == "quit") Application.Quit();
+        else if (w[0] != "") Console.WriteLine("? click <button label> | type <control name> <text> | quit");
     }
 }

@@ -105,11 +105,11 @@ public static class Client
     }
 
     // From the account-creation panel, as the user's lines; the error text shown, or null once in the game.
-    public static string CreateAccount(string login, string password) { return Answer(Login.newAccountCallbacks.log, CreateLines(login, password)); }
+    public static string CreateAccount(string login, string password, string mail = null) { return Answer(Login.newAccountCallbacks.log, CreateLines(login, password, mail)); }
 
-    public static string[] CreateLines(string login, string password)
+    public static string[] CreateLines(string login, string password, string mail = null)
     {
-        return new[] { "click Créer un compte", "type newlogin " + login, "type mail " + login + "@example.org", "type newpassword " + password,
+        return new[] { "click Créer un compte", "type newlogin " + login, "type mail " + (mail ?? login + "@example.org"), "type newpassword " + password,
                        "type confirmation " + password, "type description Nouveau", "click Créer" };
     }
 
@@ -119,7 +119,8 @@ public static class Client
         return Answer(Login.existingAccountCallbacks.log, "type login " + login, "type password " + password, "click Se connecter");
     }
 
-    static string Answer(UILabel log, params string[] lines)
+    // The user's lines; the text the log label then shows, or null once in the game.
+    public static string Answer(UILabel log, params string[] lines)
     {
         log.content.text = "";
         foreach (string line in lines) Program.Act(line);

@@ -41,7 +41,8 @@ namespace UnityEngine
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Engine.TakeClick(text); }
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text) ? !value : value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Engine.TakeClick(text) ? !value : value; }
+        // A toggle with a blank text shows its style's picture: it flips for a click on the style's name.
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Engine.TakeClick(text.Trim() == "" && style != null ? style.name : text) ? !value : value; }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
         {
             for (int i = 0; i < contents.Length; i++) if (contents[i] != null && Engine.TakeClick(contents[i].text)) return i;
