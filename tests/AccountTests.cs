@@ -119,6 +119,7 @@ public class AccountTests
                 first.Send("click Français");
                 first.Send(Client.CreateLines(other, "secret1"));
                 first.Wait(() => first.Log.Contains("[lobby] Game"), "the other player in the game");
+                lobby.Wait(() => lobby.Log.Contains("Une instance vient de s'enregistrer"), "room 1's instance"); // else a second one starts
                 string login = Client.EnterWithNewAccount("rest");
                 Client.StepUntil(() => Object.FindObjectOfType<PlayerProxy>() != null, "the other player's avatar");
                 first.Send("click Joueur", "click Quitter");

@@ -281,7 +281,7 @@ namespace uLink
                 Clear();
                 Calls.ToScene("uLink_OnDisconnectedFromServer", m.link.closing ? NetworkDisconnection.IsClosing : NetworkDisconnection.LostConnection);
             }
-            if (m.kind != Ev.Data) return;
+            if (m.kind != Ev.Data || m.link.closing) return; // after Disconnect, nothing more from the server
             BitStream s = new BitStream(m.data);
             int id;
             switch ((Msg)s.ReadInt32())
