@@ -3,7 +3,7 @@
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the appearance preview, the
-// lobby connection state, the chat's new lines and the mails come in.
+// lobby connection state, the other players' avatars in the room, the chat's new lines and the mails come in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -337,6 +337,7 @@ public static class ClientScene
             Show("preview", gm.display3D != null && gm.display3D.gameObject.activeInHierarchy ? Preview(gm.display3D) : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
+        Show("players", string.Join(", ", Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(PlayerProxy)), p => ((PlayerProxy)p).info?.LoginDisplay)));
         if (gm != null && gm.chat != null) Chat(gm.chat);
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
