@@ -2,8 +2,8 @@
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
 // change: the panels shown (and the buttons, text fields, other labels' text, (choices) and mail lists' (rows) of the one on top), the
-// `log` label of the one on top, the connection status label, the detail window, the room's buttons within reach, the lobby
-// connection state, the clothes the avatar wears,
+// `log` label of the one on top, the connection status label, the detail window, the appearance preview, the room's buttons within
+// reach, the lobby connection state, the other players' avatars in the room, the clothes the avatar wears,
 // the chat's new lines (and whether it is open, its channel and the channels it shows), the mails come in and the news list.
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,7 @@ public static class ClientScene
 
     static void Build()
     {
-        (GameObject.Find("Quit") ?? new GameObject("Quit")).AddComponent<QuitFunction>();
+        QuitFunction quit = (GameObject.Find("Quit") ?? new GameObject("Quit")).AddComponent<QuitFunction>();
         var gui = new GameObject("GUI");
         GUIManager gm = gui.AddComponent<GUIManager>();
         LanguageManager lang = gui.AddComponent<LanguageManager>();
@@ -76,10 +76,22 @@ public static class ClientScene
         foreach (string classe in new[] { "Aventurier", "Érudit", "Reporter", "Technophile" }) create.classe.contentList.Add(new GUIContent(classe));
         create.log = Child(account.gameObject, "log").AddComponent<UILabel>();
         Button(account, "Créer", account.gameObject, "OnMouseUpAsButton", null);
+        // The choices: the gender's two pictures ("Homme", "Femme"), the class ("Aventurier", "Érudit", …),
+        // the appearance arrows ("Cheveux <", "Cheveux >", "Peau <", "Peau >") and the sponsor ("parrain");
+        // the preview shows the model of the gender with the variants of hair, skin and clothes chosen.
+        create.genre.manStyle = create.genre.manStyle_en = new GUIStyle { name = create.genre.manStyleName = "Homme" };
+        create.genre.womanStyle = create.genre.womanStyle_en = new GUIStyle { name = create.genre.womanStyleName = "Femme" };
+        create.classe.hasKeyList = true;
+        foreach (string key in new[] { "Aventurier", "Erudit", "Reporter", "Technophile" }) create.classe.contentKeyList.Add(new GUIContent(key));
+        Button(account, "Cheveux <", account.gameObject, "LeftHair", null);
+        Button(account, "Cheveux >", account.gameObject, "RightHair", null);
+        Button(account, "Peau <", account.gameObject, "LeftSkin", null);
+        Button(account, "Peau >", account.gameObject, "RightSkin", null);
         User3DDisplay display = gm.display3D = create.genre.display = Hidden(gui, "Display3D").AddComponent<User3DDisplay>();
-        (display.homme = Child(display.gameObject, "Homme")).AddComponent<Customizer>();
-        (display.femme = Child(display.gameObject, "Femme")).AddComponent<Customizer>();
-        gm.maxManHair = gm.maxManSkin = gm.maxWomanHair = gm.maxWomanSkin = 1;
+        Model(display.homme = Child(display.gameObject, "Homme"));
+        Model(display.femme = Child(display.gameObject, "Femme"));
+        gm.maxManHair = gm.maxWomanHair = 3;
+        gm.maxManSkin = gm.maxWomanSkin = 2;
         UIBitmap screen = Panel<UIBitmap>(gui, "Video");
         VideoPanelCallbacks video = screen.gameObject.AddComponent<VideoPanelCallbacks>();
         video.bitmap = screen;
@@ -271,6 +283,8 @@ public static class ClientScene
         owned.data = shop;
         owned.uData = user;
         Button(gm.UserMenu.GetComponent<UIToggle>(), "Inventaire", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = inventory.GetComponent<GUI_Panel>();
+        // Quit the game from the user menu ("Quitter").
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Quitter", quit.gameObject, "OnQuitGame", null);
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -394,6 +408,24 @@ public static class ClientScene
         return new Language { LanguageExtension = ext, CultureInfoString = culture, LangFile = new TextAsset(File.ReadAllText(file)) };
     }
 
+    // A model of the preview: blank variants of each part (as many as the arrows and the clothes of the classes reach).
+    static void Model(GameObject model)
+    {
+        Customizer c = model.AddComponent<Customizer>();
+        c.skins = Variants(model, "Peau", 2);
+        c.hairs = Variants(model, "Cheveux", 3);
+        c.tops = Variants(model, "Haut", 8);
+        c.pants = Variants(model, "Pantalon", 6);
+        c.shoes = Variants(model, "Chaussures", 5);
+    }
+
+    static GameObject[] Variants(GameObject model, string part, int count)
+    {
+        var parts = new GameObject[count];
+        for (int i = 0; i < count; i++) parts[i] = Child(model, part + i, i == 0);
+        return parts;
+    }
+
     static GameObject MainCamera()
     {
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -446,7 +478,8 @@ public static class ClientScene
                         : c is ScrollMessages ? " " + c.name + ":" + Rows((ScrollMessages)c) : c is ScrollLabel && c.content.text != "" ? " \"" + c.content.text + "\""
                         : c is UsersScrollList ? string.Concat(Engine.Drawn(c).ConvertAll(t => " (" + t + ")").ToArray())
                         : c is UIRadioButton ? string.Concat(((UIRadioButton)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
-                        : c is ScrollShopObjects || c is ScrollInventaire ? " " + string.Join(" ", Engine.Controls(c).ToArray()) : "";
+                        : c is ScrollShopObjects || c is ScrollInventaire ? " " + string.Join(" ", Engine.Controls(c).ToArray())
+                        : c is UIGenreButton ? " (" + ((UIGenreButton)c).manStyleName + ") (" + ((UIGenreButton)c).womanStyleName + ")" : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -456,8 +489,10 @@ public static class ClientScene
             Show("status", gm.labConn.content.text);
             DetailOpener d = gm.details;
             Show("detail", d != null && d.show ? d.cTitle.text + " : " + d.cDescr.text + (d.content.image != null ? " (image " + d.content.image.name + ")" : "") + " [" + d.btn.content.text + "]" : "");
+            Show("preview", gm.display3D != null && gm.display3D.gameObject.activeInHierarchy ? Preview(gm.display3D) : "");
         }
         if (login != null) Show("lobby", login.currentState.ToString());
+        Show("players", string.Join(", ", Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(PlayerProxy)), p => ((PlayerProxy)p).info?.LoginDisplay)));
         Show("room", string.Concat(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UIButtonInteraction)), o => Near((UIButtonInteraction)o))).Trim());
         PlayerManagerOnClient players = UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>();
         if (players != null && players.ownPlayer != null) Show("avatar", Worn(players.ownPlayer.GetComponent<Customizer>()));
@@ -518,6 +553,16 @@ public static class ClientScene
         foreach (string l in news) Console.WriteLine(l);
         Show("chatbox", (chat.displayed ? "open" : "closed") + ", writes " + chat.currentCanal + ", shows" + (chat.room_msg_enabled ? " Room" : "")
             + (chat.grp_msg_enabled ? " Group" : "") + (chat.world_msg_enabled ? " World" : "") + (chat.info_msg_enabled ? " Info" : ""));
+    }
+
+    // The 3D preview: the model shown and the variant of each part it wears.
+    static string Preview(User3DDisplay display)
+    {
+        GameObject model = display.homme.activeInHierarchy ? display.homme : display.femme;
+        Customizer c = model.GetComponent<Customizer>();
+        Func<GameObject[], int> worn = parts => Array.FindIndex(parts, p => p.activeInHierarchy);
+        return model.name + " : peau " + worn(c.skins) + ", cheveux " + worn(c.hairs) + ", haut " + worn(c.tops)
+            + ", pantalon " + worn(c.pants) + ", chaussures " + worn(c.shoes);
     }
 
     // The message and the buttons a message box draws itself.

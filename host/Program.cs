@@ -1,7 +1,7 @@
 // The start: the engine's part. Builds the role's scenes, loads the first and runs the frame loop.
 //   Host lobby | Host client | Host game <instance id> s<N>_server -LobbyIP … (started by the lobby's uZone stand-in)
 // The client reads the user's actions from standard input, one a line: "click <button label>",
-// "type <control name> <text>", "point <x> <y>" (a click of the mouse at that point of the screen).
+// "type <control name> <text>", "point <x> <y>" (a click of the mouse at that point of the screen); "quit" closes its window.
 using System;
 using System.Globalization;
 using System.Text;
@@ -37,6 +37,7 @@ public static class Program
         if (w[0] == "click" && w.Length > 1) Engine.Click(w[1]);
         else if (w[0] == "type" && w.Length > 1) Engine.Type(t[0], t.Length > 1 ? t[1] : "");
         else if (w[0] == "point" && t.Length > 1) Engine.Point(float.Parse(t[0], CultureInfo.InvariantCulture), float.Parse(t[1], CultureInfo.InvariantCulture));
-        else if (w[0] != "") Console.WriteLine("? click <button label> | type <control name> <text> | point <x> <y>");
+        else if (w[0] == "quit") Application.Quit();
+        else if (w[0] != "") Console.WriteLine("? click <button label> | type <control name> <text> | point <x> <y> | quit");
     }
 }

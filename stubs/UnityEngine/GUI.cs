@@ -48,9 +48,10 @@ namespace UnityEngine
             if (!toggle) last = label;
             return (label != "" && Engine.TakeClick(label)) | Engine.TakeClick(after) | rowClicks.Remove(new KeyValuePair<MonoBehaviour, int>(owner, controls++));
         }
-        static bool Toggled(Rect position, bool value, string text)
+        // A toggle with a blank text shows its style's picture: it flips for a click on the style's name too.
+        static bool Toggled(Rect position, bool value, string text, string picture = null)
         {
-            bool on = Clicked(position, text, true) ? !value : value;
+            bool on = (picture != null && Engine.TakeClick(picture)) | Clicked(position, text, true) ? !value : value;
             if (owner != null) buttons[owner][buttons[owner].Count - 1] += on ? "x" : "_";
             return on;
         }
@@ -78,7 +79,7 @@ namespace UnityEngine
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Clicked(position, content == null ? null : content.text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(position, text); }
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Toggled(position, value, content == null ? null : content.text); }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggled(position, value, text); }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggled(position, value, text, text.Trim() == "" && style != null ? style.name : null); }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
         {
             for (int i = 0; i < contents.Length; i++) if (contents[i] != null && Engine.TakeClick(contents[i].text)) return i;
