@@ -35,7 +35,10 @@ INSERT INTO voyage_lieu (id_evenement, id_lieu) VALUES (1, 1), (2, 2);
 INSERT INTO quete (id, nom_fr, description_fr, type, prestigeObtenu, ecusObtenu, eventDeclenche, eventTermine, nom_en, description_en) VALUES
 (1, 'Premiers pas', 'Examinez la fontaine et lisez l''affiche du marché.', 0, 5, 10, -1, 10, 'First steps', 'Examine the fountain and read the market poster.'),
 (2, 'La carte de Gaspard', 'Obtenez la carte de Gaspard et trouvez la bibliothèque.', 1, 5, 10, 6, 11, '', '');
-INSERT INTO but_quete (id_quete, id_evenement) VALUES (1, 3), (1, 4), (2, 7), (2, 2);
+-- Quest 3, given in the library, waits until the player has 5 prestige (what quest 1 gives).
+INSERT INTO quete (id, nom_fr, description_fr, type, tailleGroupeRequis, prestigeRequis, prestigeObtenu, ecusObtenu, eventDeclenche, eventTermine) VALUES
+(3, 'Le savoir des cartes', 'Étudiez la carte de Gaspard.', 1, 1, 5, 0, 5, 2, -1);
+INSERT INTO but_quete (id_quete, id_evenement) VALUES (1, 3), (1, 4), (2, 7), (2, 2), (3, 12);
 -- Crossing the legend door needs the map or having met Gaspard; studying the map needs the map; the poster
 -- counts once the fountain has been examined.
 INSERT INTO evenement_requis (id_ev, id_requis, ou) VALUES (8, 7, 1), (8, 6, 1), (12, 7, 0), (4, 3, 0);

@@ -179,7 +179,14 @@ public static class ClientScene
         questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();
         questPanel.descriptionQuest = Child(questPanel.gameObject, "Description").AddComponent<UILabel>();
         questPanel.recompenseQuest = Child(questPanel.gameObject, "Recompense").AddComponent<UILabel>();
-        questPanel.cacheQuest = Child(questPanel.gameObject, "Cacher").AddComponent<UIButton>();
+        // Opened from the user menu ("Quêtes"): the quests' names (ongoing, hidden, done); a name's click shows the
+        // quest (title, description, rewards) and "Cacher" (then "Afficher") hides or shows it.
+        questPanel.cacheQuest = Button(questPanel.GetComponent<UIBox>(), "Cacher", questPanel.gameObject, "OnCacheQuete", null);
+        ScrollQuete questList = Child(questPanel.gameObject, "Liste").AddComponent<ScrollQuete>();
+        questList.data = quests;
+        questList.panel = questPanel;
+        questList.overrideSkin.skin = new GUISkin();
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Quêtes", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = questPanel.GetComponent<GUI_Panel>();
         UIBox travel = Panel<UIBox>(gui, "TravelPanel");
         TravelPanel travelPanel = quests.teleportPanel = travel.gameObject.AddComponent<TravelPanel>();
         travelPanel.panel = travel.GetComponent<GUI_Panel>();
@@ -191,7 +198,8 @@ public static class ClientScene
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
-                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
+                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
+                                      questPanel.GetComponent<GUI_Panel>() };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -290,7 +298,8 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is ScrollQuete ? string.Concat(((ScrollQuete)c).data.quetes.ConvertAll(q => " (" + q.quete.name[LanguageManager.currentID].ToUpper() + ")").ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }

@@ -89,4 +89,56 @@ public class QuestTests
             Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.etat = 1", login));
         }
     }
+
+    // The quest panel (user menu, "Quêtes"): a quest chosen by its name is hidden ("Cacher"), then shown again
+    // ("Afficher"); the lobby writes each.
+    [Fact]
+    public void AQuestIsHiddenThenShownFromTheQuestPanel()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("qhid");
+            Acknowledge("Nouvelle quête : Premiers pas");
+            foreach (string line in new[] { "click Joueur", "click Quêtes", "click PREMIERS PAS" }) Program.Act(line);
+            Client.StepUntil(() => Quests.panel.questItem != null, "the quest chosen");
+            Assert.Equal("PREMIERS PAS", Quests.panel.titleQuest.content.text);
+            Program.Act("click Cacher");
+            Client.StepUntil(() => Quest("show_q", login) == 0, "the quest hidden");
+            Assert.False(Quests.quetes[0].show);
+            Assert.Equal("Afficher", Quests.panel.cacheQuest.content.text);
+            Program.Act("click Afficher");
+            Client.StepUntil(() => Quest("show_q", login) == 1, "the quest shown");
+            Assert.True(Quests.quetes[0].show);
+        }
+    }
+
+    // Progress by a room's entry and an exit zone: through room 1's exit (its event 5) into the library (event 2),
+    // which gives quest 3, waiting for 5 prestige. Back in room 1 by travel, quest 1's end gives them: quest 3
+    // starts, on screen at once and in the database.
+    [Fact]
+    public void AWaitingQuestStartsWhenQuest1GivesItsPrestige()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("qatt");
+            Acknowledge("Nouvelle quête : Premiers pas");
+            Client.ExitToRoom2(login);
+            Acknowledge("Nouvelle quête : Le savoir des cartes");
+            Assert.Equal(1, Count(5));
+            Assert.Equal(1, Count(2));
+            Assert.Equal(GalvinorQuest.QuestState.Pending, Quests.quetes.Find(q => q.quete.id == 3).etat);
+            Assert.Equal(2, Db.Value("SELECT q.etat FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.id_quete = 3", login));
+
+            TravelPanel travel = Quests.teleportPanel;
+            Client.StepUntil(() => travel.menuButton.localEnableState, "the travel button");
+            foreach (string line in new[] { "click Joueur", "click Voyager", "click Fontaine des Tisserands : Place du Marché", "click Partir" }) Program.Act(line);
+            Client.StepUntil(() => Application.loadedLevelName == "s1" && Client.Avatar != null, "the avatar in room 1");
+            Examine("Fontaine", "Fontaine des Tisserands");
+            Examine("Affiche", "Affiche du marché");
+            Acknowledge("Quête terminée : Premiers pas");
+            Acknowledge("Nouvelle quête : Le savoir des cartes");
+            Assert.Equal(GalvinorQuest.QuestState.Ongoing, Quests.quetes.Find(q => q.quete.id == 3).etat);
+            Assert.Equal(0, Db.Value("SELECT q.etat FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.id_quete = 3", login));
+        }
+    }
 }

@@ -1862,6 +1862,9 @@ public static class MySQLAccess
                         if (!reader.IsDBNull(5)) {
                             q.requiredPrestige = reader.GetInt32(5);
                         }
+                        if (!reader.IsDBNull(4)) {
+                            q.requiredGroupSize = reader.GetInt32(4);
+                        }
                         addQuest(q);
                     }
                 }

@@ -64,7 +64,12 @@ public class QuestData : MonoBehaviour {
 	[RPC]
 	public void NewQuest(ActiveQuest quest){
 		Debug.Log("New quest added");
-		quetes.Add (quest);
+		// une quête en attente qui commence remplace celle reçue avant
+		int i = quetes.FindIndex(q => q.quete.id == quest.quete.id);
+		if (i >= 0)
+			quetes[i] = quest;
+		else
+			quetes.Add (quest);
 		if(quest.active)
 			infoQuests.Enqueue (quest);
 		panel.Refresh(); // pour actualiser le panel s'il est activé

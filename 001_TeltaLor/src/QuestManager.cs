@@ -193,9 +193,15 @@ public class QuestManager : MonoBehaviour, IAccountListener {
 			}
 		}
 		foreach (ActiveQuest aq in p.quests.ToArray()) {
+			// la quête en attente commence : le client la reçoit à nouveau, montrée comme une nouvelle quête
 			if (aq.etat == QuestState.Pending && p.Prestige >= aq.quete.requiredPrestige) {
 				aq.etat = QuestState.Ongoing;
+				aq.active = true;
 				StartCoroutine(MySQLAccess.SetQuestState(p, aq));
+				StartCoroutine(MySQLAccess.ActiveQuest(p, aq));
+				if (account.IsConnected()) {
+					Lobby.RPC("NewQuest", account.peerOnLobby, aq);
+				}
 			}
 			List<int> g;
 			if (aq.etat == QuestState.Ongoing && (aq.quete.goalEvent == idEvent || (goals.TryGetValue(aq.quete.id, out g) && g.TrueForAll(p.Events.Contains)))) {
