@@ -141,4 +141,30 @@ public class QuestTests
             Assert.Equal(0, Db.Value("SELECT q.etat FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.id_quete = 3", login));
         }
     }
+
+    // Rewards (P43): the sponsor named at a new account's creation gets his share (5 prestige, 5 écus and the
+    // sponsor's event), the new player 5 prestige and 5 écus.
+    [Fact]
+    public void TheSponsorNamedAtCreationGetsHisShare()
+    {
+        using (new HostProcess())
+        using (var sponsor = new HostProcess("client", "[lobby] LogIn"))
+        {
+            string parrain = Client.NewLogin("parr"), login = Client.NewLogin("fill");
+            sponsor.Send("click Français");
+            sponsor.Send(Client.CreateLines(parrain, "secret1"));
+            sponsor.Wait(() => sponsor.Log.Contains("[lobby] Game"), "the sponsor in the game");
+            Client.Connect();
+            foreach (string line in Client.CreateLines(login, "secret1")) Program.Act(line == "click Créer" ? "type parrain " + parrain : line);
+            Program.Act("click Créer");
+            UserData user = Object.FindObjectOfType<UserData>();
+            Client.StepUntil(() => Client.Login.currentState == LobbyState.Game && user.player != null, "the new player in the game");
+            Assert.Equal(5, user.player.Prestige);
+            Assert.Equal(5, user.player.Ecus);
+            Assert.Equal(5, Db.Value("SELECT prestige FROM utilisateur WHERE login = @p0", login));
+            Client.StepUntil(() => Db.Value("SELECT ecus FROM utilisateur WHERE login = @p0", parrain) == 5, "the sponsor's écus");
+            Assert.Equal(5, Db.Value("SELECT prestige FROM utilisateur WHERE login = @p0", parrain));
+            Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM realise_evenement e JOIN utilisateur u ON u.id = e.id_utilisateur WHERE u.login = @p0 AND e.id_evenement = 13", parrain));
+        }
+    }
 }
