@@ -30,6 +30,7 @@ public static class ClientScene
                     b.enabled = false;
                 }
                 new GameObject("ClientManager").AddComponent<PlayerManagerOnClient>();
+                new GameObject("Portes").AddComponent<PorteData>().modelePorte = Resources.Load<GameObject>("porte_de_legende");
                 MainCamera();
             });
         Engine.BeforeUpdate += Watch;

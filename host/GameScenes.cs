@@ -42,10 +42,11 @@ public static class GameScenes
             return new[] { Put("Sortie_Place", 0, 1.1f, 14, 4, 2, 1) };
         }
         Put("Entree_Bibliotheque", 0, 0, -10);
-        Put("ZonePorte_Place", 11, 1.1f, 0, 4, 2, 4).AddComponent<Collider>();
+        // The legend door's zone around where players appear, the door within reach (4) of it: a player who cannot walk can say its keyword and cross it.
+        Put("ZonePorte_Place", 0, 0.5f, 0, 4, 2, 4).AddComponent<Collider>();
         // The two details within reach (2.5) of the entrance, and the exit's zone around it: a player who cannot walk can click them.
         return new[] { Put("PNJ_Pos_gaspard", 5, 0, 5), Put("Fontaine", -1.5f, 1, 1, 2, 2, 2), Put("Affiche", 1.5f, 1, 1, 1, 2, 0.2f),
-                       Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 14, 0, 0) };
+                       Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 3, 0, 0) };
     }
 
     // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJ and the legend door.

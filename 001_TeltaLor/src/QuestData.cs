@@ -148,6 +148,7 @@ public class QuestData : MonoBehaviour {
 	public void DisplayMajorChoiceAlone (int majorEv){
 		majorEvent = majorEv;
 		endQuestBox.ShowAloneChoiceEvent ();
+		GUIManager.Instance.DisplayPanel (endquestPanel, false);
 	}
 
 	/* méthode appelée lors de la réponse à une question (choix important) */
