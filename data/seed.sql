@@ -44,9 +44,11 @@ INSERT INTO but_quete (id_quete, id_evenement) VALUES (1, 3), (1, 4), (2, 7), (2
 INSERT INTO evenement_requis (id_ev, id_requis, ou) VALUES (8, 7, 1), (8, 6, 1), (12, 7, 0), (4, 3, 0);
 INSERT INTO obtient (id_evenement, id_objet) VALUES (7, 1), (10, 6);
 
--- Room 1: a legend door to room 2 (keywords said in the local chat in front of it) and its major event.
+-- Room 1: a legend door to room 2 (keywords said in the local chat in front of it) and its major event; room 2:
+-- a legend door back, where the first one arrives.
 INSERT INTO porte_de_legende (id, id_depart, id_arrivee, ref_unity_depart, ref_unity_arrivee, motcle, ref_unity_zone_depart, event_triggered) VALUES
-(1, 1, 2, 'PorteLegende_Place', 'Arrivee_Legende', 'sesame,legende', 'ZonePorte_Place', 8);
+(1, 1, 2, 'PorteLegende_Place', 'Arrivee_Legende', 'sesame,legende', 'ZonePorte_Place', 8),
+(2, 2, 1, 'PorteLegende_Bibliotheque', 'Entree', 'retour', 'ZonePorte_Bibliotheque', -1);
 INSERT INTO embranchement (id, id_porte, evenement_contraire) VALUES (1, 1, 9);
 
 -- Interactive objects: in room 1 a detail with image, one without, an exit zone to room 2; the way back from room 2.

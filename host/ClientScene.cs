@@ -211,6 +211,15 @@ public static class ClientScene
         endQuest.queteTitle = Child(endBox.gameObject, "Titre").AddComponent<UILabel>();
         endQuest.description = Child(endBox.gameObject, "Description").AddComponent<UILabel>();
         endQuest.gains = Child(endBox.gameObject, "Gains").AddComponent<UILabel>();
+        // The legend door's box: a group mate's request to cross ("Oui", "Non"), or, to the one who asked, that it was sent and who refused.
+        UIMessageBox legendBox = Panel<UIMessageBox>(gui, "PassLegendBox");
+        JoinLegendCallbacks legend = group.legendCallbacks = legendBox.gameObject.AddComponent<JoinLegendCallbacks>();
+        legend.data = group;
+        legend.uData = user;
+        legend.passLegend = legendBox;
+        legend.passLegendPanel = legendBox.GetComponent<GUI_Panel>();
+        legendBox.OnClickYes.functionToCall = "OnOkLegend";
+        legendBox.OnClickNo.functionToCall = "OnRefuseLegend";
 
         // What a detail's click and a quest's rewards reach: the detail window (active until its Start
         // hides it) and its images, the user panel (closed) and the chat.
@@ -313,6 +322,8 @@ public static class ClientScene
         }
         if (login != null) Show("lobby", login.currentState.ToString());
         if (gm != null && gm.chat != null) Chat(gm.chat);
+        GroupData group = UnityEngine.Object.FindObjectOfType<GroupData>();
+        if (group != null) Show("legend", group.legendCallbacks.passLegend.gameObject.activeInHierarchy ? group.legendCallbacks.passLegend.message + Buttons(group.legendCallbacks.passLegend) : "");
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
     }

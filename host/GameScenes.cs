@@ -39,7 +39,8 @@ public static class GameScenes
         {
             Put("Entree_Place", 0, 0, 10);
             Put("Arrivee_Legende", 5, 0, 0);
-            return new[] { Put("Sortie_Place", 0, 1.1f, 14, 4, 2, 1) };
+            Put("ZonePorte_Bibliotheque", 5, 0.5f, 0, 4, 2, 4).AddComponent<Collider>();
+            return new[] { Put("Sortie_Place", 0, 1.1f, 14, 4, 2, 1), Put("PorteLegende_Bibliotheque", 7, 0, 0) };
         }
         Put("Entree_Bibliotheque", 0, 0, -10);
         // The legend door's zone around where players appear, the door within reach (4) of it: a player who cannot walk can say its keyword and cross it.

@@ -56,4 +56,81 @@ public class LegendTests
             Assert.Equal(2, Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", login));
         }
     }
+
+    // Two accounts of a group, as the database holds them at the lobby's start: the leader (an adventurer, this
+    // client) and a scholar (the other client). The door opened by the leader opens for his mate, who is told; the
+    // scenario's choice is asked of both and, both saying yes, takes both through. Through the next door the mate
+    // is asked to follow: his no is shown to the leader, his yes takes both back.
+    [Fact]
+    public void TheGroupVotesForTheChoiceAndTheDoor()
+    {
+        string a = Client.NewLogin("lega"), b = Client.NewLogin("legb");
+        using (new HostProcess())
+        using (var mate = new HostProcess("client", "[lobby] LogIn"))
+        {
+            mate.Send("click Français");
+            mate.Send(Client.CreateLines(b, "secret1"));
+            mate.Wait(() => mate.Log.Contains("[lobby] Game"), "the mate in the game");
+            Client.Connect();
+            Assert.Null(Client.CreateAccount(a, "secret1"));
+        }
+        Db.Value("INSERT INTO groupe (nom, description) VALUES (@p0, 'Légende')", a);
+        long group = Db.Value("SELECT id FROM groupe WHERE nom = @p0", a);
+        Db.Value("UPDATE utilisateur SET id_Groupe = @p0, chef = (login = @p1), classe = (login = @p2) WHERE login IN (@p1, @p2)", group, a, b);
+
+        using (new HostProcess())
+        using (var mate = new HostProcess("client", "[lobby] LogIn"))
+        {
+            mate.Send("click Français", "type login " + b, "type password secret1", "click Se connecter");
+            mate.Wait(() => mate.Log.Contains("Owner Set!!!"), "the mate's avatar in room 1");
+            mate.Send("click OK", "click Chat");
+            Client.Connect();
+            Assert.Null(Client.LogIn(a, "secret1"));
+            Client.StepUntil(() => Client.Avatar != null && Client.Shows("EndQuestBoxPanel"), "the avatar and the quest box");
+            Program.Act("click OK");
+            Program.Act("click Chat");
+            Client.StepUntil(() => Object.FindObjectOfType<PlayerProxy>() != null, "the mate's avatar");
+            Say("Sesame");
+            Client.StepUntil(() => ChatLines().Contains("Vous avez ouvert une porte de légende."), "the door opened");
+            mate.Wait(() => mate.Log.Contains("[chat] Info: " + a + " a ouvert une porte de légende."), "the mate told");
+
+            Client.ClickNear("PorteLegende_Place");
+            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the choice box");
+            Assert.Equal("À vous de faire un choix pour votre groupe.", Quests.endQuestBox.queteTitle.content.text);
+            mate.Wait(() => mate.Log.Contains("\"Un choix vous attend dans la salle Place du Marché (Fontaine des Tisserands).\" [Oui] [Non]"), "the mate's choice box");
+            Program.Act("click Oui");
+            mate.Send("click Oui");
+            Client.StepUntil(() => Application.loadedLevelName == "s2" && Client.Avatar != null, "the avatar in room 2");
+            Client.StepUntil(() => Choice("etat", a) == 1, "the choice accepted");
+            Assert.Equal(group, Choice("id_groupe", a));
+            Assert.Equal(2, Choice("reponse_aventurier", a));
+            Assert.Equal(2, Choice("reponse_erudit", a));
+            Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", b) == 2, "the mate in room 2");
+
+            // The library gives both quest 3, its box acknowledged.
+            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "quest 3's box");
+            Program.Act("click OK");
+            mate.Wait(() => mate.Log.Contains("\"Nouvelle quête : Le savoir des cartes\" [OK]"), "the mate's quest 3");
+            mate.Send("click OK");
+            JoinLegendCallbacks legend = Object.FindObjectOfType<GroupData>().legendCallbacks;
+            Client.StepUntil(() => Object.FindObjectOfType<PlayerProxy>() != null, "the mate's avatar");
+            Say("Retour");
+            Client.StepUntil(() => ChatLines().FindAll(l => l == "Vous avez ouvert une porte de légende.").Count == 2, "the second door opened");
+            Client.ClickNear("PorteLegende_Bibliotheque");
+            Client.StepUntil(() => legend.passLegend.gameObject.activeInHierarchy, "the request sent");
+            mate.Wait(() => mate.Log.Contains("[legend] " + a + " voudrait traverser une porte de légende, voulez-vous traverser également? [Oui] [Non]"), "the mate asked");
+            mate.Send("click Non");
+            Client.StepUntil(() => legend.passLegend.message.Contains("refusé"), "the refusal");
+            Assert.Equal("Le(s) joueur(s) " + b + "  a(ont) refusé de traverser la porte.", legend.passLegend.message);
+
+            Program.Act("click OK");
+            Client.StepUntil(() => !legend.passLegend.gameObject.activeInHierarchy, "the refusal closed");
+            Client.ClickNear("PorteLegende_Bibliotheque");
+            Client.StepUntil(() => legend.passLegend.gameObject.activeInHierarchy, "the request sent again");
+            mate.Wait(() => mate.Log.Split(new[] { "[legend] " + a + " voudrait" }, System.StringSplitOptions.None).Length == 3, "the mate asked again");
+            mate.Send("click Oui");
+            Client.StepUntil(() => Application.loadedLevelName == "s1" && Client.Avatar != null, "the avatar in room 1");
+            Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", b) == 1, "the mate in room 1");
+        }
+    }
 }
