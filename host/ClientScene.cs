@@ -188,6 +188,11 @@ public static class ClientScene
         questList.panel = questPanel;
         questList.overrideSkin.skin = new GUISkin();
         Button(gm.UserMenu.GetComponent<UIToggle>(), "Quêtes", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = questPanel.GetComponent<GUI_Panel>();
+        // The events journal, in the group panel: each event the player got, its date and the player it came from.
+        ScrollEvenements journal = Child(groupPanel.gameObject, "Journal").AddComponent<ScrollEvenements>();
+        journal.data = groupPanel.logData = quests;
+        journal.panel = groupPanel;
+        journal.overrideSkin.skin = new GUISkin();
         UIBox travel = Panel<UIBox>(gui, "TravelPanel");
         TravelPanel travelPanel = quests.teleportPanel = travel.gameObject.AddComponent<TravelPanel>();
         travelPanel.panel = travel.GetComponent<GUI_Panel>();
@@ -309,6 +314,7 @@ public static class ClientScene
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
                         : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is ScrollEvenements ? string.Concat(((ScrollEvenements)c).data.evenements.ConvertAll(e => " (" + e.evenement.description[LanguageManager.currentID] + " : " + e.joueurOrigine + ")").ToArray())
                         : c is ScrollQuete ? string.Concat(((ScrollQuete)c).data.quetes.ConvertAll(q => " (" + q.quete.name[LanguageManager.currentID].ToUpper() + ")").ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);

@@ -60,7 +60,7 @@ public class LegendTests
     // Two accounts of a group, as the database holds them at the lobby's start: the leader (an adventurer, this
     // client) and a scholar (the other client). The door opened by the leader opens for his mate, who is told; the
     // scenario's choice is asked of both and, both saying yes, takes both through. Through the next door the mate
-    // is asked to follow: his no is shown to the leader, his yes takes both back.
+    // is asked to follow: his no, then his silence for 30 seconds, are shown to the leader; his yes takes both back.
     [Fact]
     public void TheGroupVotesForTheChoiceAndTheDoor()
     {
@@ -123,11 +123,24 @@ public class LegendTests
             Client.StepUntil(() => legend.passLegend.message.Contains("refusé"), "the refusal");
             Assert.Equal("Le(s) joueur(s) " + b + "  a(ont) refusé de traverser la porte.", legend.passLegend.message);
 
-            Program.Act("click OK");
-            Client.StepUntil(() => !legend.passLegend.gameObject.activeInHierarchy, "the refusal closed");
-            Client.ClickNear("PorteLegende_Bibliotheque");
-            Client.StepUntil(() => legend.passLegend.gameObject.activeInHierarchy, "the request sent again");
-            mate.Wait(() => mate.Log.Split(new[] { "[legend] " + a + " voudrait" }, System.StringSplitOptions.None).Length == 3, "the mate asked again");
+            // Unanswered, the request ends after its 30 seconds as refused; the third is accepted.
+            for (int ask = 2; ask <= 3; ask++)
+            {
+                Program.Act("click OK");
+                Client.StepUntil(() => !legend.passLegend.gameObject.activeInHierarchy, "the box closed");
+                Client.ClickNear("PorteLegende_Bibliotheque");
+                Client.StepUntil(() => legend.passLegend.gameObject.activeInHierarchy, "the request sent again");
+                mate.Wait(() => mate.Log.Split(new[] { "[legend] " + a + " voudrait" }, System.StringSplitOptions.None).Length == ask + 1, "the mate asked again");
+                if (ask == 2)
+                {
+                    var asked = System.Diagnostics.Stopwatch.StartNew();
+                    Client.StepUntil(() => legend.passLegend.message.Contains("refusé"), "the time-out");
+                    Assert.InRange(asked.Elapsed.TotalSeconds, 25, 35);
+                    Assert.Equal("Le(s) joueur(s) " + b + "  a(ont) refusé de traverser la porte.", legend.passLegend.message);
+                    mate.Send("click Non"); // too late: it only closes his box
+                    mate.Wait(() => mate.Log.Split(new[] { "[legend] \n" }, System.StringSplitOptions.None).Length == 3, "the mate's box closed");
+                }
+            }
             mate.Send("click Oui");
             Client.StepUntil(() => Application.loadedLevelName == "s1" && Client.Avatar != null, "the avatar in room 1");
             Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", b) == 1, "the mate in room 1");
