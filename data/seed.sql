@@ -46,9 +46,10 @@ INSERT INTO obtient (id_evenement, id_objet) VALUES (7, 1), (10, 6);
 
 -- Room 1: a legend door to room 2 (keywords said in the local chat in front of it) and its major event; room 2:
 -- a legend door back, where the first one arrives.
-INSERT INTO porte_de_legende (id, id_depart, id_arrivee, ref_unity_depart, ref_unity_arrivee, motcle, ref_unity_zone_depart, event_triggered) VALUES
-(1, 1, 2, 'PorteLegende_Place', 'Arrivee_Legende', 'sesame,legende', 'ZonePorte_Place', 8),
-(2, 2, 1, 'PorteLegende_Bibliotheque', 'Entree', 'retour', 'ZonePorte_Bibliotheque', -1);
+-- The first door no longer opens for a player who refused its legend (event 9).
+INSERT INTO porte_de_legende (id, id_depart, id_arrivee, ref_unity_depart, ref_unity_arrivee, motcle, ref_unity_zone_depart, event_inactive, event_triggered) VALUES
+(1, 1, 2, 'PorteLegende_Place', 'Arrivee_Legende', 'sesame,legende', 'ZonePorte_Place', 9, 8),
+(2, 2, 1, 'PorteLegende_Bibliotheque', 'Entree', 'retour', 'ZonePorte_Bibliotheque', -1, -1);
 INSERT INTO embranchement (id, id_porte, evenement_contraire) VALUES (1, 1, 9);
 
 -- Interactive objects: in room 1 a detail with image, one without, an exit zone to room 2; the way back from room 2.

@@ -146,4 +146,36 @@ public class LegendTests
             Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", b) == 1, "the mate in room 1");
         }
     }
+
+    // The choice refused alone gives the door's contrary event (9), which closes the door to its keyword: back in
+    // room 1 with a new avatar, the keyword no longer opens it (the detail clicked after it answers first).
+    [Fact]
+    public void TheChoiceRefusedAloneClosesTheDoorToItsKeyword()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("refus");
+            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the new quest's box");
+            Program.Act("click OK");
+            Program.Act("click Chat");
+            Say("sesame");
+            Client.StepUntil(() => ChatLines().Contains("Vous avez ouvert une porte de légende."), "the door opened");
+            Client.ClickNear("PorteLegende_Place");
+            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the choice box");
+            Program.Act("click Non");
+            Client.StepUntil(() => Quests.evenements.Exists(e => e.evenement.id == 9), "the legend refused");
+            Assert.Equal(2, Choice("etat", login));
+            Assert.Equal(3, Choice("reponse_aventurier", login));
+            Assert.Equal("s1", Application.loadedLevelName);
+
+            Client.ExitToRoom2(login);
+            Client.StepUntil(() => Quests.teleportPanel.menuButton.localEnableState, "the travel button");
+            foreach (string line in new[] { "click Joueur", "click Voyager", "click Fontaine des Tisserands : Place du Marché", "click Partir" }) Program.Act(line);
+            Client.StepUntil(() => Application.loadedLevelName == "s1" && Client.Avatar != null, "the avatar in room 1");
+            Say("sesame");
+            Client.ClickNear("Fontaine");
+            Client.StepUntil(() => GUIManager.Instance.details.show, "the fountain's window");
+            Assert.Single(ChatLines().FindAll(l => l == "Vous avez ouvert une porte de légende."));
+        }
+    }
 }
