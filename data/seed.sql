@@ -6,7 +6,7 @@ INSERT INTO lieu (id_lieu, nom_fr, monument_fr, isPublic, joueursMax, niveauDeLe
 (1, 'Place du Marché', 'Fontaine des Tisserands', 1, 20, 0, 1, 'Market Square', 'Weavers'' Fountain'),
 (2, 'Bibliothèque', 'Salle des Cartes', 1, 20, 0, 2, 'Library', '');
 
--- Events. type: 1 Porte, 2 Clic, 3 Objet, 4 Dialogue, 6 Special, 7 Groupe, 8 Parrain, 10 NewRoom, 11 BranchEvent.
+-- Events. type: 1 Porte, 2 Clic, 3 Objet, 4 Dialogue, 5 Animation (ref_anim: the PNJ proxy's method), 6 Special, 7 Groupe, 8 Parrain, 10 NewRoom, 11 BranchEvent.
 INSERT INTO evenement (id, nom, type, log_evenement_fr, nom_en, log_evenement_en) VALUES
 (1, 'Arrivée sur la place', 10, 'Vous êtes arrivé sur la place du marché.', 'Arrival on the square', 'You reached the market square.'),
 (2, 'Découverte de la bibliothèque', 10, 'Vous avez découvert la bibliothèque.', 'Library found', ''),
@@ -21,11 +21,14 @@ INSERT INTO evenement (id, nom, type, log_evenement_fr, nom_en, log_evenement_en
 (11, 'Carte de Gaspard accomplie', 6, 'Quête « La carte de Gaspard » terminée.', '', ''),
 (12, 'Carte examinée', 3, 'Vous avez étudié la carte.', '', ''),
 (13, 'Filleul parrainé', 8, 'Un filleul vous a rejoint.', '', ''),
+(14, 'Laurence ramasse', 5, 'Laurence a ramassé quelque chose.', '', ''),
 (1000, 'Création du groupe', 7, 'Le groupe a été créé.', '', ''),
 (1001, 'Nouveau membre', 7, 'Un membre a rejoint le groupe.', '', ''),
 (1002, 'Membre exclu', 7, 'Un membre a été exclu du groupe.', '', ''),
 (1003, 'Nouveau chef', 7, 'Le groupe a un nouveau chef.', '', ''),
 (1004, 'Membre parti', 7, 'Un membre a quitté le groupe.', '', '');
+
+UPDATE evenement SET ref_anim = 'StartAnimRamasseLaurence' WHERE id = 14;
 
 -- Teleport destinations, unlocked by each room's NewRoom event.
 INSERT INTO voyage_lieu (id_evenement, id_lieu) VALUES (1, 1), (2, 2);
@@ -52,7 +55,8 @@ INSERT INTO porte_de_legende (id, id_depart, id_arrivee, ref_unity_depart, ref_u
 (2, 2, 1, 'PorteLegende_Bibliotheque', 'Entree', 'retour', 'ZonePorte_Bibliotheque', -1, -1);
 INSERT INTO embranchement (id, id_porte, evenement_contraire) VALUES (1, 1, 9);
 
--- Interactive objects: in room 1 a detail with image, one without, an exit zone to room 2; the way back from room 2.
+-- Interactive objects: in room 1 a detail with image, one without, an exit zone to room 2; the way back from room 2
+-- and a detail there whose event makes Laurence pick something up (her scripted animation).
 INSERT INTO objet_interactif (id, nom_fr, ref_unity, type, id_lieu, id_destination, ref_destination, valide_event, nom_en,
   desc_erudit_fr, desc_aventurier_fr, desc_technophile_fr, desc_reporter_fr, desc_erudit_en) VALUES
 (1, 'Fontaine des Tisserands', 'Fontaine', 1, 1, -1, '', 3, 'Weavers'' Fountain',
@@ -60,10 +64,11 @@ INSERT INTO objet_interactif (id, nom_fr, ref_unity, type, id_lieu, id_destinati
 (2, 'Affiche du marché', 'Affiche', 2, 1, -1, '', 4, '',
   'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', 'L''affiche annonce la foire d''automne.', ''),
 (3, 'Vers la bibliothèque', 'Sortie_Bibliotheque', 3, 1, 2, 'Entree_Place', 5, 'To the library', '', '', '', '', ''),
-(4, 'Vers la place', 'Sortie_Place', 3, 2, 1, 'Entree_Bibliotheque', -1, 'To the square', '', '', '', '', '');
+(4, 'Vers la place', 'Sortie_Place', 3, 2, 1, 'Entree_Bibliotheque', -1, 'To the square', '', '', '', '', ''),
+(5, 'Pupitre', 'Pupitre', 2, 2, -1, '', 14, '', 'Un pupitre couvert de cartes.', 'Un pupitre couvert de cartes.', 'Un pupitre couvert de cartes.', 'Un pupitre couvert de cartes.', '');
 
--- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child.
-INSERT INTO pnj (id, nom, id_lieu, showAtStart) VALUES (1, 'Gaspard', 1, 1);
+-- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child; in room 2 Laurence (intro, idle, rewinds).
+INSERT INTO pnj (id, nom, id_lieu, showAtStart) VALUES (1, 'Gaspard', 1, 1), (2, 'Laurence', 2, 1);
 INSERT INTO dialogue (id, type, PNJ_Name, video, idEvenementDesactive, question_fr, reponse_fr, question_en, reponse_en) VALUES
 (1, 1, 'gaspard', 'gaspard_entree.mp4', -1, 'Bonjour !', 'Bienvenue sur la place, voyageur.', 'Hello!', 'Welcome to the square, traveller.'),
 (2, 2, 'gaspard', 'gaspard_attente.mp4', -1, '', '', '', ''),
@@ -71,7 +76,11 @@ INSERT INTO dialogue (id, type, PNJ_Name, video, idEvenementDesactive, question_
 (4, 4, 'gaspard', 'gaspard_retour.mp4', -1, 'Revenir en arrière', 'Bien sûr.', 'Go back', 'Of course.'),
 (5, 0, 'gaspard', 'gaspard_cartes.mp4', -1, 'Que vends-tu ?', 'Des cartes de la ville.', 'What do you sell?', 'Maps of the town.'),
 (6, 0, 'gaspard', 'gaspard_carte.mp4', 7, 'Puis-je avoir une carte ?', 'Tiens, prends celle-ci.', '', ''),
-(7, 0, 'gaspard', 'gaspard_fontaine.mp4', -1, 'Parle-moi de la fontaine.', 'Elle date des premiers tisserands.', '', '');
+(7, 0, 'gaspard', 'gaspard_fontaine.mp4', -1, 'Parle-moi de la fontaine.', 'Elle date des premiers tisserands.', '', ''),
+(8, 1, 'laurence', 'laurence_entree.mp4', -1, 'Bonjour !', 'Chut, on lit ici.', '', ''),
+(9, 2, 'laurence', 'laurence_attente.mp4', -1, '', '', '', ''),
+(10, 3, 'laurence', 'laurence_debut.mp4', -1, 'Revenir au début', 'Oui ?', '', ''),
+(11, 4, 'laurence', 'laurence_retour.mp4', -1, 'Revenir en arrière', 'Bien.', '', '');
 INSERT INTO closure_table_dialogue (id_parent, id_enfant) VALUES (5, 6);
 INSERT INTO recompense (id_dialogue, id_evenement) VALUES (1, 6), (6, 7);
 INSERT INTO requis (id_dialogue, id_evenement) VALUES (7, 3);

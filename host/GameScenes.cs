@@ -8,7 +8,7 @@ public static class GameScenes
 {
     public static readonly int[] Rooms = { 1, 2 };
     static readonly List<GameObject> made = new List<GameObject>();
-    static GameObject door, gaspard, gaspardProxy;
+    static GameObject door, gaspard, gaspardProxy, laurence, laurenceProxy;
 
     public static void Register()
     {
@@ -23,6 +23,7 @@ public static class GameScenes
                 g.AddComponent<InteractiveObjectManager>();
                 g.AddComponent<PathFindManager>();
                 if (n == 1) server.PNJNameList.Add(new PNJ { name = "gaspard", ownerPrefab = gaspard, proxyPrefab = gaspardProxy });
+                if (n == 2) server.PNJNameList.Add(new PNJ { name = "laurence", ownerPrefab = laurence, proxyPrefab = laurenceProxy });
                 Layout(n);
             });
     }
@@ -40,7 +41,13 @@ public static class GameScenes
             Put("Entree_Place", 0, 0, 10);
             Put("Arrivee_Legende", 5, 0, 0);
             Put("ZonePorte_Bibliotheque", 5, 0.5f, 0, 4, 2, 4).AddComponent<Collider>();
-            return new[] { Put("Sortie_Place", 0, 1.1f, 14, 4, 2, 1), Put("PorteLegende_Bibliotheque", 7, 0, 0) };
+            // Laurence's scripted walk (StartAnimRamasseLaurence): the door she opens and her path's points.
+            Put("porte_20_depart", -6, 0, 8);
+            GameObject path = Put("Spline Root", 0, 0, 0);
+            Child(path, "P1").transform.position = new Vector3(-5, 0, 5);
+            Child(path, "P2").transform.position = new Vector3(-5, 0, 8);
+            return new[] { Put("Sortie_Place", 0, 1.1f, 14, 4, 2, 1), Put("PorteLegende_Bibliotheque", 7, 0, 0), Put("PNJ_Pos_laurence", -5, 0, 5),
+                           Put("Pupitre", 1.5f, 1, 11, 1, 1, 1) };
         }
         Put("Entree_Bibliotheque", 0, 0, -10);
         // The legend door's zone around where players appear, the door within reach (4) of it: a player who cannot walk can say its keyword and cross it.
@@ -68,6 +75,10 @@ public static class GameScenes
         gaspardProxy = Body("gaspard@Proxy");
         gaspardProxy.AddComponent<AudioSource>();
         gaspardProxy.AddComponent<PNJOnProxy>().animController = gaspardProxy.GetComponent<Animator>();
+        (laurence = Body("laurence@Owner")).AddComponent<PNJOnServer>();
+        laurenceProxy = Body("laurence@Proxy");
+        laurenceProxy.AddComponent<AudioSource>();
+        laurenceProxy.AddComponent<PNJOnProxy>().animController = laurenceProxy.GetComponent<Animator>();
         made.Add(door = new GameObject("porte_de_legende"));
         door.AddComponent<AudioSource>();
         foreach (GameObject p in made) Engine.RegisterResource(p.name, p);
