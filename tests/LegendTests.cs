@@ -59,7 +59,8 @@ public class LegendTests
 
     // Two accounts of a group, as the database holds them at the lobby's start: the leader (an adventurer, this
     // client) and a scholar (the other client). The door opened by the leader opens for his mate, who is told; the
-    // scenario's choice is asked of both and, both saying yes, takes both through. Through the next door the mate
+    // scenario's choice is asked of both and, both saying yes, takes both through and gives both the door's event
+    // (the leader having one of its requirements). Through the next door the mate
     // is asked to follow: his no, then his silence for 30 seconds, are shown to the leader; his yes takes both back.
     [Fact]
     public void TheGroupVotesForTheChoiceAndTheDoor()
@@ -77,6 +78,8 @@ public class LegendTests
         Db.Value("INSERT INTO groupe (nom, description) VALUES (@p0, 'Légende')", a);
         long group = Db.Value("SELECT id FROM groupe WHERE nom = @p0", a);
         Db.Value("UPDATE utilisateur SET id_Groupe = @p0, chef = (login = @p1), classe = (login = @p2) WHERE login IN (@p1, @p2)", group, a, b);
+        // The leader has met Gaspard (event 6), one of the two events the door's event (8) requires.
+        Db.Value("INSERT INTO realise_evenement (id_utilisateur, id_evenement, id_utilisateurSource, temps) SELECT id, 6, id, NOW() FROM utilisateur WHERE login = @p0", a);
 
         using (new HostProcess())
         using (var mate = new HostProcess("client", "[lobby] LogIn"))
@@ -106,6 +109,7 @@ public class LegendTests
             Assert.Equal(2, Choice("reponse_aventurier", a));
             Assert.Equal(2, Choice("reponse_erudit", a));
             Client.StepUntil(() => Db.Value("SELECT id_lieu FROM utilisateur WHERE login = @p0", b) == 2, "the mate in room 2");
+            Client.StepUntil(() => Db.Value("SELECT COUNT(*) FROM realise_evenement e JOIN utilisateur u ON u.id = e.id_utilisateur WHERE u.login IN (@p0, @p1) AND e.id_evenement = 8", a, b) == 2, "the door's event for both");
 
             // The library gives both quest 3, its box acknowledged.
             Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "quest 3's box");

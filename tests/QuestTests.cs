@@ -127,6 +127,7 @@ public class QuestTests
             Assert.Equal(1, Count(5));
             Assert.Equal(1, Count(2));
             Assert.Equal(GalvinorQuest.QuestState.Pending, Quests.quetes.Find(q => q.quete.id == 3).etat);
+            Assert.Equal(1, Quests.quetes.Find(q => q.quete.id == 3).quete.requiredGroupSize);
             Assert.Equal(2, Db.Value("SELECT q.etat FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.id_quete = 3", login));
 
             TravelPanel travel = Quests.teleportPanel;
