@@ -57,7 +57,7 @@ public static class GameScenes
                        Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 3, 0, 0) };
     }
 
-    // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJ and the legend door.
+    // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJ (Gaspard, Laurence) and the legend door.
     public static void Prefabs()
     {
         foreach (string sex in new[] { "Homme", "Femme" })
