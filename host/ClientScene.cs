@@ -31,6 +31,7 @@ public static class ClientScene
                     b.enabled = false;
                 }
                 new GameObject("ClientManager").AddComponent<PlayerManagerOnClient>();
+                new GameObject("Portes").AddComponent<PorteData>().modelePorte = Resources.Load<GameObject>("porte_de_legende");
                 // Above the middle of the room, looking down: a click on the screen points at the ground under it.
                 Transform cam = MainCamera().transform;
                 cam.position = new Vector3(0, 20, 0);
@@ -245,7 +246,19 @@ public static class ClientScene
         questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();
         questPanel.descriptionQuest = Child(questPanel.gameObject, "Description").AddComponent<UILabel>();
         questPanel.recompenseQuest = Child(questPanel.gameObject, "Recompense").AddComponent<UILabel>();
-        questPanel.cacheQuest = Child(questPanel.gameObject, "Cacher").AddComponent<UIButton>();
+        // Opened from the user menu ("Quêtes"): the quests' names (ongoing, hidden, done); a name's click shows the
+        // quest (title, description, rewards) and "Cacher" (then "Afficher") hides or shows it.
+        questPanel.cacheQuest = Button(questPanel.GetComponent<UIBox>(), "Cacher", questPanel.gameObject, "OnCacheQuete", null);
+        ScrollQuete questList = Child(questPanel.gameObject, "Liste").AddComponent<ScrollQuete>();
+        questList.data = quests;
+        questList.panel = questPanel;
+        questList.overrideSkin.skin = new GUISkin();
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Quêtes", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = questPanel.GetComponent<GUI_Panel>();
+        // The events journal, in the group panel: each event the player got, its date and the player it came from.
+        ScrollEvenements journal = Child(groupPanel.gameObject, "Journal").AddComponent<ScrollEvenements>();
+        journal.data = groupPanel.logData = quests;
+        journal.panel = groupPanel;
+        journal.overrideSkin.skin = new GUISkin();
         UIBox travel = Panel<UIBox>(gui, "TravelPanel");
         TravelPanel travelPanel = quests.teleportPanel = travel.gameObject.AddComponent<TravelPanel>();
         travelPanel.panel = travel.GetComponent<GUI_Panel>();
@@ -295,6 +308,15 @@ public static class ClientScene
         endQuest.queteTitle = Child(endBox.gameObject, "Titre").AddComponent<UILabel>();
         endQuest.description = Child(endBox.gameObject, "Description").AddComponent<UILabel>();
         endQuest.gains = Child(endBox.gameObject, "Gains").AddComponent<UILabel>();
+        // The legend door's box: a group mate's request to cross ("Oui", "Non"), or, to the one who asked, that it was sent and who refused.
+        UIMessageBox legendBox = Panel<UIMessageBox>(gui, "PassLegendBox");
+        JoinLegendCallbacks legend = group.legendCallbacks = legendBox.gameObject.AddComponent<JoinLegendCallbacks>();
+        legend.data = group;
+        legend.uData = user;
+        legend.passLegend = legendBox;
+        legend.passLegendPanel = legendBox.GetComponent<GUI_Panel>();
+        legendBox.OnClickYes.functionToCall = "OnOkLegend";
+        legendBox.OnClickNo.functionToCall = "OnRefuseLegend";
 
         // What a detail's click and a quest's rewards reach: the detail window (active until its Start
         // hides it) and its images, the user panel (closed) and the chat.
@@ -376,7 +398,7 @@ public static class ClientScene
                                       groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
                                       userPanel.GetComponent<GUI_Panel>(), info.GetComponent<GUI_Panel>(), players.GetComponent<GUI_Panel>(),
                                       smallOptions.GetComponent<GUI_Panel>(), choose.panel, partage.GetComponent<GUI_Panel>(),
-                                      shopPanel.GetComponent<GUI_Panel>(), inventory.GetComponent<GUI_Panel>() };
+                                      shopPanel.GetComponent<GUI_Panel>(), inventory.GetComponent<GUI_Panel>(), questPanel.GetComponent<GUI_Panel>() };
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
@@ -479,7 +501,9 @@ public static class ClientScene
                         : c is UsersScrollList ? string.Concat(Engine.Drawn(c).ConvertAll(t => " (" + t + ")").ToArray())
                         : c is UIRadioButton ? string.Concat(((UIRadioButton)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
                         : c is ScrollShopObjects || c is ScrollInventaire ? " " + string.Join(" ", Engine.Controls(c).ToArray())
-                        : c is UIGenreButton ? " (" + ((UIGenreButton)c).manStyleName + ") (" + ((UIGenreButton)c).womanStyleName + ")" : "";
+                        : c is UIGenreButton ? " (" + ((UIGenreButton)c).manStyleName + ") (" + ((UIGenreButton)c).womanStyleName + ")"
+                        : c is ScrollEvenements ? string.Concat(((ScrollEvenements)c).data.evenements.ConvertAll(e => " (" + e.evenement.description[LanguageManager.currentID] + " : " + e.joueurOrigine + ")").ToArray())
+                        : c is ScrollQuete ? string.Concat(((ScrollQuete)c).data.quetes.ConvertAll(q => " (" + q.quete.name[LanguageManager.currentID].ToUpper() + ")").ToArray()) : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -497,6 +521,8 @@ public static class ClientScene
         PlayerManagerOnClient players = UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>();
         if (players != null && players.ownPlayer != null) Show("avatar", Worn(players.ownPlayer.GetComponent<Customizer>()));
         if (gm != null && gm.chat != null) Chat(gm.chat);
+        GroupData group = UnityEngine.Object.FindObjectOfType<GroupData>();
+        if (group != null) Show("legend", group.legendCallbacks.passLegend.gameObject.activeInHierarchy ? Buttons(group.legendCallbacks.passLegend).Trim() : "");
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
         PartageData news = UnityEngine.Object.FindObjectOfType<PartageData>();
