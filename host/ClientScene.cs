@@ -157,6 +157,51 @@ public static class ClientScene
         groupPanel.description = Child(mine.gameObject, "Description").AddComponent<ScrollLabel>();
         groupPanel.chefOptions = Child(mine.gameObject, "Chef").AddComponent<UIEmptyNode>();
         groupPanel.logLBL = Child(groupPanel.gameObject, "log").AddComponent<UILabel>();
+        // The groups: the list from the group menu ("Groupes"), a row per group (click its name), the search
+        // field "groupsearch", "Places libres" (a free place for my class) and the sort buttons (Nom, Membres, Date,
+        // Prestige, Avancement; again: the other way). A row opens the group's info: its members, "Rejoindre"
+        // (a request to its leader). My group's panel: its members and, for the leader, the requests ("Accepter", "Refuser").
+        UIBox groupsBox = Panel<UIBox>(gui, "GroupsPanel");
+        GroupsScrollList groups = group.allGroupPanel = Child(groupsBox.gameObject, "Groups").AddComponent<GroupsScrollList>();
+        groups.overrideSkin.skin = new GUISkin();
+        groups.data = group;
+        groups.udata = user;
+        groups.searchfield = Field(groupsBox, "groupsearch", false);
+        (groups.filter = Child(groupsBox.gameObject, "Filtre").AddComponent<UIToggle>()).content.text = "Places libres";
+        SearchSortBar sortBar = groups.sortBar = groupsBox.gameObject.AddComponent<SearchSortBar>();
+        sortBar.callbacksReceiver = groups.gameObject;
+        foreach (string sort in new[] { "Nom", "Membres", "Date", "Prestige", "Avancement" })
+        {
+            UIMultiStatesButton b = Child(groupsBox.gameObject, sort).AddComponent<UIMultiStatesButton>();
+            b.content.text = sort;
+            sortBar.sortButtons.Add(b);
+            sortBar.sortButtonsCallbacks.Add("RefreshSorting");
+        }
+        groups.sName = sortBar.sortButtons[0];
+        groups.sMember = sortBar.sortButtons[1];
+        groups.sDate = sortBar.sortButtons[2];
+        groups.sPrestige = sortBar.sortButtons[3];
+        groups.sAvancement = sortBar.sortButtons[4];
+        Button(gm.GroupMenu.GetComponent<UIToggle>(), "Groupes", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = groupsBox.GetComponent<GUI_Panel>();
+        UIBox infoBox = Panel<UIBox>(gui, "GroupInfoPanel");
+        GroupInfoPanel info = groups.panel = infoBox.gameObject.AddComponent<GroupInfoPanel>();
+        groups.GroupInfoWindow = infoBox.GetComponent<GUI_Panel>();
+        info.data = group;
+        info.uData = user;
+        info.nom = Child(infoBox.gameObject, "Nom").AddComponent<UILabel>();
+        info.prestige = Child(infoBox.gameObject, "Prestige").AddComponent<UILabel>();
+        info.description = Child(infoBox.gameObject, "Description").AddComponent<ScrollLabel>();
+        (info.membres = Child(infoBox.gameObject, "Membres").AddComponent<ScrollOtherGroupMembers>()).overrideSkin.skin = new GUISkin();
+        info.rejoindre = Button(infoBox, "Rejoindre", infoBox.gameObject, "OnJoinGroup", null);
+        ScrollGroupMembers members = Child(mine.gameObject, "Membres").AddComponent<ScrollGroupMembers>();
+        members.overrideSkin.skin = new GUISkin();
+        members.data = group;
+        ScrollGroupRequest requests = Child(groupPanel.chefOptions.gameObject, "Demandes").AddComponent<ScrollGroupRequest>();
+        requests.overrideSkin.skin = new GUISkin();
+        requests.data = group;
+        // The four classes a group has a place for, chosen when the account is created (Aventurier at first).
+        create.classe.hasKeyList = true;
+        foreach (string c in Enum.GetNames(typeof(TeltaLor.PlayerClassType))) create.classe.contentKeyList.Add(new GUIContent(c));
         // The mail panel, opened from the user menu ("Joueur", then "Courrier", which blinks when a mail comes):
         // "Écrire" opens the form (recipients, subject, text, "Expédier"); its message (LoadGroup resets it) says how it went.
         MessagerieData mailData = data.GetComponent<MessagerieData>();
@@ -191,7 +236,8 @@ public static class ClientScene
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
-                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel };
+                                      groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
+                                      groupsBox.GetComponent<GUI_Panel>(), infoBox.GetComponent<GUI_Panel>() };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -290,7 +336,7 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : Rows(c);
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -327,6 +373,23 @@ public static class ClientScene
         for (var n = lines.Last; n != null && n.Value != lastLine; n = n.Previous) news.Insert(0, "[chat] " + n.Value.canal + ": " + n.Value.content.text);
         if (lines.Last != null) lastLine = lines.Last.Value;
         foreach (string l in news) Console.WriteLine(l);
+    }
+
+    // The rows a group list draws itself ({group} or {member}, {request} [Accepter] [Refuser]) and a scroll label's "text".
+    static string Rows(UIControl c)
+    {
+        BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance;
+        IEnumerable<string> rows = null;
+        string after = c is ScrollGroupRequest ? " [Accepter] [Refuser]" : "";
+        if (c is GroupsScrollList) rows = ((List<TeltaLor.GroupInfo>)typeof(GroupsScrollList).GetField("sortedList", f).GetValue(c))?.ConvertAll(g => g.name);
+        if (c is ScrollOtherGroupMembers) rows = ((TeltaLor.GroupInfo)typeof(ScrollOtherGroupMembers).GetField("currGroup", f).GetValue(c))?.listMembres;
+        if (c is ScrollGroupMembers) rows = ((ScrollGroupMembers)c).data.group?.listMembres;
+        if (c is ScrollGroupRequest) rows = ((ScrollGroupRequest)c).data.group?.listDemandes;
+        if (c is ScrollLabel && c.content.text != "") rows = new[] { "\"" + c.content.text + "\"" };
+        string all = "";
+        foreach (string r in rows ?? new string[0])
+            if (!string.IsNullOrEmpty(r)) all += r.StartsWith("\"") ? " " + r : " {" + r + "}" + after;
+        return all;
     }
 
     // The buttons a message box draws itself.

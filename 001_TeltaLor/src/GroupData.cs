@@ -148,10 +148,18 @@ public class GroupData : MonoBehaviour
 	
 	public void JoinGroupRequest(int id)
 	{
+        uLobby.Lobby.RPC("JoinGroupRequest", uLobby.Lobby.lobby, id);
+	}
+	
+	// id : rang de la demande dans group.listDemandes
+	public void AcceptGroupRequest(int id)
+	{
+        uLobby.Lobby.RPC("AcceptPlayerInGroup", uLobby.Lobby.lobby, group.listDemandes[id], true);
 	}
 	
 	public void RefuseGroupRequest(int id)
 	{
+        uLobby.Lobby.RPC("AcceptPlayerInGroup", uLobby.Lobby.lobby, group.listDemandes[id], false);
 	}
 	
 	[RPC] public void AskPorte(string loginAsking)

@@ -249,6 +249,47 @@ public class GroupManager : MonoBehaviour, IAccountListener
     }
 
     [RPC]
+    private void JoinGroupRequest(int groupId, LobbyMessageInfo info)
+    {
+        GalvinorAccount account = accounts.GetAccount(info.sender);
+        if (account == null)
+        {
+            Debug.Log("sender unknown");
+            return;
+        }
+        TeltaLor.Group grp;
+        if (createdGroups.TryGetValue(groupId, out grp))
+        {
+            GroupSeqEvent evt = new GroupSeqEvent();
+            evt.type = GroupSeqEvent.EventType.DemandeJoueur;
+            evt.grp = grp;
+            evt.sender = account;
+            grpEvent.Enqueue(evt);
+        }
+    }
+
+    private void JoinGroupRequestDeferred(GroupSeqEvent request)
+    {
+        isEventManaged = true;
+        StartCoroutine(MySQLAccess.AddGroupRequest(request, EndGroupEvent));
+    }
+
+    // Le chef répond à la demande d'adhésion de request.otherUser
+    private void AcceptPlayerInGroupDeferred(GroupSeqEvent request)
+    {
+        GalvinorAccount account = request.otherUser;
+        if (request.type == GroupSeqEvent.EventType.RefuseJoueur || (request.grp.membres[(int)account.player.Type] == null && account.player.Groupe == null))
+        {
+            isEventManaged = true;
+            StartCoroutine(MySQLAccess.JoinGroup(request, EndGroupEvent));
+        }
+        else if (request.sender.IsConnected())
+        {
+            Lobby.RPC("ChatMsgReceived", request.sender.peerOnLobby, account.player.Groupe == null ? "SameClassUserInGroup" : "UserAlreadyInGroup", CanalID.Info);
+        }
+    }
+
+    [RPC]
     public void AcceptJoinGroup(int groupId, int mailId, bool response, LobbyMessageInfo info)
     {
         GalvinorAccount account = accounts.GetAccount(info.sender);
@@ -462,21 +503,24 @@ public class GroupManager : MonoBehaviour, IAccountListener
 
             break;
     
+            case GroupSeqEvent.EventType.AccepteJoueur:
             case GroupSeqEvent.EventType.AccepteGroupe:
                 if(error == BDDError.Success)
                 {
-                    requestEvent.sender.player.GroupId = requestEvent.grp.data.id;
-                    requestEvent.sender.player.Groupe = requestEvent.grp;
-                    requestEvent.sender.player.GroupeName = requestEvent.grp.data.name; ;
-                    requestEvent.grp.membres[(int)requestEvent.sender.player.Type] = requestEvent.sender;
-                    requestEvent.grp.data.listMembres[(int)requestEvent.sender.player.Type] = requestEvent.sender.player.LoginDisplay;
+                    GalvinorAccount joiner = requestEvent.otherUser ?? requestEvent.sender;
+                    RemoveGroupRequest(requestEvent.grp, joiner);
+                    joiner.player.GroupId = requestEvent.grp.data.id;
+                    joiner.player.Groupe = requestEvent.grp;
+                    joiner.player.GroupeName = requestEvent.grp.data.name; ;
+                    requestEvent.grp.membres[(int)joiner.player.Type] = joiner;
+                    requestEvent.grp.data.listMembres[(int)joiner.player.Type] = joiner.player.LoginDisplay;
 
-                    if (requestEvent.sender.IsConnected())
+                    if (joiner.IsConnected())
                     {
-                        Lobby.RPC("LoadGroup", requestEvent.sender.peerOnLobby, requestEvent.grp.data);
-                        Lobby.RPC("ChatMsgReceived", requestEvent.sender.peerOnLobby, "Vous avez rejoint le groupe " + requestEvent.sender.player.GroupeName, CanalID.Info);
+                        Lobby.RPC("LoadGroup", joiner.peerOnLobby, requestEvent.grp.data);
+                        Lobby.RPC("ChatMsgReceived", joiner.peerOnLobby, "Vous avez rejoint le groupe " + joiner.player.GroupeName, CanalID.Info);
 
-                        Lobby.RPC("ChangeGroupeId",requestEvent.sender.currentRoom.server,requestEvent.sender.player.PlayerId,requestEvent.sender.player.GroupId);
+                        Lobby.RPC("ChangeGroupeId",joiner.currentRoom.server,joiner.player.PlayerId,joiner.player.GroupId);
                     }
 
                     int nbMembers = 0;
@@ -495,20 +539,16 @@ public class GroupManager : MonoBehaviour, IAccountListener
 
                     for (int i = 0; i < 4; i++)
                     {
-                        if (requestEvent.grp.membres[i] != null && requestEvent.grp.membres[i] != requestEvent.sender && requestEvent.grp.membres[i].IsConnected())
+                        if (requestEvent.grp.membres[i] != null && requestEvent.grp.membres[i] != joiner && requestEvent.grp.membres[i].IsConnected())
                         {
                             Lobby.RPC("LoadGroup", requestEvent.grp.membres[i].peerOnLobby, requestEvent.grp.data);
-                            Lobby.RPC("ChatMsgReceived", requestEvent.grp.membres[i].peerOnLobby, requestEvent.sender.player.LoginDisplay + " a rejoint votre groupe", CanalID.Info);
+                            Lobby.RPC("ChatMsgReceived", requestEvent.grp.membres[i].peerOnLobby, joiner.player.LoginDisplay + " a rejoint votre groupe", CanalID.Info);
                         }
                     }
 
-                    questMan.CopyMainQuestsFromGroupAndPlayer(requestEvent.sender, requestEvent.grp.membres[(int)requestEvent.grp.chef]);
-                    questMan.CopyMainEventsFromGroupAndPlayer(requestEvent.sender, requestEvent.grp.membres[(int)requestEvent.grp.chef]);
+                    questMan.CopyMainQuestsFromGroupAndPlayer(joiner, requestEvent.grp.membres[(int)requestEvent.grp.chef]);
+                    questMan.CopyMainEventsFromGroupAndPlayer(joiner, requestEvent.grp.membres[(int)requestEvent.grp.chef]);
                 }
-
-            break;
-
-            case GroupSeqEvent.EventType.AccepteJoueur:
 
             break;
 
@@ -517,7 +557,12 @@ public class GroupManager : MonoBehaviour, IAccountListener
             break;
 
             case GroupSeqEvent.EventType.DemandeJoueur:
-
+                if (error == BDDError.Success)
+                {
+                    requestEvent.grp.invitationRequests.Add(requestEvent.sender.player);
+                    requestEvent.grp.data.listDemandes.Add(requestEvent.sender.player.LoginDisplay);
+                    SendGroupToMembers(requestEvent.grp);
+                }
             break;
 
             case GroupSeqEvent.EventType.QuitteGroupe:
@@ -529,7 +574,11 @@ public class GroupManager : MonoBehaviour, IAccountListener
             break;
 
             case GroupSeqEvent.EventType.RefuseJoueur:
-
+                if (error == BDDError.Success)
+                {
+                    RemoveGroupRequest(requestEvent.grp, requestEvent.otherUser);
+                    SendGroupToMembers(requestEvent.grp);
+                }
             break;
 
             case GroupSeqEvent.EventType.SupprimeJoueur:
@@ -542,6 +591,23 @@ public class GroupManager : MonoBehaviour, IAccountListener
         }
         isEventManaged = false;
         requestEvent.SetGroupActionState(false);
+    }
+
+    void RemoveGroupRequest(TeltaLor.Group grp, GalvinorAccount account)
+    {
+        if (grp.invitationRequests.Remove(account.player))
+            grp.data.listDemandes.Remove(account.player.LoginDisplay);
+    }
+
+    void SendGroupToMembers(TeltaLor.Group grp)
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            if (grp.membres[i] != null && grp.membres[i].IsConnected())
+            {
+                Lobby.RPC("LoadGroup", grp.membres[i].peerOnLobby, grp.data);
+            }
+        }
     }
 
     void DeletePlayer(GroupSeqEvent requestEvent , BDDError error)
@@ -638,7 +704,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
                         AcceptJoinGroupDeferred(evt);
                         break;
                     case GroupSeqEvent.EventType.RefuseJoueur:
-
+                        AcceptPlayerInGroupDeferred(evt);
                         break;
                     default:
                         grpEvent.Enqueue(evt);
@@ -658,7 +724,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
                         break;
 
                     case GroupSeqEvent.EventType.AccepteJoueur:
-
+                        AcceptPlayerInGroupDeferred(evt);
                         break;
 
                     case GroupSeqEvent.EventType.DemandeGroupe:
@@ -666,7 +732,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
                         break;
 
                     case GroupSeqEvent.EventType.DemandeJoueur:
-
+                        JoinGroupRequestDeferred(evt);
                         break;
 
                     case GroupSeqEvent.EventType.QuitteGroupe:
@@ -678,7 +744,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
                         break;
 
                     case GroupSeqEvent.EventType.RefuseJoueur:
-
+                        AcceptPlayerInGroupDeferred(evt);
                         break;
 
                     case GroupSeqEvent.EventType.SupprimeJoueur:

@@ -735,9 +735,9 @@ public static class MySQLAccess
                 command.Parameters["@idMessage"].Direction = System.Data.ParameterDirection.Input;
                 command.Parameters.AddWithValue("@idGroup", request.grp.data.id);
                 command.Parameters["@idGroup"].Direction = System.Data.ParameterDirection.Input;
-                command.Parameters.AddWithValue("@idUtilisateur",request.sender.player.PlayerId);
+                command.Parameters.AddWithValue("@idUtilisateur",(request.otherUser ?? request.sender).player.PlayerId);
                 command.Parameters["@idUtilisateur"].Direction = System.Data.ParameterDirection.Input;
-                command.Parameters.AddWithValue("@isJoining", request.type == GroupSeqEvent.EventType.AccepteGroupe);
+                command.Parameters.AddWithValue("@isJoining", request.type == GroupSeqEvent.EventType.AccepteGroupe || request.type == GroupSeqEvent.EventType.AccepteJoueur);
                 command.Parameters["@isJoining"].Direction = System.Data.ParameterDirection.Input;
                 command.Parameters.AddWithValue("@res", MySqlDbType.Int32);
                 command.Parameters["@res"].Direction = System.Data.ParameterDirection.Output;
@@ -758,6 +758,41 @@ public static class MySQLAccess
         else
         {
             Debug.LogWarning("Join Group failed in database.");
+            response(request, BDDError.Unknown);
+        }
+    }
+
+    // Demande d'adhésion de request.sender au groupe request.grp
+    public static IEnumerator AddGroupRequest(GroupSeqEvent request, EditGroupEnd response)
+    {
+        int rowNb = -1;
+        const string query = "INSERT IGNORE INTO demandeARejoindre (id_utilisateur, id_groupe) VALUES (@idUtilisateur, @idGroup)";
+        using (var command = new MySqlCommand())
+        {
+            using (var conn = new MySqlConnection(connectionString))
+            {
+                command.Connection = conn;
+                command.CommandText = query;
+
+                command.Connection.Open();
+                command.Parameters.AddWithValue("@idUtilisateur", request.sender.player.PlayerId);
+                command.Parameters.AddWithValue("@idGroup", request.grp.data.id);
+
+                var result = command.BeginExecuteNonQuery();
+                yield return result;
+                rowNb = command.EndExecuteNonQuery(result);
+                command.Connection.Close();
+            }
+        }
+
+        if (rowNb == 1)
+        {
+            Debug.Log("Group request added in database.");
+            response(request, BDDError.Success);
+        }
+        else
+        {
+            Debug.LogWarning("Group request NOT added in database.");
             response(request, BDDError.Unknown);
         }
     }

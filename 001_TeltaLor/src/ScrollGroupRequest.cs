@@ -30,7 +30,7 @@ public class ScrollGroupRequest : UIControl {
     private GUIStyle arrowListStyle;
     private GUIStyle labelTextStyle;
 
-    private string[] groupMembersName;
+    private System.Collections.Generic.List<string> groupMembersName;
 
     private float scrollFactor = -.5f;
 
@@ -55,9 +55,9 @@ public class ScrollGroupRequest : UIControl {
     {
         int count = 0;
 
-        groupMembersName = data.group.listMembres;
+        groupMembersName = data.group.listDemandes;
 
-        for (int i = 0; i < groupMembersName.Length; i++)
+        for (int i = 0; i < groupMembersName.Count; i++)
         {
             if (!string.IsNullOrEmpty(groupMembersName[i]))
             {
@@ -95,6 +95,23 @@ public class ScrollGroupRequest : UIControl {
     {
         GUI.skin = overrideSkin.skin;
         scrollValue = GUI.BeginScrollView(rect, scrollValue, viewRect, scrollStyle, scrollStyle);
+
+        // une ligne par demande d'adhésion : le joueur, accepter ou refuser
+        float currentY = 0;
+        for (int i = 0; i < groupMembersName.Count; i++)
+        {
+            GUI.Box(new Rect(6, currentY + 6, 20, 20), content, arrowListStyle);
+            GUI.Label(new Rect(30, currentY + 6, panelWidth - 20, 20), groupMembersName[i].ToUpper(), labelTextStyle);
+            if (GUI.Button(new Rect(panelWidth - 220, currentY + 6, 100, 30), "Accepter", menuStyle))
+            {
+                data.AcceptGroupRequest(i);
+            }
+            if (GUI.Button(new Rect(panelWidth - 110, currentY + 6, 100, 30), "Refuser", menuStyle))
+            {
+                data.RefuseGroupRequest(i);
+            }
+            currentY = currentY + (panelHeight + spaced);
+        }
         GUI.EndScrollView();
     }
 }

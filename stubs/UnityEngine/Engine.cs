@@ -117,6 +117,7 @@ namespace UnityEngine
                 ForEachOn(mb => { if (mb.started) Call(mb, "Update"); });
                 Resume();
                 ForEachOn(mb => { if (mb.started) Call(mb, "LateUpdate"); });
+                GUI.Frame();
                 ForEachOn(mb => { if (mb.started) { GUI.Begin(); Call(mb, "OnGUI"); } });
                 List<KeyValuePair<Object, float>> due = destroys.FindAll(d => d.Value <= Time.time);
                 destroys.RemoveAll(d => d.Value <= Time.time);

@@ -1,8 +1,10 @@
 // Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, Event)
 // and its input devices (Input, Screen, Cursor). Nothing is drawn and there is no pointing device:
 // drawing calls do nothing, and input comes from the host through Engine.Click and Engine.Type. A
-// button returns true once for a queued click on its label, a toggle flips for one; a text or password
-// field returns the text queued for its control name; the other controls return the value they are given.
+// button returns true once for a queued click on its label, a toggle flips for one; a click queued for the
+// text of a label drawn in a scroll view points at it, and the toggle under that point (a list's row) flips
+// the next frame; a text or password field returns the text queued for its control name; the other
+// controls return the value they are given.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +14,8 @@ namespace UnityEngine
     {
         public delegate void WindowFunction(int id);
         internal static string next, focus;
+        static int scrolls;
+        static Vector2? point, pointed;
         public static Color color { get; set; }
         public static Color backgroundColor { get; set; }
         public static Color contentColor { get; set; }
@@ -22,6 +26,14 @@ namespace UnityEngine
 
         // Before each script's OnGUI, as for one Repaint event.
         internal static void Begin() { enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event(); }
+        // Before the frame's OnGUI calls: the point a label's click made the frame before.
+        internal static void Frame() { pointed = point; point = null; }
+        static bool Pointed(Rect position)
+        {
+            if (pointed == null || !position.Contains(pointed.Value)) return false;
+            pointed = null;
+            return true;
+        }
         internal static string Typed(string text, int maxLength)
         {
             string name = next;
@@ -30,17 +42,20 @@ namespace UnityEngine
             return maxLength > 0 && t != null && t.Length > maxLength ? t.Substring(0, maxLength) : t;
         }
 
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return scrollPosition; }
-        public static void EndScrollView() { }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { scrolls++; return scrollPosition; }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { scrolls++; return scrollPosition; }
+        public static void EndScrollView() { scrolls--; }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            if (scrolls > 0 && Engine.TakeClick(text)) point = new Vector2(position.x + 1, position.y + 1);
+        }
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
         public static void DragWindow() { }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Engine.TakeClick(text); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return content != null && Engine.TakeClick(content.text) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Pointed(position) || content != null && Engine.TakeClick(content.text) ? !value : value; }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Engine.TakeClick(text) ? !value : value; }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
         {

@@ -12,7 +12,7 @@ namespace TeltaLor
         public GroupInfo()
         {
             id = -1;
-            listMembres = new string[4];
+            listMembres = new string[] { string.Empty, string.Empty, string.Empty, string.Empty };
             listDemandes = new List<string>();
             listLog = new List<string>();
         }
@@ -23,7 +23,7 @@ namespace TeltaLor
             name = nom;
             this.description = description;
             this.chef = account.player.Type;
-            listMembres = new string[4];
+            listMembres = new string[] { string.Empty, string.Empty, string.Empty, string.Empty };
             listMembres[(int)account.player.Type] = account.player.LoginDisplay;
             listDemandes = new List<string>();
             listLog = new List<string>();
