@@ -235,6 +235,23 @@ public static class ClientScene
         Button(travel, "Partir", travel.gameObject, "Teleportation", null);
         travelPanel.menuButton = Button(gm.UserMenu.GetComponent<UIToggle>(), "Voyager", null, "OnMouseUp", null);
         travelPanel.menuButton.gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = travelPanel.panel;
+        // In my group's panel: "Quitter"; "Modifier" the description (field "groupdesc", "Valider" or "Annuler");
+        // "Écrire au groupe" (the mail form, to all members); the leader's "Exclure" on each other member; the journal.
+        // In a group's info: "Écrire au chef".
+        groupPanel.mPanel = info.mPanel = mails;
+        groupPanel.mPanel_gui = info.mPanel_GUI = mails.GetComponent<GUI_Panel>();
+        Button(mine, "Quitter", groupPanel.gameObject, "OnQuitGroup", null);
+        groupPanel.editDesc = Button(mine, "Modifier", groupPanel.gameObject, "OnEditDescription", null);
+        groupPanel.descriptionEdition = Child(mine.gameObject, "Edition", false).AddComponent<UIEmptyNode>();
+        groupPanel.descriptionTF = Field(groupPanel.descriptionEdition, "groupdesc", false);
+        Button(groupPanel.descriptionEdition, "Valider", groupPanel.gameObject, "OnValideDescription", null);
+        Button(groupPanel.descriptionEdition, "Annuler", groupPanel.gameObject, "OnCancelDescription", null);
+        Button(mine, "Écrire au groupe", groupPanel.gameObject, "OnSendMsgToGroup", null);
+        Button(infoBox, "Écrire au chef", infoBox.gameObject, "OnSendMessage", null);
+        ScrollEvenements journal = Child(mine.gameObject, "Journal").AddComponent<ScrollEvenements>();
+        journal.overrideSkin.skin = new GUISkin();
+        journal.data = quests;
+        journal.panel = groupPanel;
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
                                       groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
                                       groupsBox.GetComponent<GUI_Panel>(), infoBox.GetComponent<GUI_Panel>() };
@@ -336,7 +353,7 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : Rows(c);
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : GroupRows(c);
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -375,20 +392,20 @@ public static class ClientScene
         foreach (string l in news) Console.WriteLine(l);
     }
 
-    // The rows a group list draws itself ({group} or {member}, {request} [Accepter] [Refuser]) and a scroll label's "text".
-    static string Rows(UIControl c)
+    // The rows a group list draws itself: {group}, {member} (the leader's [Exclure] on the others) or {request} [Accepter] [Refuser].
+    static string GroupRows(UIControl c)
     {
         BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance;
-        IEnumerable<string> rows = null;
-        string after = c is ScrollGroupRequest ? " [Accepter] [Refuser]" : "";
+        IList<string> rows = null;
+        TeltaLor.GroupInfo mine = c is ScrollGroupMembers ? ((ScrollGroupMembers)c).data.group : null;
+        string after = c is ScrollGroupRequest ? " [Accepter] [Refuser]" : mine != null && ((ScrollGroupMembers)c).data.uData.player.IsChef ? " [Exclure]" : "";
         if (c is GroupsScrollList) rows = ((List<TeltaLor.GroupInfo>)typeof(GroupsScrollList).GetField("sortedList", f).GetValue(c))?.ConvertAll(g => g.name);
         if (c is ScrollOtherGroupMembers) rows = ((TeltaLor.GroupInfo)typeof(ScrollOtherGroupMembers).GetField("currGroup", f).GetValue(c))?.listMembres;
-        if (c is ScrollGroupMembers) rows = ((ScrollGroupMembers)c).data.group?.listMembres;
         if (c is ScrollGroupRequest) rows = ((ScrollGroupRequest)c).data.group?.listDemandes;
-        if (c is ScrollLabel && c.content.text != "") rows = new[] { "\"" + c.content.text + "\"" };
+        if (mine != null) rows = mine.listMembres;
         string all = "";
-        foreach (string r in rows ?? new string[0])
-            if (!string.IsNullOrEmpty(r)) all += r.StartsWith("\"") ? " " + r : " {" + r + "}" + after;
+        for (int i = 0; rows != null && i < rows.Count; i++)
+            if (!string.IsNullOrEmpty(rows[i])) all += " {" + rows[i] + "}" + (mine != null && i == (int)mine.chef ? "" : after);
         return all;
     }
 

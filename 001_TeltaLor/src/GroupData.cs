@@ -108,6 +108,7 @@ public class GroupData : MonoBehaviour
         if (uData.started)
         {
             uData.player.GroupeName = string.Empty;
+            uData.player.IsChef = false;
         }
 		panel.Refresh();
 	}
@@ -130,6 +131,16 @@ public class GroupData : MonoBehaviour
 	public void QuitGroup()
 	{
         uLobby.Lobby.RPC("QuitGroup", uLobby.Lobby.lobby);
+	}
+	
+	[RPC] public void QuitGroupResult(GroupError result)
+	{
+		panel.logLBL.content.text = LanguageManager.CurrentLanguage.GetEntry("Log_Error") + " " + result.ToString();
+	}
+	
+	public void ExcludeMember(string login)
+	{
+        uLobby.Lobby.RPC("DeleteGroupMember", uLobby.Lobby.lobby, login);
 	}
 	
 	public void CreateGroup(string grpName, string description)

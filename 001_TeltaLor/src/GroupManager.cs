@@ -380,6 +380,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
 
         GroupSeqEvent evt = new GroupSeqEvent();
         evt.type = GroupSeqEvent.EventType.SupprimeJoueur;
+        evt.grp = grp;
         evt.sender = account;
         evt.otherUser = toAdd;
         grpEvent.Enqueue(evt);
@@ -419,6 +420,15 @@ public class GroupManager : MonoBehaviour, IAccountListener
             {
                 allGroups[i].description = txt;
                 break;
+            }
+        }
+
+        for (int i = 0; i < 4; i++)
+        {
+            GalvinorAccount membre = account.player.Groupe.membres[i];
+            if (membre != null && membre != account && membre.IsConnected())
+            {
+                Lobby.RPC("SetDescription", membre.peerOnLobby, txt);
             }
         }
 
@@ -616,7 +626,8 @@ public class GroupManager : MonoBehaviour, IAccountListener
         if (error == BDDError.Success)
         {
             TeltaLor.Group grp = requestEvent.grp;
-            GalvinorAccount account = requestEvent.sender;
+            // celui qui quitte le groupe, ou le joueur exclu
+            GalvinorAccount account = requestEvent.otherUser ?? requestEvent.sender;
 
             account.player.Groupe = null;
             account.player.GroupeName = string.Empty;
@@ -632,6 +643,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
                 account.player.Groupe = null;
                 account.player.GroupeName = string.Empty;
                 account.player.GroupId = -1;
+                account.player.IsChef = false;
 
                 if (account.IsConnected())
                 {

@@ -127,9 +127,9 @@ public class GroupPanel : MonoBehaviour
         data.QuitGroup();
     }
 
-    public void OnExcludeGroup()
+    public void OnExcludeGroup(string login)
     {
-
+        data.ExcludeMember(login);
     }
 
     public void InviteGroup()

@@ -110,6 +110,11 @@ public class ScrollGroupMembers : UIControl {
                     
                 }else
                     GUI.Label(new Rect(30, currentY + 30, panelWidth - 20, 20), ((TeltaLor.PlayerClassType)i).ToString(), labelTextStyle);
+                // le chef peut exclure les autres membres
+                if (i != (int)data.group.chef && data.uData.player.IsChef && GUI.Button(new Rect(panelWidth - 110, currentY + 6, 100, 30), "Exclure", menuStyle))
+                {
+                    data.panel.OnExcludeGroup(groupMembersName[i]);
+                }
                 currentY = currentY + (panelHeight + spaced);
             }
         }

@@ -1,0 +1,85 @@
+using MySql.Data.MySqlClient;
+using UnityEngine;
+using Xunit;
+
+// A group's life with a leader (this client) and a member (another client, which joins by a request the leader accepts):
+// leave, the leader passing on (P25); kick (P26); the description (P27); and the rules they rest on.
+public class GroupMemberTests
+{
+    [Fact]
+    public void TheLeaderLeavesAndTheMemberLeads()
+    {
+        using (new HostProcess())
+        using (var member = new HostProcess("client", "[lobby] LogIn"))
+        {
+            GroupData data = Lead("grle", out string name);
+            string other = Join(member, data, name);
+            member.Send("click Mon groupe");
+            member.Wait(() => member.Log.Contains("{" + other + "} [Quitter]"), "the member's group panel");
+            Program.Act("click Quitter");
+            Client.StepUntil(() => data.group == null, "no group");
+            Assert.False(data.uData.player.IsChef);
+            Assert.True(data.panel.noGroup.gameObject.activeInHierarchy);
+            member.Wait(() => member.Log.Contains("GroupPanel \"\"" + name + "\"\" \"0\" {" + other + "} [Quitter]"), "the member alone");
+            Assert.Equal(1, Db.Value("SELECT chef FROM utilisateur WHERE login = @p0 AND id_Groupe = (SELECT id FROM groupe WHERE nom = @p1)", other, name));
+            Assert.Equal(-1, Db.Value("SELECT id_Groupe FROM utilisateur WHERE login = @p0", data.uData.player.Name));
+        }
+    }
+
+    [Fact]
+    public void TheMemberEditsTheDescriptionAndTheLeaderKicksHim()
+    {
+        using (new HostProcess())
+        using (var member = new HostProcess("client", "[lobby] LogIn"))
+        {
+            GroupData data = Lead("grki", out string name);
+            string other = Join(member, data, name);
+            member.Send("click Mon groupe", "click Modifier", "type groupdesc Une autre bande");
+            member.Wait(() => member.Log.Contains("<groupdesc> [Valider]"), "the member's description field");
+            System.Threading.Thread.Sleep(500);
+            member.Send("click Valider");
+            Client.StepUntil(() => data.group.description == "Une autre bande", "the new description");
+            Assert.Equal("Une autre bande", data.panel.description.content.text);
+            Client.StepUntil(() => Db.Value("SELECT COUNT(*) FROM groupe WHERE nom = @p0 AND description = 'Une autre bande'", name) == 1, "the description written");
+
+            Program.Act("click Exclure");
+            Client.StepUntil(() => data.group.listMembres[1] == "", "the member gone");
+            member.Wait(() => member.Log.EndsWith("GroupPanel [Nouveau]\n"), "the member without a group");
+            Assert.Equal(-1, Db.Value("SELECT id_Groupe FROM utilisateur WHERE login = @p0", other));
+            Assert.Equal(data.group.id, Db.Value("SELECT id_Groupe FROM utilisateur WHERE login = @p0 AND chef = 1", data.uData.player.Name));
+        }
+    }
+
+    // This client's new account (Aventurier) and its new group, its panel open; the group's name.
+    static GroupData Lead(string prefix, out string name)
+    {
+        Client.EnterWithNewAccount(prefix);
+        GroupData data = Object.FindObjectOfType<GroupData>();
+        name = Client.NewLogin("Bande ");
+        foreach (string line in new[] { "click Groupe", "click Mon groupe", "click Nouveau", "type groupname " + name }) Program.Act(line);
+        string n = name;
+        Client.StepUntil(() => data.panel.createNameTF.content.text == n, "the name in its field");
+        Program.Act("click Créer");
+        Client.StepUntil(() => data.group != null, "the group");
+        return data;
+    }
+
+    // The other client's new account (Érudit) asks to join from the groups' list; this leader accepts. Its login.
+    static string Join(HostProcess member, GroupData data, string name)
+    {
+        string login = Client.NewLogin("grme");
+        member.Send("click Français", "click Érudit");
+        member.Send(Client.CreateLines(login, "secret1"));
+        member.Wait(() => member.Log.Contains("[lobby] Game"), "the member in the game");
+        member.Send("click Groupe", "click Groupes", "type groupsearch " + name);
+        member.Wait(() => member.Log.Contains("{" + name + "} <groupsearch>"), "the group in the member's list");
+        member.Send("click " + name);
+        member.Wait(() => member.Log.Contains("[Rejoindre]"), "the group's info");
+        member.Send("click Rejoindre");
+        Client.StepUntil(() => data.group.listDemandes.Contains(login), "the request");
+        Program.Act("click Accepter");
+        Client.StepUntil(() => data.group.listMembres[1] == login, "the member in the group");
+        member.Wait(() => member.Log.Contains("[chat] Info: Vous avez rejoint le groupe " + name), "the member in the group");
+        return login;
+    }
+}
