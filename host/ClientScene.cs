@@ -392,7 +392,8 @@ public static class ClientScene
         foreach (string l in news) Console.WriteLine(l);
     }
 
-    // The rows a group list draws itself: {group}, {member} (the leader's [Exclure] on the others) or {request} [Accepter] [Refuser].
+    // The rows a group list draws itself: {group}, {member} (the leader's [Exclure] on the others), {request} [Accepter] [Refuser]
+    // or the journal's {event (player)}.
     static string GroupRows(UIControl c)
     {
         BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -402,6 +403,7 @@ public static class ClientScene
         if (c is GroupsScrollList) rows = ((List<TeltaLor.GroupInfo>)typeof(GroupsScrollList).GetField("sortedList", f).GetValue(c))?.ConvertAll(g => g.name);
         if (c is ScrollOtherGroupMembers) rows = ((TeltaLor.GroupInfo)typeof(ScrollOtherGroupMembers).GetField("currGroup", f).GetValue(c))?.listMembres;
         if (c is ScrollGroupRequest) rows = ((ScrollGroupRequest)c).data.group?.listDemandes;
+        if (c is ScrollEvenements) rows = ((ScrollEvenements)c).data.evenements.ConvertAll(e => e.evenement.description[LanguageManager.currentID] + " (" + e.joueurOrigine + ")");
         if (mine != null) rows = mine.listMembres;
         string all = "";
         for (int i = 0; rows != null && i < rows.Count; i++)

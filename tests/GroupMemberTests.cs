@@ -50,6 +50,34 @@ public class GroupMemberTests
         }
     }
 
+    [Fact]
+    public void ThePrestigeTheJournalAndAMailToAllReachTheMembers()
+    {
+        using (new HostProcess())
+        using (var member = new HostProcess("client", "[lobby] LogIn"))
+        {
+            GroupData data = Lead("grpr", out string name);
+            string leader = data.uData.player.Name;
+            Assert.Equal(0, data.group.prestige);
+            string other = Join(member, data, name, leader);
+            Assert.Equal(5, Db.Value("SELECT prestige FROM utilisateur WHERE login = @p0", leader));
+            long sum = Db.Value("SELECT SUM(prestige) FROM utilisateur WHERE id_Groupe = @p0", data.group.id);
+            Assert.Equal(sum, data.group.prestige);
+            Assert.Equal(sum.ToString(), data.panel.prestige.content.text);
+            member.Send("click Mon groupe");
+            member.Wait(() => member.Log.Contains("GroupPanel \"\"" + name + "\"\" \"" + sum + "\" {" + leader + "} {" + other + "}"), "the group's prestige at the member");
+
+            member.Wait(() => member.Log.Contains("{Un membre a rejoint le groupe. (" + other + ")}"), "the journal at the member");
+            QuestData quests = Object.FindObjectOfType<QuestData>();
+            Client.StepUntil(() => quests.evenements.Exists(e => e.evenement.id == 1001 && e.joueurOrigine == other), "the journal at the leader");
+            Assert.Contains(quests.evenements, e => e.evenement.id == 1000 && e.joueurOrigine == leader);
+
+            Program.Act("click Écrire au groupe");
+            Client.StepUntil(() => Client.Shows("MessageriePanel"), "the mail form");
+            Assert.Equal(leader + ";" + other, data.panel.mPanel.destinataires.text);
+        }
+    }
+
     // This client's new account (Aventurier) and its new group, its panel open; the group's name.
     static GroupData Lead(string prefix, out string name)
     {
@@ -64,11 +92,11 @@ public class GroupMemberTests
         return data;
     }
 
-    // The other client's new account (Érudit) asks to join from the groups' list; this leader accepts. Its login.
-    static string Join(HostProcess member, GroupData data, string name)
+    // The other client's new account (Érudit, sponsored by parrain) asks to join from the groups' list; this leader accepts. Its login.
+    static string Join(HostProcess member, GroupData data, string name, string parrain = "")
     {
         string login = Client.NewLogin("grme");
-        member.Send("click Français", "click Érudit");
+        member.Send("click Français", "click Érudit", "type parrain " + parrain);
         member.Send(Client.CreateLines(login, "secret1"));
         member.Wait(() => member.Log.Contains("[lobby] Game"), "the member in the game");
         member.Send("click Groupe", "click Groupes", "type groupsearch " + name);

@@ -127,6 +127,19 @@ public class GroupManager : MonoBehaviour, IAccountListener
         {
             if (error == BDDError.Success)
             {
+                groupRequestsLoaded = true;
+                StartCoroutine(MySQLAccess.GetAllGroupLog(AddGroupLog, OnGroupListLoaded));
+            }
+            else
+            {
+                lobbyManager.OnGroupManagerInitialized(false);
+                Debug.LogError("Fatal Error : ");
+            }
+        }
+        else if (!groupLogLoaded)
+        {
+            if (error == BDDError.Success)
+            {
                 groupLogLoaded = true;
                 lobbyManager.OnGroupManagerInitialized(true);
             }
@@ -525,14 +538,6 @@ public class GroupManager : MonoBehaviour, IAccountListener
                     requestEvent.grp.membres[(int)joiner.player.Type] = joiner;
                     requestEvent.grp.data.listMembres[(int)joiner.player.Type] = joiner.player.LoginDisplay;
 
-                    if (joiner.IsConnected())
-                    {
-                        Lobby.RPC("LoadGroup", joiner.peerOnLobby, requestEvent.grp.data);
-                        Lobby.RPC("ChatMsgReceived", joiner.peerOnLobby, "Vous avez rejoint le groupe " + joiner.player.GroupeName, CanalID.Info);
-
-                        Lobby.RPC("ChangeGroupeId",joiner.currentRoom.server,joiner.player.PlayerId,joiner.player.GroupId);
-                    }
-
                     int nbMembers = 0;
                     int prestige = 0;
                     for (int i = 0; i < 4; i++)
@@ -546,6 +551,13 @@ public class GroupManager : MonoBehaviour, IAccountListener
                     requestEvent.grp.nbMembers = nbMembers;
                     requestEvent.grp.data.prestige = prestige;
 
+                    if (joiner.IsConnected())
+                    {
+                        Lobby.RPC("LoadGroup", joiner.peerOnLobby, requestEvent.grp.data);
+                        Lobby.RPC("ChatMsgReceived", joiner.peerOnLobby, "Vous avez rejoint le groupe " + joiner.player.GroupeName, CanalID.Info);
+
+                        Lobby.RPC("ChangeGroupeId",joiner.currentRoom.server,joiner.player.PlayerId,joiner.player.GroupId);
+                    }
 
                     for (int i = 0; i < 4; i++)
                     {
