@@ -1,7 +1,7 @@
 // The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
-// change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
+// change: the panels shown (and the buttons, text fields, other labels' text, (choices) and mail lists' (rows) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
 // the chat's new lines and the mails come in.
 using System;
@@ -219,6 +219,28 @@ public static class ClientScene
         mails.contenu = Field(write, "mailtexte", false);
         mails.envoyer = Button(write, "Expédier", mails.gameObject, "OnSendMessage", null);
         mails.error = Child(mails.gameObject, "log").AddComponent<UILabel>();
+        // The mails received, unread ("NonLus") then read ("Lus"), a row "<SUBJECT> De : <sender>" each; a click on one
+        // opens it in the reading view: header, subject, text, "Répondre", "Répondre à tous", "Supprimer"
+        // (an invitation's "Accepter", "Refuser" instead of "Supprimer").
+        mails.gData = group;
+        mails.uData = user;
+        foreach (bool read in new[] { false, true })
+        {
+            ScrollMessages list = Child(mails.gameObject, read ? "Lus" : "NonLus").AddComponent<ScrollMessages>();
+            list.data = mailData;
+            list.panel = mails;
+            list.readMails = read;
+            list.overrideSkin.skin = new GUISkin();
+        }
+        UIControl view = mails.affichageMessage;
+        mails.enTete = Child(view.gameObject, "EnTete").AddComponent<UILabel>();
+        mails.titreMail = Child(view.gameObject, "Titre").AddComponent<UILabel>();
+        mails.corpsDeTexte = Child(view.gameObject, "Texte").AddComponent<ScrollLabel>();
+        mails.repondre = Button(view, "Répondre", mails.gameObject, "OnRepondre", null);
+        mails.repondreTous = Button(view, "Répondre à tous", mails.gameObject, "OnRepondreATous", null);
+        mails.supprime = Button(view, "Supprimer", mails.gameObject, "OnSupprime", null);
+        mails.accepte = Button(view, "Accepter", mails.gameObject, "OnAccepte", null);
+        mails.refuse = Button(view, "Refuser", mails.gameObject, "OnRefuse", null);
         QuestPanelManager questPanel = quests.panel = Panel<UIBox>(gui, "QuestPanel").gameObject.AddComponent<QuestPanelManager>();
         questPanel.manager = quests;
         questPanel.titleQuest = Child(questPanel.gameObject, "Titre").AddComponent<UILabel>();
@@ -252,9 +274,47 @@ public static class ClientScene
         journal.overrideSkin.skin = new GUISkin();
         journal.data = quests;
         journal.panel = groupPanel;
+        // The players: the list from the user menu ("Joueurs"), a row per player (click the login), opens the profile,
+        // with "Inviter" (for a group's leader: a player with no group, of a class with a free place), which opens the
+        // invitation mail to that player (type its text, "Expédier"); the invited reads it in the mail panel ("Accepter", "Refuser").
+        UIBox playersBox = Panel<UIBox>(gui, "UsersPanel");
+        UsersScrollList players = user.allUserPanel = Child(playersBox.gameObject, "Users").AddComponent<UsersScrollList>();
+        players.overrideSkin.skin = new GUISkin();
+        players.data = user;
+        players.gData = group;
+        players.searchfield = Field(playersBox, "usersearch", false);
+        (players.filter = Child(playersBox.gameObject, "Filtre").AddComponent<UIToggle>()).content.text = "Sans groupe";
+        SearchSortBar usersBar = players.sortBar = playersBox.gameObject.AddComponent<SearchSortBar>();
+        usersBar.callbacksReceiver = players.gameObject;
+        foreach (string sort in new[] { "Nom", "Classe", "Nom du groupe" })
+        {
+            UIMultiStatesButton b = Child(playersBox.gameObject, sort).AddComponent<UIMultiStatesButton>();
+            b.content.text = sort;
+            usersBar.sortButtons.Add(b);
+            usersBar.sortButtonsCallbacks.Add("RefreshSorting");
+        }
+        players.sName = usersBar.sortButtons[0];
+        players.sClass = usersBar.sortButtons[1];
+        players.sGroup = usersBar.sortButtons[2];
+        Button(gm.UserMenu.GetComponent<UIToggle>(), "Joueurs", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = playersBox.GetComponent<GUI_Panel>();
+        UIBox profileBox = Panel<UIBox>(gui, "UserInfoPanel");
+        UserInfoPanel profile = players.panel = profileBox.gameObject.AddComponent<UserInfoPanel>();
+        players.UserInfoWindow = profileBox.GetComponent<GUI_Panel>();
+        profile.data = user;
+        profile.gData = group;
+        profile.display = display;
+        profile.msgPanel = mails;
+        profile.mPanel_GUI = mails.GetComponent<GUI_Panel>();
+        profile.nom = Child(profileBox.gameObject, "Nom").AddComponent<UILabel>();
+        profile.classe = Child(profileBox.gameObject, "Classe").AddComponent<UILabel>();
+        profile.prestige = Child(profileBox.gameObject, "Prestige").AddComponent<UILabel>();
+        profile.ecus = Child(profileBox.gameObject, "Ecus").AddComponent<UILabel>();
+        profile.description = Child(profileBox.gameObject, "Description").AddComponent<UILabel>();
+        profile.membre = Child(profileBox.gameObject, "Groupe").AddComponent<UILabel>();
+        profile.invite = Button(profileBox, "Inviter", profileBox.gameObject, "OnInvite", null);
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
                                       groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
-                                      groupsBox.GetComponent<GUI_Panel>(), infoBox.GetComponent<GUI_Panel>() };
+                                      groupsBox.GetComponent<GUI_Panel>(), infoBox.GetComponent<GUI_Panel>(), playersBox.GetComponent<GUI_Panel>(), profileBox.GetComponent<GUI_Panel>() };
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -353,7 +413,8 @@ public static class ClientScene
                 {
                     panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : GroupRows(c);
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is ScrollMessages ? " " + c.name + ":" + Rows((ScrollMessages)c) : c is ScrollLabel && c.content.text != "" ? " \"" + c.content.text + "\"" : GroupRows(c);
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -379,6 +440,13 @@ public static class ClientScene
             if (seen.Add(data.mailsReceivedUnRead[i])) Console.WriteLine("[mail] " + data.mailsReceivedUnRead[i].source + " : " + data.mailsReceivedUnRead[i].mailObject);
     }
 
+    // A mail list's rows as clicked: "<SUBJECT> De : <sender>".
+    static string Rows(ScrollMessages list)
+    {
+        List<SelleDex.InternMail> l = list.readMails ? list.data.mailsReceivedRead : list.data.mailsReceivedUnRead;
+        return string.Concat(l.ConvertAll(m => " (" + m.mailObject.ToUpper() + " De : " + m.source + ")").ToArray());
+    }
+
     // Each new line of the chat, with its channel (its colour on screen).
     static readonly FieldInfo allMsg = typeof(ChatClient).GetField("allMsg", BindingFlags.NonPublic | BindingFlags.Instance);
     static ChatClient.MessageLine lastLine;
@@ -392,7 +460,7 @@ public static class ClientScene
         foreach (string l in news) Console.WriteLine(l);
     }
 
-    // The rows a group list draws itself: {group}, {member} (the leader's [Exclure] on the others), {request} [Accepter] [Refuser]
+    // The rows a group or player list draws itself: {group}, {player}, {member} (the leader's [Exclure] on the others), {request} [Accepter] [Refuser]
     // or the journal's {event (player)}.
     static string GroupRows(UIControl c)
     {
@@ -400,6 +468,7 @@ public static class ClientScene
         IList<string> rows = null;
         TeltaLor.GroupInfo mine = c is ScrollGroupMembers ? ((ScrollGroupMembers)c).data.group : null;
         string after = c is ScrollGroupRequest ? " [Accepter] [Refuser]" : mine != null && ((ScrollGroupMembers)c).data.uData.player.IsChef ? " [Exclure]" : "";
+        if (c is UsersScrollList) rows = ((List<TeltaLor.PlayerInfo>)typeof(UsersScrollList).GetField("sortedList", f).GetValue(c))?.ConvertAll(p => p.LoginDisplay);
         if (c is GroupsScrollList) rows = ((List<TeltaLor.GroupInfo>)typeof(GroupsScrollList).GetField("sortedList", f).GetValue(c))?.ConvertAll(g => g.name);
         if (c is ScrollOtherGroupMembers) rows = ((TeltaLor.GroupInfo)typeof(ScrollOtherGroupMembers).GetField("currGroup", f).GetValue(c))?.listMembres;
         if (c is ScrollGroupRequest) rows = ((ScrollGroupRequest)c).data.group?.listDemandes;

@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // A group's life with a leader (this client) and a member (another client, which joins by a request the leader accepts):
-// leave, the leader passing on (P25); kick (P26); the description (P27); and the rules they rest on.
+// an invitation by mail (P23, P24); leave, the leader passing on (P25); kick (P26); the description (P27); prestige (P28),
+// journal (P29), a mail to the whole group (P30).
 public class GroupMemberTests
 {
     [Fact]
@@ -75,6 +76,44 @@ public class GroupMemberTests
             Program.Act("click Écrire au groupe");
             Client.StepUntil(() => Client.Shows("MessageriePanel"), "the mail form");
             Assert.Equal(leader + ";" + other, data.panel.mPanel.destinataires.text);
+        }
+    }
+
+    [Fact]
+    public void TheLeaderInvitesAPlayerWhoAcceptsByMail()
+    {
+        using (new HostProcess())
+        using (var member = new HostProcess("client", "[lobby] LogIn"))
+        {
+            GroupData data = Lead("grin", out string name);
+            string other = Client.NewLogin("grim"), subject = "Invitation dans le groupe " + name;
+            member.Send("click Français", "click Érudit");
+            member.Send(Client.CreateLines(other, "secret1"));
+            member.Wait(() => member.Log.Contains("[lobby] Game"), "the player in the game");
+            foreach (string line in new[] { "click Joueur", "click Joueurs", "type usersearch " + other }) Program.Act(line);
+            Client.StepUntil(() => Client.Shows("UsersPanel") && data.uData.allUserPanel.searchfield.content.text == other, "the players' list");
+            Program.Act("click " + other);
+            Client.StepUntil(() => Client.Shows("UserInfoPanel"), "the player's profile");
+            Assert.True(Object.FindObjectOfType<UserInfoPanel>().invite.gameObject.activeInHierarchy);
+            Program.Act("click Inviter");
+            MessageriePanel mails = data.panel.mPanel;
+            Client.StepUntil(() => Client.Shows("MessageriePanel"), "the invitation mail");
+            Assert.Equal(other, mails.destinataires.text);
+            Assert.Equal(subject, mails.objet.text);
+            Program.Act("type mailtexte Viens donc");
+            Client.StepUntil(() => mails.contenu.content.text == "Viens donc", "the text in its field");
+            Program.Act("click Expédier");
+            Client.StepUntil(() => mails.error.content.text != "", "the lobby's answer");
+            Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM demandeARejoindre d JOIN utilisateur u ON u.id = d.id_utilisateur WHERE u.login = @p0 AND d.id_groupe = @p1", other, data.group.id));
+
+            member.Wait(() => member.Log.Contains("[mail] " + data.uData.player.Name + " : " + subject), "the invitation at the player");
+            member.Send("click Joueur", "click Courrier", "click " + subject.ToUpper() + " De : " + data.uData.player.Name);
+            member.Wait(() => member.Log.Contains("[Accepter] [Refuser]"), "the invitation opened");
+            member.Send("click Accepter");
+            Client.StepUntil(() => data.group.listMembres[1] == other, "the player in the group");
+            member.Wait(() => member.Log.Contains("[chat] Info: Vous avez rejoint le groupe " + name), "the player in the group");
+            Assert.Equal(data.group.id, Db.Value("SELECT id_Groupe FROM utilisateur WHERE login = @p0", other));
+            Assert.Equal(0, Db.Value("SELECT COUNT(*) FROM demandeARejoindre d JOIN utilisateur u ON u.id = d.id_utilisateur WHERE u.login = @p0", other));
         }
     }
 

@@ -57,14 +57,15 @@ namespace UnityEngine
         }
         static void Prefab(GameObject g) { g.asset = true; all.Remove(g); foreach (Transform t in g.transform.children) Prefab(t.go); }
 
-        // The GUI.Button (or GUILayout.Button) next drawn with this label, while GUI.enabled, returns true once.
+        // The GUI.Button (or GUILayout.Button) next drawn with this label, while GUI.enabled, returns true once
+        // (a line of input holds no line break: a label's line breaks are clicked as spaces).
         public static void Click(string label) { lock (clicks) clicks.Add(label); }
         // The GUI.TextField/PasswordField next drawn under this name (GUI.SetNextControlName) returns text once.
         public static void Type(string controlName, string text) { lock (typed) typed.Add(new KeyValuePair<string, string>(controlName, text)); }
 
         internal static bool TakeClick(string label)
         {
-            lock (clicks) return GUI.enabled && label != null && clicks.Remove(label);
+            lock (clicks) return GUI.enabled && label != null && (clicks.Remove(label) || clicks.Remove(label.Replace("\n", " ")));
         }
         internal static string TakeText(string name, string text)
         {
