@@ -3,7 +3,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The groups' list (P21), searched and opened, and a request to join (P22): stored, shown to the leader, who accepts it.
+// The groups' list (P21), searched and opened, and a request to join (P22): stored, shown to the leader, who refuses it,
+// then, asked again, accepts it.
 public class GroupJoinTests
 {
     [Fact]
@@ -35,6 +36,14 @@ public class GroupJoinTests
             Assert.True(data.allGroupPanel.panel.rejoindre.gameObject.activeInHierarchy);
             Program.Act("click Rejoindre");
             Client.StepUntil(() => leader.Log.Contains("{" + login + "} [Accepter] [Refuser]"), "the request at the leader");
+            const string requests = "SELECT COUNT(*) FROM demandeARejoindre d JOIN utilisateur u ON u.id = d.id_utilisateur WHERE u.login = @p0";
+            leader.Send("click Refuser");
+            Client.StepUntil(() => leader.Log.LastIndexOf("[Accepter]") < leader.Log.LastIndexOf("[screen]") && Db.Value(requests, login) == 0, "the request refused");
+            Assert.Null(data.group);
+
+            int refused = leader.Log.Length;
+            Program.Act("click Rejoindre");
+            Client.StepUntil(() => leader.Log.IndexOf("{" + login + "} [Accepter] [Refuser]", refused) >= 0, "the request again at the leader");
             Assert.Equal(1, Db.Value("SELECT COUNT(*) FROM demandeARejoindre d JOIN utilisateur u ON u.id = d.id_utilisateur JOIN groupe g ON g.id = d.id_groupe WHERE u.login = @p0 AND g.nom = @p1", login, name));
 
             leader.Send("click Accepter");
@@ -42,7 +51,7 @@ public class GroupJoinTests
             Assert.Equal(name, data.group.name);
             Assert.Equal(new[] { chef, login, "", "" }, data.group.listMembres);
             Client.StepUntil(() => leader.Log.Contains("[chat] Info: " + login + " a rejoint votre groupe"), "the news at the leader");
-            Assert.Equal(0, Db.Value("SELECT COUNT(*) FROM demandeARejoindre d JOIN utilisateur u ON u.id = d.id_utilisateur WHERE u.login = @p0", login));
+            Assert.Equal(0, Db.Value(requests, login));
             Assert.Equal(Db.Value("SELECT id FROM groupe WHERE nom = @p0", name), Db.Value("SELECT id_Groupe FROM utilisateur WHERE login = @p0 AND chef = 0", login));
         }
     }
