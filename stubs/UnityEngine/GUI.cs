@@ -25,7 +25,7 @@ namespace UnityEngine
         public static GUISkin skin { get; set; } = new GUISkin();
 
         // Before each script's OnGUI, as for one Repaint event.
-        internal static void Begin() { enabled = true; matrix = Matrix4x4.identity; next = null; Event.current = new Event(); }
+        internal static void Begin() { enabled = true; matrix = Matrix4x4.identity; next = null; scrolls = 0; Event.current = new Event(); }
         // Before the frame's OnGUI calls: the point a label's click made the frame before.
         internal static void Frame() { pointed = point; point = null; }
         static bool Pointed(Rect position)
