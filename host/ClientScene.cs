@@ -74,7 +74,6 @@ public static class ClientScene
         create.genre = Child(account.gameObject, "Genre").AddComponent<UIGenreButton>();
         create.genre.overrideSkin.skin = new GUISkin();
         create.classe = Child(account.gameObject, "Classe").AddComponent<UIRadioButton>();
-        foreach (string classe in new[] { "Aventurier", "Érudit", "Reporter", "Technophile" }) create.classe.contentList.Add(new GUIContent(classe));
         create.log = Child(account.gameObject, "log").AddComponent<UILabel>();
         Button(account, "Créer", account.gameObject, "OnMouseUpAsButton", null);
         // The choices: the gender's two pictures ("Homme", "Femme"), the class ("Aventurier", "Érudit", …),
@@ -200,6 +199,48 @@ public static class ClientScene
         groupPanel.description = Child(mine.gameObject, "Description").AddComponent<ScrollLabel>();
         groupPanel.chefOptions = Child(mine.gameObject, "Chef").AddComponent<UIEmptyNode>();
         groupPanel.logLBL = Child(groupPanel.gameObject, "log").AddComponent<UILabel>();
+        // The groups: the list from the group menu ("Groupes"), a row per group (click its name), the search
+        // field "groupsearch", "Places libres" (a free place for my class) and the sort buttons (Nom, Membres, Date,
+        // Prestige, Avancement; again: the other way). A row opens the group's info: its members, "Rejoindre"
+        // (a request to its leader). My group's panel: its members and, for the leader, the requests ("Accepter", "Refuser").
+        UIBox groupsBox = Panel<UIBox>(gui, "GroupsPanel");
+        GroupsScrollList groups = group.allGroupPanel = Child(groupsBox.gameObject, "Groups").AddComponent<GroupsScrollList>();
+        groups.overrideSkin.skin = new GUISkin();
+        groups.data = group;
+        groups.udata = user;
+        groups.searchfield = Field(groupsBox, "groupsearch", false);
+        (groups.filter = Child(groupsBox.gameObject, "Filtre").AddComponent<UIToggle>()).content.text = "Places libres";
+        SearchSortBar sortBar = groups.sortBar = groupsBox.gameObject.AddComponent<SearchSortBar>();
+        sortBar.callbacksReceiver = groups.gameObject;
+        foreach (string sort in new[] { "Nom", "Membres", "Date", "Prestige", "Avancement" })
+        {
+            UIMultiStatesButton b = Child(groupsBox.gameObject, sort).AddComponent<UIMultiStatesButton>();
+            b.content.text = sort;
+            sortBar.sortButtons.Add(b);
+            sortBar.sortButtonsCallbacks.Add("RefreshSorting");
+        }
+        groups.sName = sortBar.sortButtons[0];
+        groups.sMember = sortBar.sortButtons[1];
+        groups.sDate = sortBar.sortButtons[2];
+        groups.sPrestige = sortBar.sortButtons[3];
+        groups.sAvancement = sortBar.sortButtons[4];
+        Button(gm.GroupMenu.GetComponent<UIToggle>(), "Groupes", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = groupsBox.GetComponent<GUI_Panel>();
+        UIBox infoBox = Panel<UIBox>(gui, "GroupInfoPanel");
+        GroupInfoPanel info = groups.panel = infoBox.gameObject.AddComponent<GroupInfoPanel>();
+        groups.GroupInfoWindow = infoBox.GetComponent<GUI_Panel>();
+        info.data = group;
+        info.uData = user;
+        info.nom = Child(infoBox.gameObject, "Nom").AddComponent<UILabel>();
+        info.prestige = Child(infoBox.gameObject, "Prestige").AddComponent<UILabel>();
+        info.description = Child(infoBox.gameObject, "Description").AddComponent<ScrollLabel>();
+        (info.membres = Child(infoBox.gameObject, "Membres").AddComponent<ScrollOtherGroupMembers>()).overrideSkin.skin = new GUISkin();
+        info.rejoindre = Button(infoBox, "Rejoindre", infoBox.gameObject, "OnJoinGroup", null);
+        ScrollGroupMembers members = Child(mine.gameObject, "Membres").AddComponent<ScrollGroupMembers>();
+        members.overrideSkin.skin = new GUISkin();
+        members.data = group;
+        ScrollGroupRequest requests = Child(groupPanel.chefOptions.gameObject, "Demandes").AddComponent<ScrollGroupRequest>();
+        requests.overrideSkin.skin = new GUISkin();
+        requests.data = group;
         // The mail panel, opened from the user menu ("Joueur", then "Courrier", which blinks when a mail comes):
         // "Écrire" opens the form (recipients, subject, text, "Expédier"); its message (LoadGroup resets it) says how it went.
         MessagerieData mailData = data.GetComponent<MessagerieData>();
@@ -298,6 +339,19 @@ public static class ClientScene
         Button(gm.UserMenu.GetComponent<UIToggle>(), "Inventaire", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = inventory.GetComponent<GUI_Panel>();
         // Quit the game from the user menu ("Quitter").
         Button(gm.UserMenu.GetComponent<UIToggle>(), "Quitter", quit.gameObject, "OnQuitGame", null);
+        // In my group's panel: "Quitter"; "Modifier" the description (field "groupdesc", "Valider" or "Annuler");
+        // "Écrire au groupe" (the mail form, to all members); the leader's "Exclure" on each other member; the journal.
+        // In a group's info: "Écrire au chef".
+        groupPanel.mPanel = info.mPanel = mails;
+        groupPanel.mPanel_gui = info.mPanel_GUI = mails.GetComponent<GUI_Panel>();
+        Button(mine, "Quitter", groupPanel.gameObject, "OnQuitGroup", null);
+        groupPanel.editDesc = Button(mine, "Modifier", groupPanel.gameObject, "OnEditDescription", null);
+        groupPanel.descriptionEdition = Child(mine.gameObject, "Edition", false).AddComponent<UIEmptyNode>();
+        groupPanel.descriptionTF = Field(groupPanel.descriptionEdition, "groupdesc", false);
+        Button(groupPanel.descriptionEdition, "Valider", groupPanel.gameObject, "OnValideDescription", null);
+        Button(groupPanel.descriptionEdition, "Annuler", groupPanel.gameObject, "OnCancelDescription", null);
+        Button(mine, "Écrire au groupe", groupPanel.gameObject, "OnSendMsgToGroup", null);
+        Button(infoBox, "Écrire au chef", infoBox.gameObject, "OnSendMessage", null);
         UIMessageBox endBox = Panel<UIMessageBox>(gui, "EndQuestBoxPanel");
         EndQuestBoxCallback endQuest = quests.endQuestBox = endBox.gameObject.AddComponent<EndQuestBoxCallback>();
         quests.endquestPanel = endQuest.panel = endBox.GetComponent<GUI_Panel>();
@@ -348,21 +402,21 @@ public static class ClientScene
         Button(userPanel.descriptionEdition, "Annuler", userPanel.gameObject, "OnCancelDescription", null);
         // The player list ("Joueur", then "Joueurs"): search field, "Sans groupe" filter, sort buttons; a name's
         // row opens that player's profile ("Écrire" a mail, "Inviter" into the leader's group).
-        UIBox info = Panel<UIBox>(gui, "UserInfoPanel");
-        UserInfoPanel infoPanel = info.gameObject.AddComponent<UserInfoPanel>();
+        UIBox profileBox = Panel<UIBox>(gui, "UserInfoPanel");
+        UserInfoPanel infoPanel = profileBox.gameObject.AddComponent<UserInfoPanel>();
         infoPanel.data = user;
         infoPanel.gData = group;
         infoPanel.display = display;
         infoPanel.mPanel_GUI = mails.GetComponent<GUI_Panel>();
         infoPanel.msgPanel = mails;
-        infoPanel.nom = Child(info.gameObject, "Nom").AddComponent<UILabel>();
-        infoPanel.classe = Child(info.gameObject, "Classe").AddComponent<UILabel>();
-        infoPanel.prestige = Child(info.gameObject, "Prestige").AddComponent<UILabel>();
-        infoPanel.ecus = Child(info.gameObject, "Ecus").AddComponent<UILabel>();
-        infoPanel.description = Child(info.gameObject, "Description").AddComponent<UILabel>();
-        infoPanel.membre = Child(info.gameObject, "Groupe").AddComponent<UILabel>();
-        Button(info, "Écrire", info.gameObject, "OnSendMessage", null);
-        infoPanel.invite = Button(info, "Inviter", info.gameObject, "OnInvite", null);
+        infoPanel.nom = Child(profileBox.gameObject, "Nom").AddComponent<UILabel>();
+        infoPanel.classe = Child(profileBox.gameObject, "Classe").AddComponent<UILabel>();
+        infoPanel.prestige = Child(profileBox.gameObject, "Prestige").AddComponent<UILabel>();
+        infoPanel.ecus = Child(profileBox.gameObject, "Ecus").AddComponent<UILabel>();
+        infoPanel.description = Child(profileBox.gameObject, "Description").AddComponent<UILabel>();
+        infoPanel.membre = Child(profileBox.gameObject, "Groupe").AddComponent<UILabel>();
+        Button(profileBox, "Écrire", profileBox.gameObject, "OnSendMessage", null);
+        infoPanel.invite = Button(profileBox, "Inviter", profileBox.gameObject, "OnInvite", null);
         UIBox players = Panel<UIBox>(gui, "UsersPanel");
         Button(gm.UserMenu.GetComponent<UIToggle>(), "Joueurs", null, "OnMouseUp", null).gameObject.AddComponent<DisplayPanelOnClick>().panelToOpen = players.GetComponent<GUI_Panel>();
         UsersScrollList users = user.allUserPanel = Child(players.gameObject, "Liste").AddComponent<UsersScrollList>();
@@ -370,7 +424,7 @@ public static class ClientScene
         users.data = user;
         users.gData = group;
         users.panel = infoPanel;
-        users.UserInfoWindow = info.GetComponent<GUI_Panel>();
+        users.UserInfoWindow = profileBox.GetComponent<GUI_Panel>();
         users.searchfield = Field(players, "search", false);
         (users.filter = Child(players.gameObject, "Filtre").AddComponent<UIToggle>()).content.text = "Sans groupe";
         users.filter.OnToggleChange.MessageDestination = users.gameObject;
@@ -396,9 +450,10 @@ public static class ClientScene
         Button(smallOptions, "Aide", gui, "OpenAide", null);
         gm.referencedPanels = new[] { options.GetComponent<GUI_Panel>(), video.panel, video.connectionPanel, account.GetComponent<GUI_Panel>(),
                                       groupPanel.GetComponent<GUI_Panel>(), mails.GetComponent<GUI_Panel>(), travelPanel.panel,
-                                      userPanel.GetComponent<GUI_Panel>(), info.GetComponent<GUI_Panel>(), players.GetComponent<GUI_Panel>(),
+                                      userPanel.GetComponent<GUI_Panel>(), profileBox.GetComponent<GUI_Panel>(), players.GetComponent<GUI_Panel>(),
                                       smallOptions.GetComponent<GUI_Panel>(), choose.panel, partage.GetComponent<GUI_Panel>(),
-                                      shopPanel.GetComponent<GUI_Panel>(), inventory.GetComponent<GUI_Panel>(), questPanel.GetComponent<GUI_Panel>() };
+                                      shopPanel.GetComponent<GUI_Panel>(), inventory.GetComponent<GUI_Panel>(), questPanel.GetComponent<GUI_Panel>(),
+                                      groupsBox.GetComponent<GUI_Panel>(), infoBox.GetComponent<GUI_Panel>() };
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
@@ -503,7 +558,7 @@ public static class ClientScene
                         : c is ScrollShopObjects || c is ScrollInventaire ? " " + string.Join(" ", Engine.Controls(c).ToArray())
                         : c is UIGenreButton ? " (" + ((UIGenreButton)c).manStyleName + ") (" + ((UIGenreButton)c).womanStyleName + ")"
                         : c is ScrollEvenements ? string.Concat(((ScrollEvenements)c).data.evenements.ConvertAll(e => " (" + e.evenement.description[LanguageManager.currentID] + " : " + e.joueurOrigine + ")").ToArray())
-                        : c is ScrollQuete ? string.Concat(((ScrollQuete)c).data.quetes.ConvertAll(q => " (" + q.quete.name[LanguageManager.currentID].ToUpper() + ")").ToArray()) : "";
+                        : c is ScrollQuete ? string.Concat(((ScrollQuete)c).data.quetes.ConvertAll(q => " (" + q.quete.name[LanguageManager.currentID].ToUpper() + ")").ToArray()) : GroupRows(c);
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -589,6 +644,23 @@ public static class ClientScene
         Func<GameObject[], int> worn = parts => Array.FindIndex(parts, p => p.activeInHierarchy);
         return model.name + " : peau " + worn(c.skins) + ", cheveux " + worn(c.hairs) + ", haut " + worn(c.tops)
             + ", pantalon " + worn(c.pants) + ", chaussures " + worn(c.shoes);
+    }
+
+    // The rows a group list draws itself: {group}, {member} (the leader's [Exclure] on the others), {request} [Accepter] [Refuser].
+    static string GroupRows(UIControl c)
+    {
+        BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance;
+        IList<string> rows = null;
+        TeltaLor.GroupInfo mine = c is ScrollGroupMembers ? ((ScrollGroupMembers)c).data.group : null;
+        string after = c is ScrollGroupRequest ? " [Accepter] [Refuser]" : mine != null && ((ScrollGroupMembers)c).data.uData.player.IsChef ? " [Exclure]" : "";
+        if (c is GroupsScrollList) rows = ((List<TeltaLor.GroupInfo>)typeof(GroupsScrollList).GetField("sortedList", f).GetValue(c))?.ConvertAll(g => g.name);
+        if (c is ScrollOtherGroupMembers) rows = ((TeltaLor.GroupInfo)typeof(ScrollOtherGroupMembers).GetField("currGroup", f).GetValue(c))?.listMembres;
+        if (c is ScrollGroupRequest) rows = ((ScrollGroupRequest)c).data.group?.listDemandes;
+        if (mine != null) rows = mine.listMembres;
+        string all = "";
+        for (int i = 0; rows != null && i < rows.Count; i++)
+            if (!string.IsNullOrEmpty(rows[i])) all += " {" + rows[i] + "}" + (mine != null && i == (int)mine.chef ? "" : after);
+        return all;
     }
 
     // The message and the buttons a message box draws itself.

@@ -108,6 +108,7 @@ public class GroupData : MonoBehaviour
         if (uData.started)
         {
             uData.player.GroupeName = string.Empty;
+            uData.player.IsChef = false;
         }
 		panel.Refresh();
 	}
@@ -132,6 +133,16 @@ public class GroupData : MonoBehaviour
         uLobby.Lobby.RPC("QuitGroup", uLobby.Lobby.lobby);
 	}
 	
+	[RPC] public void QuitGroupResult(GroupError result)
+	{
+		panel.logLBL.content.text = LanguageManager.CurrentLanguage.GetEntry("Log_Error") + " " + result.ToString();
+	}
+	
+	public void ExcludeMember(string login)
+	{
+        uLobby.Lobby.RPC("DeleteGroupMember", uLobby.Lobby.lobby, login);
+	}
+	
 	public void CreateGroup(string grpName, string description)
 	{
         uLobby.Lobby.RPC("CreateGroup", uLobby.Lobby.lobby, grpName, description);
@@ -148,10 +159,18 @@ public class GroupData : MonoBehaviour
 	
 	public void JoinGroupRequest(int id)
 	{
+        uLobby.Lobby.RPC("JoinGroupRequest", uLobby.Lobby.lobby, id);
+	}
+	
+	// id : rang de la demande dans group.listDemandes
+	public void AcceptGroupRequest(int id)
+	{
+        uLobby.Lobby.RPC("AcceptPlayerInGroup", uLobby.Lobby.lobby, group.listDemandes[id], true);
 	}
 	
 	public void RefuseGroupRequest(int id)
 	{
+        uLobby.Lobby.RPC("AcceptPlayerInGroup", uLobby.Lobby.lobby, group.listDemandes[id], false);
 	}
 	
 	[RPC] public void AskPorte(string loginAsking)
