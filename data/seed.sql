@@ -56,8 +56,10 @@ INSERT INTO objet_interactif (id, nom_fr, ref_unity, type, id_lieu, id_destinati
 (3, 'Vers la bibliothèque', 'Sortie_Bibliotheque', 3, 1, 2, 'Entree_Place', 5, 'To the library', '', '', '', '', ''),
 (4, 'Vers la place', 'Sortie_Place', 3, 2, 1, 'Entree_Bibliotheque', -1, 'To the square', '', '', '', '', '');
 
--- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child.
+-- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child. Another, without dialogue,
+-- shows once the fountain has been examined and leaves once the poster has been read.
 INSERT INTO pnj (id, nom, id_lieu, showAtStart) VALUES (1, 'Gaspard', 1, 1);
+INSERT INTO pnj (id, nom, id_lieu, showAtStart, idEvenementHide, idEvenementShow) VALUES (2, 'Colette', 1, 0, 4, 3);
 INSERT INTO dialogue (id, type, PNJ_Name, video, idEvenementDesactive, question_fr, reponse_fr, question_en, reponse_en) VALUES
 (1, 1, 'gaspard', 'gaspard_entree.mp4', -1, 'Bonjour !', 'Bienvenue sur la place, voyageur.', 'Hello!', 'Welcome to the square, traveller.'),
 (2, 2, 'gaspard', 'gaspard_attente.mp4', -1, '', '', '', ''),

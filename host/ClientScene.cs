@@ -1,9 +1,9 @@
 // The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
-// change: the panels shown (and the buttons, text fields, other labels' text and (choices) of the one on top), the
+// change: the panels shown (and the buttons, text fields (those on), other labels' and a message box's text and (choices) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the lobby connection state,
-// the chat's new lines and the mails come in.
+// the chat's new lines and the mails come in, the PNJs present in the room and the video playing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,8 +80,8 @@ public static class ClientScene
         video.bitmap = screen;
         video.panel = screen.GetComponent<GUI_Panel>();
         video.connectionPanel = connexion.GetComponent<GUI_Panel>();
-        video.infoDialogueBoxCallbacks = Hidden(gui, "InfoDialogueBox").AddComponent<InfoDialogueBoxCallbacks>();
-        video.valideDialogueCallbacks = Hidden(gui, "Dialogue").AddComponent<ValideDialogueCallbacks>();
+        video.infoDialogueBoxCallbacks = Panel<UIMessageBox>(gui, "InfoDialogueBox").gameObject.AddComponent<InfoDialogueBoxCallbacks>();
+        video.valideDialogueCallbacks = Panel<UIBox>(gui, "Dialogue").gameObject.AddComponent<ValideDialogueCallbacks>();
         Child(screen.gameObject, "VideoManager").AddComponent<MediaPlayerCtrl>();
         UIButton skip = Button(screen, "passer_button", screen.gameObject, "OnClicPasserIntro", null);
         skip.hasKey = true;
@@ -132,7 +132,8 @@ public static class ClientScene
         data.AddComponent<PartageData>();
         QuestData quests = data.AddComponent<QuestData>();
         data.AddComponent<ShopData>();
-        data.AddComponent<PNJDialogueClient>().videoPanelCallbacks = video;
+        PNJDialogueClient pnjClient = data.AddComponent<PNJDialogueClient>();
+        pnjClient.videoPanelCallbacks = video;
         user.gData = group;
         group.uData = user;
 
@@ -222,6 +223,31 @@ public static class ClientScene
         display.wCust = display.femme.GetComponent<Customizer>();
         user.chat = gm.chat;
 
+        // A PNJ's dialogue: the panel (the last line said, the questions as (choices), "Valider" votes for the one
+        // chosen, "Passer" ends a video answer, "Quitter"), the info box (a wait, no button) and the invitation
+        // box of a group mate's dialogue ("Oui" walks to the PNJ and joins, "Non").
+        ValideDialogueCallbacks dialogue = gm.dialogueCallbacks = pnjClient.valideDialogueCallbacks = video.valideDialogueCallbacks;
+        dialogue.panel = dialogue.GetComponent<GUI_Panel>();
+        dialogue.videoPanelCallbacks = video;
+        dialogue.scrollDialogue = Child(dialogue.gameObject, "Texte").AddComponent<ScrollDialogue>();
+        dialogue.scrollDialogue.overrideSkin.skin = new GUISkin();
+        dialogue.questionChoisie = Child(dialogue.gameObject, "QuestionChoisie").AddComponent<UILabel>();
+        dialogue.sep = Child(dialogue.gameObject, "Sep").AddComponent<UIBox>();
+        dialogue.scrollRadio = Child(dialogue.gameObject, "Questions", false).AddComponent<ScrollRadio>();
+        dialogue.scrollRadio.overrideSkin.skin = new GUISkin();
+        dialogue.questionRadio = Child(dialogue.gameObject, "QuestionRadio", false).AddComponent<UIRadioButton>();
+        dialogue.valider = Button(dialogue.GetComponent<UIBox>(), "Valider", dialogue.gameObject, "OnMouseUpAsButton", null);
+        dialogue.passer = Button(dialogue.GetComponent<UIBox>(), "Passer", dialogue.gameObject, "OnClicPasser", null);
+        Button(dialogue.GetComponent<UIBox>(), "Quitter", dialogue.gameObject, "OnClicQuitter", null);
+        InfoDialogueBoxCallbacks info = pnjClient.infoDialogueBoxCallbacks = video.infoDialogueBoxCallbacks;
+        info.panel = info.GetComponent<GUI_Panel>();
+        info.messageBox = info.GetComponent<UIMessageBox>();
+        info.messageBox.type = MessageBoxType.NoButton;
+        UIMessageBox invitation = Panel<UIMessageBox>(gui, "JoinDialogueBox");
+        JoinDialogueBoxCallbacks join = pnjClient.joinDialogueBoxCallbacks = invitation.gameObject.AddComponent<JoinDialogueBoxCallbacks>();
+        join.panel = invitation.GetComponent<GUI_Panel>();
+        join.messageBox = invitation;
+
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
         lobby.AddComponent<GameClient>();
@@ -288,9 +314,10 @@ public static class ClientScene
             if (gm.currentlyDisplayed.Count > 0)
                 foreach (UIControl c in gm.currentlyDisplayed[gm.currentlyDisplayed.Count - 1].GetComponentsInChildren<UIControl>())
                 {
-                    panels += c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
+                    panels += !c.enabled ? "" : c is UIButton ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
-                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray()) : "";
+                        : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
+                        : c is ScrollDialogue && !string.IsNullOrEmpty(((ScrollDialogue)c).text) ? " " + ((ScrollDialogue)c).text : "";
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -305,6 +332,10 @@ public static class ClientScene
         if (gm != null && gm.chat != null) Chat(gm.chat);
         MessagerieData mails = UnityEngine.Object.FindObjectOfType<MessagerieData>();
         if (mails != null) Mails(mails);
+        PlayerManagerOnClient players = UnityEngine.Object.FindObjectOfType<PlayerManagerOnClient>();
+        if (players != null) Show("pnj", string.Join(" ", players.pnjList.FindAll(p => p != null).ConvertAll(p => p.name.Replace("@Proxy(Clone)", "")).ToArray()));
+        MediaPlayerCtrl player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>();
+        Show("video", player != null ? Path.GetFileName(player.m_strFileName) + " " + player.CurrentState : "");
     }
 
     // Each mail come in unread: its sender and subject.
@@ -333,8 +364,8 @@ public static class ClientScene
     static string Buttons(UIMessageBox box)
     {
         Language l = LanguageManager.CurrentLanguage;
-        return box.type == MessageBoxType.OkButton ? " [" + l.GetEntry("General_Ok") + "]"
-            : box.type == MessageBoxType.YesNoButton ? " [" + l.GetEntry("General_Yes") + "] [" + l.GetEntry("General_No") + "]" : "";
+        return (box.message != "" ? " \"" + box.message + "\"" : "") + (box.type == MessageBoxType.OkButton ? " [" + l.GetEntry("General_Ok") + "]"
+            : box.type == MessageBoxType.YesNoButton ? " [" + l.GetEntry("General_Yes") + "] [" + l.GetEntry("General_No") + "]" : "");
     }
 
     static void Show(string what, string now)

@@ -8,7 +8,9 @@ public static class GameScenes
 {
     public static readonly int[] Rooms = { 1, 2 };
     static readonly List<GameObject> made = new List<GameObject>();
-    static GameObject door, gaspard, gaspardProxy;
+    static GameObject door;
+    static readonly string[] pnjs = { "gaspard", "colette" };
+    static readonly Dictionary<string, GameObject> pnjPrefabs = new Dictionary<string, GameObject>();
 
     public static void Register()
     {
@@ -22,13 +24,15 @@ public static class GameScenes
                 g.AddComponent<PorteLegendeManager>().modelePorte = door;
                 g.AddComponent<InteractiveObjectManager>();
                 g.AddComponent<PathFindManager>();
-                if (n == 1) server.PNJNameList.Add(new PNJ { name = "gaspard", ownerPrefab = gaspard, proxyPrefab = gaspardProxy });
+                if (n == 1)
+                    foreach (string pnj in pnjs)
+                        server.PNJNameList.Add(new PNJ { name = pnj, ownerPrefab = pnjPrefabs[pnj + "@Owner"], proxyPrefab = pnjPrefabs[pnj + "@Proxy"] });
                 Layout(n);
             });
     }
 
     // Ground on layer 8, the start point, and the objects the database names in the room; gives back
-    // those a player acts on (details, exits, PNJ spot, legend door).
+    // those a player acts on (details, exits, PNJ spots, legend door).
     public static GameObject[] Layout(int room)
     {
         GameObject ground = Put("Sol", 0, -0.5f, 0, 40, 1, 40);
@@ -43,12 +47,12 @@ public static class GameScenes
         }
         Put("Entree_Bibliotheque", 0, 0, -10);
         Put("ZonePorte_Place", 11, 1.1f, 0, 4, 2, 4).AddComponent<Collider>();
-        // The two details within reach (2.5) of the entrance, and the exit's zone around it: a player who cannot walk can click them.
-        return new[] { Put("PNJ_Pos_gaspard", 5, 0, 5), Put("Fontaine", -1.5f, 1, 1, 2, 2, 2), Put("Affiche", 1.5f, 1, 1, 1, 2, 0.2f),
-                       Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 14, 0, 0) };
+        // The two details and the PNJ within reach (2.5) of the entrance, and the exit's zone around it: a player who cannot walk can click them.
+        return new[] { Put("PNJ_Pos_gaspard", 0, 0, 2), Put("Fontaine", -1.5f, 1, 1, 2, 2, 2), Put("Affiche", 1.5f, 1, 1, 1, 2, 0.2f),
+                       Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 14, 0, 0), Put("PNJ_Pos_colette", -6, 0, 6) };
     }
 
-    // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJ and the legend door.
+    // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJs and the legend door.
     public static void Prefabs()
     {
         foreach (string sex in new[] { "Homme", "Femme" })
@@ -62,10 +66,13 @@ public static class GameScenes
             owner.AddComponent<PlayerOwner>().animController = owner.GetComponent<Animator>();
             proxy.AddComponent<PlayerProxy>().animController = proxy.GetComponent<Animator>();
         }
-        (gaspard = Body("gaspard@Owner")).AddComponent<PNJOnServer>();
-        gaspardProxy = Body("gaspard@Proxy");
-        gaspardProxy.AddComponent<AudioSource>();
-        gaspardProxy.AddComponent<PNJOnProxy>().animController = gaspardProxy.GetComponent<Animator>();
+        foreach (string pnj in pnjs)
+        {
+            (pnjPrefabs[pnj + "@Owner"] = Body(pnj + "@Owner")).AddComponent<PNJOnServer>();
+            GameObject proxy = pnjPrefabs[pnj + "@Proxy"] = Body(pnj + "@Proxy");
+            proxy.AddComponent<AudioSource>();
+            proxy.AddComponent<PNJOnProxy>().animController = proxy.GetComponent<Animator>();
+        }
         made.Add(door = new GameObject("porte_de_legende"));
         door.AddComponent<AudioSource>();
         foreach (GameObject p in made) Engine.RegisterResource(p.name, p);

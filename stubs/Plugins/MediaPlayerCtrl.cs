@@ -12,6 +12,7 @@ public class MediaPlayerCtrl : MonoBehaviour
     public enum MEDIAPLAYER_STATE { NOT_READY, READY, PLAYING, STOPPED, END }
 
     public MEDIAPLAYER_STATE CurrentState = MEDIAPLAYER_STATE.NOT_READY;
+    public string m_strFileName;
     private Texture texture = new Texture2D(2, 2);
     private float length;
     private float position;
@@ -19,6 +20,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 
     public void Load(string url)
     {
+        m_strFileName = url;
         string path = url.StartsWith("file:///") ? url.Substring(8) : url;
         length = File.Exists(path) ? Mp4Length(path) : 0f;
         position = 0f;

@@ -213,7 +213,7 @@ namespace TeltaLor
         /// <returns>Vrai si le personnage a des vidéos, faux sinon.</returns>
         public bool HasVideos()
         {
-            if (string.IsNullOrEmpty(globalRewind.VideoId))
+            if (globalRewind == null || string.IsNullOrEmpty(globalRewind.VideoId))
                 return false;
             return true;
         }
