@@ -56,7 +56,8 @@ INSERT INTO objet_interactif (id, nom_fr, ref_unity, type, id_lieu, id_destinati
 (3, 'Vers la bibliothèque', 'Sortie_Bibliotheque', 3, 1, 2, 'Entree_Place', 5, 'To the library', '', '', '', '', ''),
 (4, 'Vers la place', 'Sortie_Place', 3, 2, 1, 'Entree_Bibliotheque', -1, 'To the square', '', '', '', '', '');
 
--- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child. Another, without dialogue,
+-- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, roots (one for érudits, one for women), two
+-- children of the first (their videos' lengths are in their MP4 headers under stubs/www). Another, without dialogue,
 -- shows once the fountain has been examined and leaves once the poster has been read.
 INSERT INTO pnj (id, nom, id_lieu, showAtStart) VALUES (1, 'Gaspard', 1, 1);
 INSERT INTO pnj (id, nom, id_lieu, showAtStart, idEvenementHide, idEvenementShow) VALUES (2, 'Colette', 1, 0, 4, 3);
@@ -67,8 +68,12 @@ INSERT INTO dialogue (id, type, PNJ_Name, video, idEvenementDesactive, question_
 (4, 4, 'gaspard', 'gaspard_retour.mp4', -1, 'Revenir en arrière', 'Bien sûr.', 'Go back', 'Of course.'),
 (5, 0, 'gaspard', 'gaspard_cartes.mp4', -1, 'Que vends-tu ?', 'Des cartes de la ville.', 'What do you sell?', 'Maps of the town.'),
 (6, 0, 'gaspard', 'gaspard_carte.mp4', 7, 'Puis-je avoir une carte ?', 'Tiens, prends celle-ci.', '', ''),
-(7, 0, 'gaspard', 'gaspard_fontaine.mp4', -1, 'Parle-moi de la fontaine.', 'Elle date des premiers tisserands.', '', '');
-INSERT INTO closure_table_dialogue (id_parent, id_enfant) VALUES (5, 6);
+(7, 0, 'gaspard', 'gaspard_fontaine.mp4', -1, 'Parle-moi de la fontaine.', 'Elle date des premiers tisserands.', '', ''),
+(8, 0, 'gaspard', 'gaspard_bibliotheque.mp4', -1, 'Où est la bibliothèque ?', 'Passe la sortie, derrière toi.', '', '');
+INSERT INTO dialogue (id, type, PNJ_Name, video, dispoAventurier, dispoTechnophile, dispoReporter, onlyFem, question_fr, reponse_fr) VALUES
+(9, 0, 'gaspard', 'gaspard_savants.mp4', 0, 0, 0, 0, 'Connais-tu les savants de la ville ?', 'Ils se retrouvent à la bibliothèque.'),
+(10, 0, 'gaspard', 'gaspard_dames.mp4', 1, 1, 1, 1, 'Que portent les dames cette saison ?', 'Des foulards de soie.');
+INSERT INTO closure_table_dialogue (id_parent, id_enfant) VALUES (5, 6), (5, 8);
 INSERT INTO recompense (id_dialogue, id_evenement) VALUES (1, 6), (6, 7);
 INSERT INTO requis (id_dialogue, id_evenement) VALUES (7, 3);
 
