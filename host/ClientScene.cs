@@ -247,6 +247,8 @@ public static class ClientScene
         JoinDialogueBoxCallbacks join = pnjClient.joinDialogueBoxCallbacks = invitation.gameObject.AddComponent<JoinDialogueBoxCallbacks>();
         join.panel = invitation.GetComponent<GUI_Panel>();
         join.messageBox = invitation;
+        invitation.OnClickYes.functionToCall = "OnClickYes";
+        invitation.OnClickNo.functionToCall = "OnClickNo";
 
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();

@@ -44,8 +44,19 @@ public class DialogueTests
     static void TalkToGaspard(string questions)
     {
         Client.ClickNear("PNJ_Pos_gaspard");
+        Greeted(questions);
+    }
+
+    static void Greeted(string questions)
+    {
         Offers(questions);
         Assert.Equal("GASPARD : \"Bienvenue sur la place, voyageur.\"", Dialogue.scrollDialogue.text);
+    }
+
+    // The info box, shown with this text.
+    static void Informed(string text)
+    {
+        Client.StepUntil(() => Client.Shows("InfoDialogueBox") && Dialogue.videoPanelCallbacks.infoDialogueBoxCallbacks.messageBox.message == text, text);
     }
 
     static long Events(string login, int idEvent)
@@ -70,7 +81,7 @@ public class DialogueTests
             Client.StepUntil(() => !Client.Shows("Dialogue"), "the dialogue to close");
             Assert.False(GUIManager.Instance.IsDialogueDisplayed);
             Client.StepUntil(() => !gaspard.animController.GetBool("Parle"), "Gaspard idle");
-            lobby.Wait(() => lobby.Log.Contains("Conversation removed"), "the conversation's end");
+            Client.StepUntil(() => lobby.Log.Contains("Conversation removed"), "the conversation's end");
         }
     }
 
@@ -103,6 +114,65 @@ public class DialogueTests
             Offers("(Où est la bibliothèque ?)(Revenir au début)");
             Ask("Revenir au début", "Que veux-tu savoir ?");
             Offers("(Que vends-tu ?)(Parle-moi de la fontaine.)");
+        }
+    }
+
+    // Two players made in one lobby, then put in one group (the mate an érudite woman) and logged in again in a
+    // new lobby: the dialogue the player starts invites the mate, who walks to Gaspard and joins, or declines.
+    // The questions offered count every speaker's class and each player's gender; the question asked is the one voted.
+    [Fact]
+    public void AGroupMateInvitedJoinsVotesAndLeavesOrDeclines()
+    {
+        string login = Client.NewLogin("pnjd"), mate = Client.NewLogin("pnje");
+        using (new HostProcess())
+        using (var other = new HostProcess("client", "[lobby] LogIn"))
+        {
+            other.Send("click Français");
+            other.Send(Client.CreateLines(mate, "secret1"));
+            other.Wait(() => other.Log.Contains("[lobby] Game"), "the mate in the game");
+            Client.Connect();
+            Assert.Null(Client.CreateAccount(login, "secret1"));
+        }
+        Db.Value("INSERT INTO groupe (nom) VALUES (@p0)", login);
+        Db.Value("UPDATE utilisateur SET id_Groupe = (SELECT id FROM groupe WHERE nom = @p0), chef = login = @p0 WHERE login IN (@p0, @p1)", login, mate);
+        Db.Value("UPDATE utilisateur SET classe = 1, feminin = 1 WHERE login = @p0", mate);
+        using (var lobby = new HostProcess())
+        using (var other = new HostProcess("client", "[lobby] LogIn"))
+        {
+            other.Send("click Français", "type login " + mate, "type password secret1", "click Se connecter");
+            other.Wait(() => other.Log.Contains("[pnj] gaspard"), "the mate in room 1");
+            other.Send("click OK");
+            Client.Connect();
+            Assert.Null(Client.LogIn(login, "secret1"));
+            Client.StepUntil(() => Client.Avatar != null, "the player's avatar");
+            Client.ClickNear("PNJ_Pos_gaspard");
+            Informed("En attente des autres joueurs…");
+            Client.StepUntil(() => other.Log.Contains(login + " vous invite à parler avec gaspard.\" [Oui] [Non]"), "the invitation");
+            other.Send("click Oui");
+            Greeted("(Que vends-tu ?)(Connais-tu les savants de la ville ?)");
+            Client.StepUntil(() => other.Log.Contains("\"Nouvelle quête : La carte de Gaspard\" [OK]"), "the group's new quest");
+            other.Send("click OK");
+            Client.StepUntil(() => other.Log.Contains("(Que vends-tu ?) (Connais-tu les savants de la ville ?) (Que portent les dames cette saison ?) [Valider]"), "the mate's questions");
+
+            Program.Act("click Connais-tu les savants de la ville ?");
+            Program.Act("click Valider");
+            Informed("En attente du vote des autres joueurs…");
+            other.Send("click Connais-tu les savants de la ville ?", "click Valider");
+            Client.StepUntil(() => Dialogue.scrollDialogue.text == "GASPARD : \"Ils se retrouvent à la bibliothèque.\"", "the answer");
+            Client.StepUntil(() => other.Log.Contains("GASPARD : \"Ils se retrouvent à la bibliothèque.\""), "the mate's answer");
+
+            other.Send("click Quitter");
+            Client.StepUntil(() => other.Log.Contains("[screen] \n"), "the mate out of the dialogue");
+            Offers("(Revenir au début)");
+            Assert.DoesNotContain("Conversation removed", lobby.Log);
+            Program.Act("click Quitter");
+            Client.StepUntil(() => lobby.Log.Contains("Conversation removed"), "the conversation's end");
+
+            Client.StepUntil(() => !Client.Shows("Dialogue"), "the dialogue closed");
+            Client.ClickNear("PNJ_Pos_gaspard");
+            Client.StepUntil(() => other.Log.Split('\n').Count(l => l.Contains(login + " vous invite à parler avec gaspard.\" [Oui] [Non]")) == 2, "the second invitation");
+            other.Send("click Non");
+            Greeted("(Que vends-tu ?)");
         }
     }
 
