@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -173,6 +175,54 @@ public class DialogueTests
             Client.StepUntil(() => other.Log.Split('\n').Count(l => l.Contains(login + " vous invite à parler avec gaspard.\" [Oui] [Non]")) == 2, "the second invitation");
             other.Send("click Non");
             Greeted("(Que vends-tu ?)");
+        }
+    }
+
+    // The clip the video panel plays and its state.
+    static string Playing
+    {
+        get { MediaPlayerCtrl p = Object.FindObjectOfType<MediaPlayerCtrl>(); return p == null ? "" : Path.GetFileName(p.m_strFileName) + " " + p.CurrentState; }
+    }
+
+    // Seconds until the video panel plays the clip, then until the idle clip follows it.
+    static double Plays(string clip)
+    {
+        Client.StepUntil(() => Playing == clip + " PLAYING", clip);
+        var clock = Stopwatch.StartNew();
+        Client.StepUntil(() => Playing == "gaspard_attente.mp4 PLAYING", "the idle clip after " + clip);
+        return clock.Elapsed.TotalSeconds;
+    }
+
+    // Gaspard's clips, downloaded into the cache on entering the room; an answer's clip played to its end (1.5 s for
+    // the greeting) or ended by "Passer" (20 s for the maps); the idle clip looping in between. A skip does not
+    // shorten the next dialogue's greeting.
+    [Fact]
+    public void GaspardsVideosAreDownloadedPlayedSkippedAndLoopedInBetween()
+    {
+        string cache = Path.Combine(Application.persistentDataPath, "VideosDownload");
+        if (Directory.Exists(cache)) Directory.Delete(cache, true);
+        using (new HostProcess())
+        {
+            Client.EnterWithNewAccount("pnjf");
+            Client.StepUntil(() => Directory.Exists(cache) && Directory.GetFiles(cache).Length == 10, "the clips downloaded");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(HostProcess.Root, "stubs/www/203.0.113.10/videos_pnj/gaspard_cartes.mp4")), File.ReadAllBytes(Path.Combine(cache, "gaspard_cartes.mp4")));
+            Program.Act("click OK");
+            Client.ClickNear("PNJ_Pos_gaspard");
+            Assert.InRange(Plays("gaspard_entree.mp4"), 1.2, 5);
+            var idle = Stopwatch.StartNew();
+            Client.StepUntil(() => idle.Elapsed.TotalSeconds > 2.5, "the idle clip's end");
+            Assert.Equal("gaspard_attente.mp4 PLAYING", Playing);
+
+            Offers("(Que vends-tu ?)");
+            Ask("Que vends-tu ?", "Des cartes de la ville.");
+            Client.StepUntil(() => Playing == "gaspard_cartes.mp4 PLAYING", "the maps' clip");
+            Program.Act("click Passer");
+            Assert.InRange(Plays("gaspard_cartes.mp4"), 0, 5);
+            Program.Act("click Quitter");
+            Client.StepUntil(() => Playing == "", "the video stopped");
+
+            Client.ClickNear("PNJ_Pos_gaspard");
+            Assert.InRange(Plays("gaspard_entree.mp4"), 1.2, 5);
         }
     }
 

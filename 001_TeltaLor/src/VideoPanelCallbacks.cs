@@ -36,8 +36,7 @@ public class VideoPanelCallbacks : MonoBehaviour
     public GUI_Panel connectionPanel;
 
     /// <summary>
-    /// Ends the wait in PlayVideo early; this class never clears it, so it shortens every later
-    /// dialogue video until it is set false through PasserAnswer.
+    /// Ends the wait in PlayVideo early, for the answer playing: PlayVideo clears it once that answer ends.
     /// </summary>
     private bool passerAnswer;
     private bool passerIntro;
@@ -234,6 +233,7 @@ public class VideoPanelCallbacks : MonoBehaviour
                 {
                     yield return true;
                 }
+                passerAnswer = false;
                 break;
             }
         }
