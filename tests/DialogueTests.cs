@@ -67,7 +67,7 @@ public class DialogueTests
     }
 
     [Fact]
-    public void APlayerAloneTalksWithGaspardAndLeaves()
+    public void APlayerAloneTalksWithGaspardAndLeavesTheDialogueOrTheGame()
     {
         using (var lobby = new HostProcess())
         {
@@ -84,6 +84,10 @@ public class DialogueTests
             Assert.False(GUIManager.Instance.IsDialogueDisplayed);
             Client.StepUntil(() => !gaspard.animController.GetBool("Parle"), "Gaspard idle");
             Client.StepUntil(() => lobby.Log.Contains("Conversation removed"), "the conversation's end");
+
+            TalkToGaspard("(Que vends-tu ?)");
+            Engine.Quit(); // the player leaves the game during the dialogue
+            lobby.Wait(() => lobby.Log.Split('\n').Count(l => l.Contains("Conversation removed")) == 2, "the second conversation's end");
         }
     }
 
