@@ -61,6 +61,8 @@ public class DialogueTests
         Client.StepUntil(() => Client.Shows("InfoDialogueBox") && Dialogue.videoPanelCallbacks.infoDialogueBoxCallbacks.messageBox.message == text, text);
     }
 
+    static int Lines(HostProcess client, string line) { return client.Log.Split('\n').Count(l => l == line); }
+
     static long Events(string login, int idEvent)
     {
         return Db.Value("SELECT COUNT(*) FROM realise_evenement e JOIN utilisateur u ON u.id = e.id_utilisateur WHERE u.login = @p0 AND e.id_evenement = @p1", login, idEvent);
@@ -124,8 +126,9 @@ public class DialogueTests
     }
 
     // Two players made in one lobby, then put in one group (the mate an érudite woman) and logged in again in a
-    // new lobby: the dialogue the player starts invites the mate, who walks to Gaspard and joins, or declines.
-    // The questions offered count every speaker's class and each player's gender; the question asked is the one voted.
+    // new lobby: the dialogue the player starts invites the mate, who walks to Gaspard and joins (and, once out, joins
+    // again by talking to him), or declines. The questions offered count every speaker's class and each player's
+    // gender; the question asked is the one voted; the conversation ends with its last speaker.
     [Fact]
     public void AGroupMateInvitedJoinsVotesAndLeavesOrDeclines()
     {
@@ -169,6 +172,11 @@ public class DialogueTests
 
             other.Send("click Quitter");
             Client.StepUntil(() => other.Log.Contains("[screen] \n"), "the mate out of the dialogue");
+            other.Send("click PNJ_Pos_gaspard");
+            Client.StepUntil(() => other.Log.Contains("[screen] InfoDialogueBox + Dialogue (Revenir au début) [Valider] [Quitter]"), "the mate joining again");
+            int outs = Lines(other, "[screen] ");
+            other.Send("click Quitter");
+            Client.StepUntil(() => Lines(other, "[screen] ") > outs, "the mate out again");
             Offers("(Revenir au début)");
             Assert.DoesNotContain("Conversation removed", lobby.Log);
             Program.Act("click Quitter");
@@ -176,7 +184,7 @@ public class DialogueTests
 
             Client.StepUntil(() => !Client.Shows("Dialogue"), "the dialogue closed");
             Client.ClickNear("PNJ_Pos_gaspard");
-            Client.StepUntil(() => other.Log.Split('\n').Count(l => l.Contains(login + " vous invite à parler avec gaspard.\" [Oui] [Non]")) == 2, "the second invitation");
+            Client.StepUntil(() => Lines(other, "[screen] JoinDialogueBox \"" + login + " vous invite à parler avec gaspard.\" [Oui] [Non]") == 2, "the second invitation");
             other.Send("click Non");
             Greeted("(Que vends-tu ?)");
         }
