@@ -102,9 +102,7 @@ public class DialogueTests
         {
             string login = Client.EnterWithNewAccount("pnjc");
             Program.Act("click OK");
-            Client.ClickNear("Fontaine");
-            Client.StepUntil(() => GUIManager.Instance.details.show, "the fountain");
-            Program.Act("click Fermer");
+            Examine("Fontaine");
             Client.StepUntil(() => Events(login, 3) == 1, "the fountain's event");
             TalkToGaspard("(Que vends-tu ?)(Parle-moi de la fontaine.)");
 
@@ -128,7 +126,7 @@ public class DialogueTests
     // Two players made in one lobby, then put in one group (the mate an érudite woman) and logged in again in a
     // new lobby: the dialogue the player starts invites the mate, who walks to Gaspard and joins (and, once out, joins
     // again by talking to him), or declines. The questions offered count every speaker's class and each player's
-    // gender; the question asked is the one voted; the conversation ends with its last speaker.
+    // gender; the question asked is one of those voted; the conversation ends with its last speaker.
     [Fact]
     public void AGroupMateInvitedJoinsVotesAndLeavesOrDeclines()
     {
@@ -166,9 +164,14 @@ public class DialogueTests
             Program.Act("click Connais-tu les savants de la ville ?");
             Program.Act("click Valider");
             Informed("En attente du vote des autres joueurs…");
-            other.Send("click Connais-tu les savants de la ville ?", "click Valider");
-            Client.StepUntil(() => Dialogue.scrollDialogue.text == "GASPARD : \"Ils se retrouvent à la bibliothèque.\"", "the answer");
-            Client.StepUntil(() => other.Log.Contains("GASPARD : \"Ils se retrouvent à la bibliothèque.\""), "the mate's answer");
+            other.Send("click Que portent les dames cette saison ?", "click Valider");
+            // A tie: one of the two questions, asked by its voter, answered to both.
+            string[] savants = { login, "Connais-tu les savants de la ville ?", "Ils se retrouvent à la bibliothèque." };
+            string[] dames = { mate, "Que portent les dames cette saison ?", "Des foulards de soie." };
+            Client.StepUntil(() => new[] { savants, dames }.Any(v => Dialogue.scrollDialogue.text == "GASPARD : \"" + v[2] + "\""), "the answer");
+            string[] voted = Dialogue.scrollDialogue.text.Contains(savants[2]) ? savants : dames;
+            Client.StepUntil(() => other.Log.Contains("GASPARD : \"" + voted[2] + "\""), "the mate's answer");
+            Assert.Contains(voted[0].ToUpper() + " : \"" + voted[1] + "\"", other.Log);
 
             other.Send("click Quitter");
             Client.StepUntil(() => other.Log.Contains("[screen] \n"), "the mate out of the dialogue");
