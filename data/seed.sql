@@ -78,8 +78,11 @@ INSERT INTO objet_interactif (id, nom_fr, ref_unity, aventurierOnly, type, id_li
 (6, 'Lanterne', 'Lanterne', 0, 2, 1, -1, 3, '', 'Une lanterne éteinte.', 'Une lanterne éteinte.', 'Une lanterne éteinte.', 'Une lanterne éteinte.'),
 (7, 'Statue du fondateur', 'Statue', 1, 1, 1, -1, -1, '', '', 'Une statue couverte de mousse.', '', '');
 
--- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, two roots, one child; in room 2 Laurence (intro, idle, rewinds).
+-- A PNJ in room 1 and its dialogue: intro, idle, both rewinds, roots (one for érudits, one for women), two
+-- children of the first (their videos' lengths are in their MP4 headers under stubs/www). Another, without dialogue,
+-- shows once the fountain has been examined and leaves once the poster has been read. In room 2 Laurence (intro, idle, rewinds).
 INSERT INTO pnj (id, nom, id_lieu, showAtStart) VALUES (1, 'Gaspard', 1, 1), (2, 'Laurence', 2, 1);
+INSERT INTO pnj (id, nom, id_lieu, showAtStart, idEvenementHide, idEvenementShow) VALUES (3, 'Colette', 1, 0, 4, 3);
 INSERT INTO dialogue (id, type, PNJ_Name, video, idEvenementDesactive, question_fr, reponse_fr, question_en, reponse_en) VALUES
 (1, 1, 'gaspard', 'gaspard_entree.mp4', -1, 'Bonjour !', 'Bienvenue sur la place, voyageur.', 'Hello!', 'Welcome to the square, traveller.'),
 (2, 2, 'gaspard', 'gaspard_attente.mp4', -1, '', '', '', ''),
@@ -91,8 +94,12 @@ INSERT INTO dialogue (id, type, PNJ_Name, video, idEvenementDesactive, question_
 (8, 1, 'laurence', 'laurence_entree.mp4', -1, 'Bonjour !', 'Chut, on lit ici.', '', ''),
 (9, 2, 'laurence', 'laurence_attente.mp4', -1, '', '', '', ''),
 (10, 3, 'laurence', 'laurence_debut.mp4', -1, 'Revenir au début', 'Oui ?', '', ''),
-(11, 4, 'laurence', 'laurence_retour.mp4', -1, 'Revenir en arrière', 'Bien.', '', '');
-INSERT INTO closure_table_dialogue (id_parent, id_enfant) VALUES (5, 6);
+(11, 4, 'laurence', 'laurence_retour.mp4', -1, 'Revenir en arrière', 'Bien.', '', ''),
+(12, 0, 'gaspard', 'gaspard_bibliotheque.mp4', -1, 'Où est la bibliothèque ?', 'Passe la sortie, derrière toi.', '', '');
+INSERT INTO dialogue (id, type, PNJ_Name, video, dispoAventurier, dispoTechnophile, dispoReporter, onlyFem, question_fr, reponse_fr) VALUES
+(13, 0, 'gaspard', 'gaspard_savants.mp4', 0, 0, 0, 0, 'Connais-tu les savants de la ville ?', 'Ils se retrouvent à la bibliothèque.'),
+(14, 0, 'gaspard', 'gaspard_dames.mp4', 1, 1, 1, 1, 'Que portent les dames cette saison ?', 'Des foulards de soie.');
+INSERT INTO closure_table_dialogue (id_parent, id_enfant) VALUES (5, 6), (5, 12);
 INSERT INTO recompense (id_dialogue, id_evenement) VALUES (1, 6), (6, 7);
 INSERT INTO requis (id_dialogue, id_evenement) VALUES (7, 3);
 

@@ -1,10 +1,11 @@
 // The client's scenes: the start scene (index 0, and 9 where QuitFunction returns), the room scenes
 // (index = room id, with the interaction buttons PlayerOwner finds under the room's objects) and the
 // network prefabs. With no screen, a watcher prints what the user would see
-// change: the panels shown (and the buttons, text fields, other labels' text, (choices) and mail lists' (rows) of the one on top), the
+// change: the panels shown (and the buttons, text fields (those on), other labels' and a message box's text, (choices) and mail lists' (rows) of the one on top), the
 // `log` label of the one on top, the connection status label, the detail window, the appearance preview, the room's buttons within
 // reach, the lobby connection state, the other players' avatars in the room, the clothes the avatar wears,
-// the chat's new lines (and whether it is open, its channel and the channels it shows), the mails come in and the news list.
+// the chat's new lines (and whether it is open, its channel and the channels it shows), the mails come in, the news list,
+// the PNJs present in the room and the video playing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -97,8 +98,8 @@ public static class ClientScene
         video.bitmap = screen;
         video.panel = screen.GetComponent<GUI_Panel>();
         video.connectionPanel = connexion.GetComponent<GUI_Panel>();
-        video.infoDialogueBoxCallbacks = Hidden(gui, "InfoDialogueBox").AddComponent<InfoDialogueBoxCallbacks>();
-        video.valideDialogueCallbacks = Hidden(gui, "Dialogue").AddComponent<ValideDialogueCallbacks>();
+        video.infoDialogueBoxCallbacks = Panel<UIMessageBox>(gui, "InfoDialogueBox").gameObject.AddComponent<InfoDialogueBoxCallbacks>();
+        video.valideDialogueCallbacks = Panel<UIBox>(gui, "Dialogue").gameObject.AddComponent<ValideDialogueCallbacks>();
         Child(screen.gameObject, "VideoManager").AddComponent<MediaPlayerCtrl>();
         UIButton skip = Button(screen, "passer_button", screen.gameObject, "OnClicPasserIntro", null);
         skip.hasKey = true;
@@ -174,7 +175,8 @@ public static class ClientScene
         data.AddComponent<PartageData>();
         QuestData quests = data.AddComponent<QuestData>();
         data.AddComponent<ShopData>();
-        data.AddComponent<PNJDialogueClient>().videoPanelCallbacks = video;
+        PNJDialogueClient pnjClient = data.AddComponent<PNJDialogueClient>();
+        pnjClient.videoPanelCallbacks = video;
         user.gData = group;
         group.uData = user;
 
@@ -455,6 +457,33 @@ public static class ClientScene
                                       shopPanel.GetComponent<GUI_Panel>(), inventory.GetComponent<GUI_Panel>(), questPanel.GetComponent<GUI_Panel>(),
                                       groupsBox.GetComponent<GUI_Panel>(), infoBox.GetComponent<GUI_Panel>() };
 
+        // A PNJ's dialogue: the panel (the last line said, the questions as (choices), "Valider" votes for the one
+        // chosen, "Passer" ends a video answer, "Quitter"), the info box (a wait, no button) and the invitation
+        // box of a group mate's dialogue ("Oui" walks to the PNJ and joins, "Non").
+        ValideDialogueCallbacks dialogue = gm.dialogueCallbacks = pnjClient.valideDialogueCallbacks = video.valideDialogueCallbacks;
+        dialogue.panel = dialogue.GetComponent<GUI_Panel>();
+        dialogue.videoPanelCallbacks = video;
+        dialogue.scrollDialogue = Child(dialogue.gameObject, "Texte").AddComponent<ScrollDialogue>();
+        dialogue.scrollDialogue.overrideSkin.skin = new GUISkin();
+        dialogue.questionChoisie = Child(dialogue.gameObject, "QuestionChoisie").AddComponent<UILabel>();
+        dialogue.sep = Child(dialogue.gameObject, "Sep").AddComponent<UIBox>();
+        dialogue.scrollRadio = Child(dialogue.gameObject, "Questions", false).AddComponent<ScrollRadio>();
+        dialogue.scrollRadio.overrideSkin.skin = new GUISkin();
+        dialogue.questionRadio = Child(dialogue.gameObject, "QuestionRadio", false).AddComponent<UIRadioButton>();
+        dialogue.valider = Button(dialogue.GetComponent<UIBox>(), "Valider", dialogue.gameObject, "OnMouseUpAsButton", null);
+        dialogue.passer = Button(dialogue.GetComponent<UIBox>(), "Passer", dialogue.gameObject, "OnClicPasser", null);
+        Button(dialogue.GetComponent<UIBox>(), "Quitter", dialogue.gameObject, "OnClicQuitter", null);
+        InfoDialogueBoxCallbacks waitBox = pnjClient.infoDialogueBoxCallbacks = video.infoDialogueBoxCallbacks;
+        waitBox.panel = waitBox.GetComponent<GUI_Panel>();
+        waitBox.messageBox = waitBox.GetComponent<UIMessageBox>();
+        waitBox.messageBox.type = MessageBoxType.NoButton;
+        UIMessageBox invitation = Panel<UIMessageBox>(gui, "JoinDialogueBox");
+        JoinDialogueBoxCallbacks joinDialogue = pnjClient.joinDialogueBoxCallbacks = invitation.gameObject.AddComponent<JoinDialogueBoxCallbacks>();
+        joinDialogue.panel = invitation.GetComponent<GUI_Panel>();
+        joinDialogue.messageBox = invitation;
+        invitation.OnClickYes.functionToCall = "OnClickYes";
+        invitation.OnClickNo.functionToCall = "OnClickNo";
+
         var lobby = new GameObject("LobbyClient");
         LoginClient login = lobby.AddComponent<LoginClient>();
         lobby.AddComponent<GameClient>();
@@ -549,7 +578,7 @@ public static class ClientScene
             if (gm.currentlyDisplayed.Count > 0)
                 foreach (UIControl c in gm.currentlyDisplayed[gm.currentlyDisplayed.Count - 1].GetComponentsInChildren<UIControl>())
                 {
-                    panels += c is UIButton || c is UIMultiStatesButton || c is UIToggle ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
+                    panels += !c.enabled ? "" : c is UIButton || c is UIMultiStatesButton || c is UIToggle ? " [" + c.content.text + "]" : c is UITextField ? " <" + ((UITextField)c).controlName + ">"
                         : c is UILabel && c.name != "log" && c != gm.labConn && c.content.text != "" ? " \"" + c.content.text + "\""
                         : c is ScrollRadio ? string.Concat(((ScrollRadio)c).contentList.ConvertAll(o => " (" + o.text + ")").ToArray())
                         : c is ScrollMessages ? " " + c.name + ":" + Rows((ScrollMessages)c) : c is ScrollLabel && c.content.text != "" ? " \"" + c.content.text + "\""
@@ -558,7 +587,8 @@ public static class ClientScene
                         : c is ScrollShopObjects || c is ScrollInventaire ? " " + string.Join(" ", Engine.Controls(c).ToArray())
                         : c is UIGenreButton ? " (" + ((UIGenreButton)c).manStyleName + ") (" + ((UIGenreButton)c).womanStyleName + ")"
                         : c is ScrollEvenements ? string.Concat(((ScrollEvenements)c).data.evenements.ConvertAll(e => " (" + e.evenement.description[LanguageManager.currentID] + " : " + e.joueurOrigine + ")").ToArray())
-                        : c is ScrollQuete ? string.Concat(((ScrollQuete)c).data.quetes.ConvertAll(q => " (" + q.quete.name[LanguageManager.currentID].ToUpper() + ")").ToArray()) : GroupRows(c);
+                        : c is ScrollQuete ? string.Concat(((ScrollQuete)c).data.quetes.ConvertAll(q => " (" + q.quete.name[LanguageManager.currentID].ToUpper() + ")").ToArray())
+                        : c is ScrollDialogue && !string.IsNullOrEmpty(((ScrollDialogue)c).text) ? " " + ((ScrollDialogue)c).text : GroupRows(c);
                     if (c is UILabel && c.name == "log") log = c.content.text;
                     if (c is UIMessageBox) boxButtons = Buttons((UIMessageBox)c);
                 }
@@ -582,6 +612,9 @@ public static class ClientScene
         if (mails != null) Mails(mails);
         PartageData news = UnityEngine.Object.FindObjectOfType<PartageData>();
         if (news != null && news.PartageList != null) Show("partage", News(news));
+        if (players != null) Show("pnj", string.Join(" ", players.pnjList.FindAll(p => p != null).ConvertAll(p => p.name.Replace("@Proxy(Clone)", "")).ToArray()));
+        MediaPlayerCtrl player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>();
+        Show("video", player != null ? Path.GetFileName(player.m_strFileName) + " " + player.CurrentState : "");
     }
 
     // The news as their list draws them (from its end, hidden ones left out), with the buttons on for this player.

@@ -8,7 +8,9 @@ public static class GameScenes
 {
     public static readonly int[] Rooms = { 1, 2, 3, 4 };
     static readonly List<GameObject> made = new List<GameObject>();
-    static GameObject door, gaspard, gaspardProxy, laurence, laurenceProxy;
+    static GameObject door;
+    static readonly string[] pnjs = { "gaspard", "colette", "laurence" };
+    static readonly Dictionary<string, GameObject> pnjPrefabs = new Dictionary<string, GameObject>();
 
     public static void Register()
     {
@@ -22,14 +24,14 @@ public static class GameScenes
                 g.AddComponent<PorteLegendeManager>().modelePorte = door;
                 g.AddComponent<InteractiveObjectManager>();
                 g.AddComponent<PathFindManager>();
-                if (n == 1) server.PNJNameList.Add(new PNJ { name = "gaspard", ownerPrefab = gaspard, proxyPrefab = gaspardProxy });
-                if (n == 2) server.PNJNameList.Add(new PNJ { name = "laurence", ownerPrefab = laurence, proxyPrefab = laurenceProxy });
+                foreach (string pnj in n == 1 ? new[] { "gaspard", "colette" } : n == 2 ? new[] { "laurence" } : new string[0])
+                    server.PNJNameList.Add(new PNJ { name = pnj, ownerPrefab = pnjPrefabs[pnj + "@Owner"], proxyPrefab = pnjPrefabs[pnj + "@Proxy"] });
                 Layout(n);
             });
     }
 
     // Ground on layer 8, the start point, and the objects the database names in the room; gives back
-    // those a player acts on (details, exits, PNJ spot, legend door).
+    // those a player acts on (details, exits, PNJ spots, legend door).
     public static GameObject[] Layout(int room)
     {
         GameObject ground = Put("Sol", 0, -0.5f, 0, 40, 1, 40);
@@ -52,15 +54,16 @@ public static class GameScenes
         Put("Entree_Bibliotheque", 0, 0, -10);
         // The legend door's zone around where players appear, the door within reach (4) of it: a player who cannot walk can say its keyword and cross it.
         Put("ZonePorte_Place", 0, 0.5f, 0, 4, 2, 4).AddComponent<Collider>();
-        // The two details within reach (2.5) of the entrance, and the exit's zone around it: a player who cannot walk can click them.
+        // The two details and the PNJ within reach (2.5) of the entrance, and the exit's zone around it: a player who cannot walk can click them.
         // Within reach too: the chest, its open lid (hidden), the lantern and the statue.
         Child(Put("Coffre_Ouvert", 0, 1, 2), "Couvercle", false);
-        return new[] { Put("PNJ_Pos_gaspard", 5, 0, 5), Put("Fontaine", -1.5f, 1, 1, 2, 2, 2), Put("Affiche", 1.5f, 1, 1, 1, 2, 0.2f),
+        return new[] { Put("PNJ_Pos_gaspard", 0, 0, 2), Put("Fontaine", -1.5f, 1, 1, 2, 2, 2), Put("Affiche", 1.5f, 1, 1, 1, 2, 0.2f),
                        Put("Sortie_Bibliotheque", 0, 1.1f, -1.2f, 4, 2, 2), Put("PorteLegende_Place", 3, 0, 0),
-                       Put("Coffre", 0, 1, 2), Put("Lanterne", -2, 1, 0, 0.5f, 0.5f, 0.5f), Put("Statue", 2, 1, 0, 0.5f, 2, 0.5f) };
+                       Put("Coffre", 0, 1, 2), Put("Lanterne", -2, 1, 0, 0.5f, 0.5f, 0.5f), Put("Statue", 2, 1, 0, 0.5f, 2, 0.5f),
+                       Put("PNJ_Pos_colette", -6, 0, 6) };
     }
 
-    // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJ (Gaspard, Laurence) and the legend door.
+    // The avatars (server: Creator, clients: Owner and Proxy, with their clothes' Customizer), the PNJs and the legend door.
     public static void Prefabs()
     {
         foreach (string sex in new[] { "Homme", "Femme" })
@@ -74,14 +77,13 @@ public static class GameScenes
             owner.AddComponent<PlayerOwner>().animController = owner.GetComponent<Animator>();
             proxy.AddComponent<PlayerProxy>().animController = proxy.GetComponent<Animator>();
         }
-        (gaspard = Body("gaspard@Owner")).AddComponent<PNJOnServer>();
-        gaspardProxy = Body("gaspard@Proxy");
-        gaspardProxy.AddComponent<AudioSource>();
-        gaspardProxy.AddComponent<PNJOnProxy>().animController = gaspardProxy.GetComponent<Animator>();
-        (laurence = Body("laurence@Owner")).AddComponent<PNJOnServer>();
-        laurenceProxy = Body("laurence@Proxy");
-        laurenceProxy.AddComponent<AudioSource>();
-        laurenceProxy.AddComponent<PNJOnProxy>().animController = laurenceProxy.GetComponent<Animator>();
+        foreach (string pnj in pnjs)
+        {
+            (pnjPrefabs[pnj + "@Owner"] = Body(pnj + "@Owner")).AddComponent<PNJOnServer>();
+            GameObject proxy = pnjPrefabs[pnj + "@Proxy"] = Body(pnj + "@Proxy");
+            proxy.AddComponent<AudioSource>();
+            proxy.AddComponent<PNJOnProxy>().animController = proxy.GetComponent<Animator>();
+        }
         made.Add(door = new GameObject("porte_de_legende"));
         door.AddComponent<AudioSource>();
         foreach (GameObject p in made) Engine.RegisterResource(p.name, p);
