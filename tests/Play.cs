@@ -198,26 +198,19 @@ public static class Db
     }
 
     // The first value a query gives, its parameters @p0, @p1, … from values.
-    public static long Value(string sql, params object[] values)
-    {
-        using (var connection = new MySqlConnection(Environment.GetEnvironmentVariable("DB_CONNECTION")))
-        using (var command = new MySqlCommand(sql, connection))
-        {
-            connection.Open();
-            for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-            return Convert.ToInt64(command.ExecuteScalar());
-        }
-    }
+    public static long Value(string sql, params object[] values) { return Convert.ToInt64(Scalar(sql, values)); }
 
     // The same, as text.
-    public static string Text(string sql, params object[] values)
+    public static string Text(string sql, params object[] values) { return Convert.ToString(Scalar(sql, values)); }
+
+    static object Scalar(string sql, object[] values)
     {
         using (var connection = new MySqlConnection(Environment.GetEnvironmentVariable("DB_CONNECTION")))
         using (var command = new MySqlCommand(sql, connection))
         {
             connection.Open();
             for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-            return Convert.ToString(command.ExecuteScalar());
+            return command.ExecuteScalar();
         }
     }
 }
