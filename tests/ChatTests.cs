@@ -18,7 +18,7 @@ public class ChatTests
         {
             other.Send("click Français");
             other.Send(Client.CreateLines(Client.NewLogin("chto"), "secret1"));
-            other.Wait(() => other.Log.Contains("[lobby] Game"), "the other player in the game");
+            other.Wait(() => other.Log.Contains("Owner Set!!!"), "the other player's avatar in room 1"); // else a second instance starts
             string login = Client.EnterWithNewAccount("chat");
             Client.StepUntil(() => Object.FindObjectOfType<PlayerProxy>() != null, "the other player's avatar");
 
