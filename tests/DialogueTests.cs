@@ -31,10 +31,10 @@ public class DialogueTests
         get { return Dialogue.scrollRadio.gameObject.activeInHierarchy && Dialogue.valider.enabled ? string.Concat(Dialogue.scrollRadio.contentList.Select(c => "(" + c.text + ")")) : null; }
     }
 
-    static void Offers(string questions) { Client.StepUntil(() => Offered == questions, "the questions " + questions + ", not " + Offered); }
+    internal static void Offers(string questions) { Client.StepUntil(() => Offered == questions, "the questions " + questions + ", not " + Offered); }
 
     // A question voted for, until Gaspard's answer shows ("Passer" ends its video at once).
-    static void Ask(string question, string answer, bool skip = false)
+    internal static void Ask(string question, string answer, bool skip = false)
     {
         Program.Act("click " + question);
         Program.Act("click Valider");
@@ -43,7 +43,7 @@ public class DialogueTests
     }
 
     // The user's click on Gaspard, once near, until the dialogue offers its first questions.
-    static void TalkToGaspard(string questions)
+    internal static void TalkToGaspard(string questions)
     {
         Client.ClickNear("PNJ_Pos_gaspard");
         Greeted(questions);

@@ -151,6 +151,36 @@ public class LegendTests
         }
     }
 
+    // A choice still asked when the lobby stops stays running in embranchement_encours: the next start loads it
+    // back and asks it again at its launcher's login; his yes takes him through.
+    [Fact]
+    public void AChoiceLeftRunningIsAskedAgainAfterARestart()
+    {
+        string login;
+        using (new HostProcess())
+        {
+            login = Client.EnterWithNewAccount("reprise");
+            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the new quest's box");
+            Program.Act("click OK");
+            Program.Act("click Chat");
+            Say("sesame");
+            Client.StepUntil(() => ChatLines().Contains("Vous avez ouvert une porte de légende."), "the door opened");
+            Client.ClickNear("PorteLegende_Place");
+            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the choice box");
+            Client.StepUntil(() => Choice("etat", login) == 0, "the choice written");
+        }
+        using (new HostProcess())
+        {
+            Client.Connect();
+            Assert.Null(Client.LogIn(login, "secret1"));
+            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel") && Quests.endQuestBox.queteTitle.content.text == "À vous de faire un choix.", "the choice asked again");
+            Program.Act("click Oui");
+            Client.StepUntil(() => Application.loadedLevelName == "s2" && Client.Avatar != null, "the avatar in room 2");
+            Assert.Equal(1, Choice("etat", login));
+            Assert.Equal(2, Choice("reponse_aventurier", login));
+        }
+    }
+
     // The choice refused alone gives the door's contrary event (9), which closes the door to its keyword: back in
     // room 1 with a new avatar, the keyword no longer opens it (the detail clicked after it answers first).
     [Fact]

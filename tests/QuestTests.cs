@@ -143,6 +143,34 @@ public class QuestTests
         }
     }
 
+    // Progress by a PNJ's dialogue and an object: meeting Gaspard gives quest 2; the map he gives (his answer's event)
+    // and the library's entry end it, its 5 prestige starting quest 3, which the map examined in the inventory ends.
+    [Fact]
+    public void QuestsEndByADialogueAndAnObjectExamined()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("qpnj");
+            Acknowledge("Nouvelle quête : Premiers pas");
+            DialogueTests.TalkToGaspard("(Que vends-tu ?)");
+            DialogueTests.Ask("Que vends-tu ?", "Des cartes de la ville.", true);
+            DialogueTests.Offers("(Puis-je avoir une carte ?)(Où est la bibliothèque ?)(Revenir au début)");
+            DialogueTests.Ask("Puis-je avoir une carte ?", "Tiens, prends celle-ci.");
+            Program.Act("click Quitter");
+            Acknowledge("Nouvelle quête : La carte de Gaspard");
+            Client.ExitToRoom2(login);
+            foreach (string title in new[] { "Nouvelle quête : Le savoir des cartes", "Quête terminée : La carte de Gaspard", "Nouvelle quête : Le savoir des cartes" })
+            {
+                Client.StepUntil(() => Client.Shows("EndQuestBoxPanel") && Quests.endQuestBox.queteTitle.content.text == title, title);
+                Program.Act("click OK");
+            }
+            Client.StepUntil(() => !Client.Shows("EndQuestBoxPanel"), "the boxes to close");
+            foreach (string line in new[] { "click Joueur", "click Inventaire", "click   CARTE DE LA VILLE", "click Fermer" }) Program.Act(line);
+            Acknowledge("Quête terminée : Le savoir des cartes");
+            Assert.Equal(2, Db.Value("SELECT COUNT(*) FROM realise_quete q JOIN utilisateur u ON u.id = q.id_utilisateur WHERE u.login = @p0 AND q.id_quete IN (2, 3) AND q.etat = 1", login));
+        }
+    }
+
     // Rewards (P43): the sponsor named at a new account's creation gets his share (5 prestige, 5 écus and the
     // sponsor's event), the new player 5 prestige and 5 écus.
     [Fact]

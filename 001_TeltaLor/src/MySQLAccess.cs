@@ -2028,6 +2028,16 @@ public static class MySQLAccess
                     }
                 }
 
+                //embranchements en cours
+                command.CommandText = "SELECT id, id_embranchement, id_groupe, id_utilisateur, date_depart, reponse_aventurier, reponse_erudit, reponse_technophile, reponse_reporter, etat FROM embranchement_encours;";
+                result = command.BeginExecuteReader();
+                yield return result;
+                using (var reader = command.EndExecuteReader(result)) {
+                    while (reader.Read()) {
+                        addMajorEventEncours(reader.GetInt32(0), reader.GetInt32(1), reader.GetInt32(2), reader.GetInt32(3), reader.GetDateTime(4), reader.GetInt32(5), reader.GetInt32(6), reader.GetInt32(7), reader.GetInt32(8), reader.GetInt32(9));
+                    }
+                }
+
                 command.Connection.Close();
             }
         }

@@ -38,6 +38,7 @@ public class QuestManager : MonoBehaviour, IAccountListener {
 	private Dictionary<int, List<int>> objets = new Dictionary<int, List<int>>(); // obtient
 	private Dictionary<int, MajorEvent> majorEvents = new Dictionary<int, MajorEvent>();
 	private Dictionary<int, CurrentMajorEvent> running = new Dictionary<int, CurrentMajorEvent>();
+	private Dictionary<int, CurrentMajorEvent> repris = new Dictionary<int, CurrentMajorEvent>(); // en cours à l'arrêt, par lanceur
 	private int majorId;
 
 	private AccountManager accounts;
@@ -58,7 +59,12 @@ public class QuestManager : MonoBehaviour, IAccountListener {
 			(e, o) => AddTo(objets, e, o),
 			(id, ev, porte, depart, sFr, sEn, mFr, mEn, arrivee, refArrivee, desactive) => majorEvents[id] = new MajorEvent {
 				id = id, idEvenement = ev, idDesactive = desactive, salle = new[] { sFr, sEn }, monument = new[] { mFr, mEn }, idArrivee = arrivee, refArrivee = refArrivee },
-			null,
+			(id, m, grp, user, date, r1, r2, r3, r4, etat) => {
+				majorId = Math.Max(majorId, id);
+				if (etat == 0) {
+					repris[user] = new CurrentMajorEvent { id = id, mEvent = majorEvents[m], dateDepart = date, reponses = new[] { r1, r2, r3, r4 } };
+				}
+			},
 			error => lobbyManager.OnQuestManagerInitialized(error == BDDError.Success)));
 	}
 
@@ -86,9 +92,13 @@ public class QuestManager : MonoBehaviour, IAccountListener {
 		return -1;
 	}
 
-	// Au démarrage aucun embranchement n'est en cours (embranchement_encours n'est pas rechargé)
+	// Un embranchement resté en cours à l'arrêt garde son lanceur (et son groupe) occupé jusqu'à sa reprise
 	public void SetAccountState(GalvinorAccount account) {
-		account.IsMajorEventRunning = false;
+		CurrentMajorEvent c;
+		if (repris.TryGetValue(account.player.PlayerId, out c)) {
+			c.Launcher = account;
+			account.IsMajorEventRunning = true;
+		}
 	}
 
 	public void StartQuests(GalvinorAccount account) {
@@ -405,6 +415,12 @@ public class QuestManager : MonoBehaviour, IAccountListener {
 	public void OnAccountLoggedIn(GalvinorAccount account) {
 		List<GalvinorLocation> dest = Destinations(account.player);
 		Lobby.RPC("InitQuests", account.peerOnLobby, true, account.player.quests.ToArray(), account.player.eventsOccured.ToArray(), dest.ToArray(), dest.Count > 1);
+		// L'embranchement resté en cours reprend au retour de son lanceur : le choix est redemandé
+		CurrentMajorEvent c;
+		if (repris.TryGetValue(account.player.PlayerId, out c)) {
+			repris.Remove(account.player.PlayerId);
+			LaunchMajorEvent(c);
+		}
 	}
 
 	public void OnAccountManagerInitialized(bool success) {}
