@@ -171,6 +171,25 @@ public class QuestTests
         }
     }
 
+    // The PNJ animation an event names (P42): the library's desk gives event 15, whose animation walks Laurence along
+    // her path, where she picks something up.
+    [Fact]
+    public void TheDesksEventWalksLaurenceToPickSomethingUp()
+    {
+        using (new HostProcess())
+        {
+            string login = Client.EnterWithNewAccount("qanim");
+            Acknowledge("Nouvelle quête : Premiers pas");
+            Client.ExitToRoom2(login);
+            Acknowledge("Nouvelle quête : Le savoir des cartes");
+            PNJOnProxy laurence = null;
+            Client.StepUntil(() => (laurence = Object.FindObjectOfType<PlayerManagerOnClient>().pnjList.Find(p => p != null && p.name.StartsWith("laurence"))) != null, "Laurence");
+            Client.ClickNear("Pupitre");
+            Client.StepUntil(() => Count(15) == 1 && laurence.animController.GetBool("Walk"), "Laurence walking");
+            Client.StepUntil(() => laurence.animController.GetBool("RamasseSol"), "Laurence picking up");
+        }
+    }
+
     // Rewards (P43): the sponsor named at a new account's creation gets his share (5 prestige, 5 écus and the
     // sponsor's event), the new player 5 prestige and 5 écus.
     [Fact]
