@@ -29,6 +29,21 @@ public class LegendTests
         return Db.Value("SELECT e." + what + " FROM embranchement_encours e JOIN utilisateur u ON u.id = e.id_utilisateur WHERE u.login = @p0", login);
     }
 
+    // A new account, the first quest's box closed, opens room 1's door by its keyword and clicks it, until the
+    // scenario's choice is asked; its login.
+    static string AskTheChoiceAlone(string prefix)
+    {
+        string login = Client.EnterWithNewAccount(prefix);
+        Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the new quest's box");
+        Program.Act("click OK");
+        Program.Act("click Chat");
+        Say("sesame");
+        Client.StepUntil(() => ChatLines().Contains("Vous avez ouvert une porte de légende."), "the door opened");
+        Client.ClickNear("PorteLegende_Place");
+        Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the choice box");
+        return login;
+    }
+
     [Fact]
     public void TheKeywordOpensTheDoorAndTheChoiceAcceptedAloneTakesThePlayerThrough()
     {
@@ -159,14 +174,7 @@ public class LegendTests
         string login;
         using (new HostProcess())
         {
-            login = Client.EnterWithNewAccount("reprise");
-            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the new quest's box");
-            Program.Act("click OK");
-            Program.Act("click Chat");
-            Say("sesame");
-            Client.StepUntil(() => ChatLines().Contains("Vous avez ouvert une porte de légende."), "the door opened");
-            Client.ClickNear("PorteLegende_Place");
-            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the choice box");
+            login = AskTheChoiceAlone("reprise");
             Client.StepUntil(() => Choice("etat", login) == 0, "the choice written");
         }
         using (new HostProcess())
@@ -188,14 +196,7 @@ public class LegendTests
     {
         using (new HostProcess())
         {
-            string login = Client.EnterWithNewAccount("refus");
-            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the new quest's box");
-            Program.Act("click OK");
-            Program.Act("click Chat");
-            Say("sesame");
-            Client.StepUntil(() => ChatLines().Contains("Vous avez ouvert une porte de légende."), "the door opened");
-            Client.ClickNear("PorteLegende_Place");
-            Client.StepUntil(() => Client.Shows("EndQuestBoxPanel"), "the choice box");
+            string login = AskTheChoiceAlone("refus");
             Program.Act("click Non");
             Client.StepUntil(() => Quests.evenements.Exists(e => e.evenement.id == 9), "the legend refused");
             Assert.Equal(2, Choice("etat", login));
