@@ -333,6 +333,19 @@ public class QuestManager : MonoBehaviour, IAccountListener {
 		StartCoroutine(WaitAnswers(c));
 	}
 
+	// L'embranchement resté en cours reprend quand son lanceur est de retour dans une salle (comme à son lancement) :
+	// le choix est redemandé
+	private IEnumerator Resume(GalvinorAccount account) {
+		while (account.IsConnected() && (account.currentRoom == null || !account.currentRoom.connectedPlayers.Contains(account))) {
+			yield return 0;
+		}
+		CurrentMajorEvent c;
+		if (account.IsConnected() && repris.TryGetValue(account.player.PlayerId, out c)) {
+			repris.Remove(account.player.PlayerId);
+			LaunchMajorEvent(c);
+		}
+	}
+
 	private IEnumerator WaitAnswers(CurrentMajorEvent c) {
 		yield return new WaitForSeconds(30f);
 		if (running.ContainsKey(c.id)) {
@@ -415,11 +428,8 @@ public class QuestManager : MonoBehaviour, IAccountListener {
 	public void OnAccountLoggedIn(GalvinorAccount account) {
 		List<GalvinorLocation> dest = Destinations(account.player);
 		Lobby.RPC("InitQuests", account.peerOnLobby, true, account.player.quests.ToArray(), account.player.eventsOccured.ToArray(), dest.ToArray(), dest.Count > 1);
-		// L'embranchement resté en cours reprend au retour de son lanceur : le choix est redemandé
-		CurrentMajorEvent c;
-		if (repris.TryGetValue(account.player.PlayerId, out c)) {
-			repris.Remove(account.player.PlayerId);
-			LaunchMajorEvent(c);
+		if (repris.ContainsKey(account.player.PlayerId)) {
+			StartCoroutine(Resume(account));
 		}
 	}
 
