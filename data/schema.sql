@@ -63,6 +63,11 @@ CREATE TABLE groupe (
   derniereExclusion DATETIME NULL
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+-- groupe.prestige: the sum of its members' prestige, kept as a player's prestige or group changes (the lobby reads it at its start).
+CREATE TRIGGER groupe_prestige AFTER UPDATE ON utilisateur FOR EACH ROW
+  UPDATE groupe SET groupe.prestige = (SELECT COALESCE(SUM(utilisateur.prestige), 0) FROM utilisateur WHERE utilisateur.id_Groupe = groupe.id)
+    WHERE groupe.id IN (OLD.id_Groupe, NEW.id_Groupe);
+
 -- Invitations to a group, one per invited user; written by sendMail, removed by JoinGroup/quit_group.
 CREATE TABLE demandeARejoindre (
   id_utilisateur INT NOT NULL,
@@ -395,11 +400,12 @@ END //
 -- Answers an invitation (idMessage: the mail id the client saw). res: 1 done; -1 joining failed (user already in a group, or no such group).
 CREATE PROCEDURE JoinGroup(IN idMessage INT, IN idGroup INT, IN idUtilisateur INT, IN isJoining TINYINT(1), OUT res INT)
 BEGIN
+  DECLARE grp INT DEFAULT NULL;
   SET res = 1;
+  SELECT groupe.id INTO grp FROM groupe WHERE groupe.id = idGroup;
   IF isJoining THEN
     UPDATE utilisateur SET utilisateur.id_Groupe = idGroup, utilisateur.chef = 0, utilisateur.dernierChgGroupe = NOW()
-      WHERE utilisateur.id = idUtilisateur AND utilisateur.id_Groupe = -1
-        AND EXISTS (SELECT 1 FROM groupe WHERE groupe.id = idGroup);
+      WHERE utilisateur.id = idUtilisateur AND utilisateur.id_Groupe = -1 AND grp IS NOT NULL;
     IF ROW_COUNT() <> 1 THEN SET res = -1; END IF;
   END IF;
   IF res = 1 THEN

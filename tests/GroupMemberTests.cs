@@ -54,15 +54,17 @@ public class GroupMemberTests
     [Fact]
     public void ThePrestigeTheJournalAndAMailToAllReachTheMembers()
     {
+        string leader;
+        long sum;
         using (new HostProcess())
         using (var member = new HostProcess("client", "[lobby] LogIn"))
         {
             GroupData data = Lead("grpr", out string name);
-            string leader = data.uData.player.Name;
+            leader = data.uData.player.Name;
             Assert.Equal(0, data.group.prestige);
             string other = Join(member, data, name, leader);
             Assert.Equal(5, Db.Value("SELECT prestige FROM utilisateur WHERE login = @p0", leader));
-            long sum = Db.Value("SELECT SUM(prestige) FROM utilisateur WHERE id_Groupe = @p0", data.group.id);
+            sum = Db.Value("SELECT SUM(prestige) FROM utilisateur WHERE id_Groupe = @p0", data.group.id);
             Assert.Equal(sum, data.group.prestige);
             Assert.Equal(sum.ToString(), data.panel.prestige.content.text);
             member.Send("click Mon groupe");
@@ -76,6 +78,16 @@ public class GroupMemberTests
             Program.Act("click Écrire au groupe");
             Client.StepUntil(() => Client.Shows("MessageriePanel"), "the mail form");
             Assert.Equal(leader + ";" + other, data.panel.mPanel.destinataires.text);
+        }
+        // The lobby's next start reads the group's prestige from the database.
+        using (new HostProcess())
+        {
+            Client.Connect();
+            Assert.Null(Client.LogIn(leader, "secret1"));
+            GroupData data = Object.FindObjectOfType<GroupData>();
+            foreach (string line in new[] { "click Groupe", "click Mon groupe" }) Program.Act(line);
+            Client.StepUntil(() => data.group != null && Client.Shows("GroupPanel"), "the group after a restart");
+            Assert.Equal(sum.ToString(), data.panel.prestige.content.text);
         }
     }
 
