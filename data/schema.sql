@@ -64,8 +64,9 @@ CREATE TABLE groupe (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 -- groupe.prestige: the sum of its members' prestige, kept as a player's prestige or group changes (the lobby reads it at its start).
+-- It adds and takes off the row's own prestige: a sum read from utilisateur would lock the mates' rows and deadlock their updates.
 CREATE TRIGGER groupe_prestige AFTER UPDATE ON utilisateur FOR EACH ROW
-  UPDATE groupe SET groupe.prestige = (SELECT COALESCE(SUM(utilisateur.prestige), 0) FROM utilisateur WHERE utilisateur.id_Groupe = groupe.id)
+  UPDATE groupe SET groupe.prestige = groupe.prestige + IF(groupe.id = NEW.id_Groupe, NEW.prestige, 0) - IF(groupe.id = OLD.id_Groupe, OLD.prestige, 0)
     WHERE groupe.id IN (OLD.id_Groupe, NEW.id_Groupe);
 
 -- Invitations to a group, one per invited user; written by sendMail, removed by JoinGroup/quit_group.
@@ -351,8 +352,7 @@ BEGIN
   ELSEIF grp <> -1 THEN SET res = -2;
   ELSEIF EXISTS (SELECT 1 FROM groupe WHERE groupe.nom = groupName) THEN SET res = -3;
   ELSE
-    INSERT INTO groupe (nom, prestige, description)
-      SELECT groupName, utilisateur.prestige, description FROM utilisateur WHERE utilisateur.id = idUtilisateur;
+    INSERT INTO groupe (nom, description) VALUES (groupName, description);
     SET res = LAST_INSERT_ID();
     UPDATE utilisateur SET utilisateur.id_Groupe = res, utilisateur.chef = 1, utilisateur.dernierChgGroupe = NOW()
       WHERE utilisateur.id = idUtilisateur;

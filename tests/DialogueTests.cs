@@ -141,7 +141,7 @@ public class DialogueTests
             Assert.Null(Client.CreateAccount(login, "secret1"));
         }
         Db.Value("INSERT INTO groupe (nom) VALUES (@p0)", login);
-        Db.Value("UPDATE utilisateur SET id_Groupe = (SELECT id FROM groupe WHERE nom = @p0), chef = login = @p0 WHERE login IN (@p0, @p1)", login, mate);
+        Db.Value("UPDATE utilisateur SET id_Groupe = @p2, chef = login = @p0 WHERE login IN (@p0, @p1)", login, mate, Db.Value("SELECT id FROM groupe WHERE nom = @p0", login));
         Db.Value("UPDATE utilisateur SET classe = 1, feminin = 1 WHERE login = @p0", mate);
         using (var lobby = new HostProcess())
         using (var other = new HostProcess("client", "[lobby] LogIn"))
