@@ -402,8 +402,8 @@ CREATE PROCEDURE JoinGroup(IN idMessage INT, IN idGroup INT, IN idUtilisateur IN
 BEGIN
   DECLARE grp INT DEFAULT NULL;
   SET res = 1;
-  SELECT groupe.id INTO grp FROM groupe WHERE groupe.id = idGroup;
   IF isJoining THEN
+    SELECT groupe.id INTO grp FROM groupe WHERE groupe.id = idGroup;
     UPDATE utilisateur SET utilisateur.id_Groupe = idGroup, utilisateur.chef = 0, utilisateur.dernierChgGroupe = NOW()
       WHERE utilisateur.id = idUtilisateur AND utilisateur.id_Groupe = -1 AND grp IS NOT NULL;
     IF ROW_COUNT() <> 1 THEN SET res = -1; END IF;
