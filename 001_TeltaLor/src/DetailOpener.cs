@@ -97,7 +97,7 @@ public class DetailOpener : UIBitmap
 		// on compresse l'image pour que ça rentre
 		if(hImage + hTitle + hDescr + 10 + 10 > maxH)
 		{
-			hImage = maxH;
+			hImage = maxH - hTitle - hDescr - 10 - 10;
 		}
 
 		size.x = maxW;
@@ -152,7 +152,7 @@ public class DetailOpener : UIBitmap
 		// on compresse l'image pour que ça rentre
 		if(hImage + hTitle + hDescr + 10 + 10 > maxH)
 		{
-			hImage = maxH;
+			hImage = maxH - hTitle - hDescr - 10 - 10;
 		}
 		
 		size.x = maxW;

@@ -132,7 +132,7 @@ public class GalvinorLocation {
 				if (player.PlayerId != connectedPlayer.PlayerId //not the same player
 					&& player.GroupId == connectedPlayer.GroupId //same group
 					&& room.instance.id != instance.instance.id) { //not the same instance
-					members.Add(instance, connectedPlayer.PlayerId);
+					members[instance] = connectedPlayer.PlayerId;
 				}
 			}
 		}

@@ -217,6 +217,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
             }
             else if (IsGroupNameAvailable(request.parameter))
             {
+                isEventManaged = true;
                 StartCoroutine(MySQLAccess.CreateGroup(request, EndGroupEvent));
             }
             else
@@ -404,7 +405,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
         GalvinorAccount account = request.sender;
         GalvinorAccount account2 = request.otherUser;
 
-        if (account.player.GroupId == account2.player.GroupId)
+        if (account.player.GroupId == account2.player.GroupId && request.grp.chef == account.player.Type)
         {
             isEventManaged = true;
             StartCoroutine(MySQLAccess.ExcludeFromGroup(request, EndGroupEvent));

@@ -46,6 +46,6 @@ public class InteractiveObject
     public bool isClickable(Vector3 pos)
     {
         // Needs clickable assigned, since it reads that collider's transform.
-        return (pos + clickable.transform.position).sqrMagnitude < 5;
+        return (pos - clickable.transform.position).sqrMagnitude < 5;
     }
 }

@@ -1002,7 +1002,7 @@ public static class MySQLAccess
         response(sender,true);
     }
 
-    public static void GetAllGalvinorLocation(Dictionary<int, GalvinorLocation> list, AllLocationState state, AddTeleportEv addTeleport)
+    public static void GetAllGalvinorLocation(Dictionary<int, GalvinorLocation> list, ref AllLocationState state, AddTeleportEv addTeleport)
     {
         list.Clear();
 
@@ -1208,7 +1208,7 @@ public static class MySQLAccess
         return null;
     }
 
-    public static int GetFirstLocationId(string name, string monument, int mdl,FirstRoomIdState state)
+    public static int GetFirstLocationId(string name, string monument, int mdl,ref FirstRoomIdState state)
     {
         string queryLieu = "SELECT id_lieu FROM lieu WHERE nom_fr=@name AND monument_fr=@monument AND niveauDeLegende=@mdl";
         int nbMatchingLieu = 0;
@@ -2533,7 +2533,7 @@ public static class MySQLAccess
 
    	
     public static IEnumerator GetAllPortes(int idLieu, AddPorte addFunction, PortesLoaded response) {
-        string query = "SELECT * FROM porte_de_legende";
+        string query = "SELECT * FROM porte_de_legende LEFT JOIN embranchement ON porte_de_legende.id = embranchement.id_porte";
         using (var command = new MySqlCommand())
         {
             using (var conn = new MySqlConnection(connectionString))
@@ -2582,8 +2582,8 @@ public static class MySQLAccess
                             obj.eventTriggered = reader.GetInt32(9);
                         }
                         obj.majorEvent = -1;
-                        if (!reader.IsDBNull(11)) {
-                            obj.majorEvent = reader.GetInt32(11);
+                        if (!reader.IsDBNull(10)) {
+                            obj.majorEvent = reader.GetInt32(10);
                         }
                         obj.destRoom = "s" + obj.id_arrivee + "_server";
 

@@ -284,8 +284,8 @@ public class PNJDialogueClient : MonoBehaviour {
         if (!File.Exists(fileLocation))
         {
             bool downloadOK = false;
-            // The request repeats until one returns with no error; each retry starts only after
-            // the previous request has finished.
+            // The request repeats until one returns with no error; each retry starts three seconds
+            // after the previous request has finished.
             while(!downloadOK)
             {
                 WWW videoLoader = new WWW(url);
@@ -302,6 +302,7 @@ public class PNJDialogueClient : MonoBehaviour {
                 else
                 {
                     Debug.LogError("Error donwnloading video " + url + " : " + videoLoader.error + ". Trying again");
+                    yield return new WaitForSeconds(3);
                 }
             }
             

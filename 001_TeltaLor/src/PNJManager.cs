@@ -263,7 +263,7 @@ public class PNJManager : MonoBehaviour {
 			Debug.LogError("Could not find information for game character : "+characName);
 		}
 		else if(shouldAddChar){
-			GameCharacter pnj = FindPNJ(characName);
+			GameCharacter pnj = FindPNJ(characName.ToLower());
 			pnj.InitPos = pos;
 			pnj.Peer = info.sender;
 			Lobby.RPC("InstantiatePNJ",info.sender,pnj);
@@ -277,8 +277,10 @@ public class PNJManager : MonoBehaviour {
 	}
 
 	[RPC]
-	public void StartConversation(PlayerInfo info, string pnj){
+	public void StartConversation(PlayerInfo info, string pnj, LobbyMessageInfo msgInfo){
 		
+		if(msgInfo.sender.type != LobbyPeerType.Server)
+			return;
 		GalvinorAccount acc = accounts.GetAccount(info.Name);
 					
 		List<LobbyPeer> friendsPeer = accounts.GetConnectedPlayersFromGroupInSameRoom(info.Name);
@@ -456,7 +458,7 @@ public class PNJManager : MonoBehaviour {
 				}
 			}
 		}
-		else{
+		else if(info.sender.type == LobbyPeerType.Server){
 			for(int i=0;i<convList.Count;i++){
 				if(convList[i].IsMember(playerName)){
 					

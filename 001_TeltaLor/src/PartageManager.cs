@@ -182,6 +182,8 @@ public class PartageManager :  MonoBehaviour, IAccountListener  {
 				message = partageList[i];
 			}
 		}
+		if (message == null || !CanModere(message, player))
+			return;
 		switch (categorie) {
 		case ModerationType.HorsCharte:
 			message.HcList.Add(player.PlayerId);

@@ -42,6 +42,11 @@ public class PorteLegendeManager : MonoBehaviour {
         GameObject go = Instantiate(modelePorte, obj.depart.transform.position, obj.depart.transform.rotation) as GameObject;
         go.transform.parent = obj.depart.transform;
         obj.zone = GameObject.Find(obj.ref_unity_zone_depart);
+        if (obj.zone == null)
+        {
+            Debug.LogError("probleme: " + obj.ref_unity_zone_depart);
+            return;
+        }
         
         interactList.Add(obj);
     }

@@ -141,6 +141,7 @@ public class QuestData : MonoBehaviour {
 		else
 			endQuestBox.ShowOtherChoiceEvent(salle,monument); // s'il ne l'est pas
 		GUIManager.Instance.DisplayPanel (endquestPanel, false);
+		openedEndQuest = true;
 	}
 
 	/* méthode permettant d'indiquer au client qu'un évènement important a eu lieu, et qu'on doit faire un choix pour la suite de l'histoire (version teleportation - les 2 joueurs ne se sont pas téléportés) */
@@ -149,6 +150,7 @@ public class QuestData : MonoBehaviour {
 		majorEvent = majorEv;
 		endQuestBox.ShowAloneChoiceEvent ();
 		GUIManager.Instance.DisplayPanel (endquestPanel, false);
+		openedEndQuest = true;
 	}
 
 	/* méthode appelée lors de la réponse à une question (choix important) */

@@ -82,7 +82,7 @@ public class RoomManager: MonoBehaviour, IAccountListener {
         //Récupération des niveaux du jeu depuis la BD avec les contenus pédagogiques associés
         levels = new Dictionary<int, GalvinorLocation>(500);
         destTeleportation = new Dictionary<int, GalvinorLocation>(25);
-        MySQLAccess.GetAllGalvinorLocation(levels, locState, AddDestTeleportation);
+        MySQLAccess.GetAllGalvinorLocation(levels, ref locState, AddDestTeleportation);
 	}
 	
 	void OnDestroy () {
@@ -354,7 +354,7 @@ public class RoomManager: MonoBehaviour, IAccountListener {
         //Pour les public Instancier le buffer est inutile, surtout si on invite les joueurs qui veulent aller dans cet endroit
         for (int i = 0; i < requestBuffer.Count; i++)
         {
-            if(requestBuffer[i].request.Type == ostloc.Type)
+            if(requestBuffer[i].request == ostloc)
             {
                 switch(ostloc.Type)
                 {
@@ -408,10 +408,10 @@ public class RoomManager: MonoBehaviour, IAccountListener {
     //Callback function des joueurs de uLobby
     //Appelée quand un utilisateur n'est plus dans le jeu
     [RPC]
-    void PlayerQuitTheRoom(string user,string id)
+    void PlayerQuitTheRoom(string user,string id,LobbyMessageInfo info)
     {
         RoomLobby instance;
-        if (rooms.TryGetValue(id,out instance))
+        if (rooms.TryGetValue(id,out instance) && instance.server == info.sender)
         {
             GalvinorAccount userAccount;
             if (accounts.TryGetValue(user, out userAccount))
@@ -435,7 +435,7 @@ public class RoomManager: MonoBehaviour, IAccountListener {
     void PlayerEnteredInRoom(string user,string id,LobbyMessageInfo info)
     {
         RoomLobby instance;
-        if (rooms.TryGetValue(id, out instance))
+        if (rooms.TryGetValue(id, out instance) && instance.server == info.sender)
         {
             GalvinorAccount userAccount;
             if (accounts.TryGetValue(user, out userAccount))

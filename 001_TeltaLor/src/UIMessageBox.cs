@@ -116,7 +116,7 @@ public class UIMessageBox : UIControl {
 		bool enable = GUI.enabled;
 		GUI.enabled = absoluteEnableState;
 
-		if (!Texture) {
+		if (Texture) {
 			GUI.DrawTextureWithTexCoords(new Rect(0, 0, size.x, size.y), Texture, TextureCoordinates, useAlpha);
 		}
 		

@@ -23,6 +23,7 @@ public class User3DDisplay : MonoBehaviour {
 	public void SetGender(TeltaLor.PlayerGender g) {
 		homme.SetActive(g == TeltaLor.PlayerGender.Homme);
 		femme.SetActive(g == TeltaLor.PlayerGender.Femme);
+		current = g == TeltaLor.PlayerGender.Homme ? homme : femme;
 	}
 
     public GameObject current;

@@ -110,9 +110,9 @@ public class VideoPanelCallbacks : MonoBehaviour
         float duration = mediaPlayer.GetDuration();
         int nbframes = mediaPlayer.GetSeekPosition();
 
-        // Waits frame by frame for playback to start, then until the skip flag is set or the
-        // player reaches END.
-        while (mediaPlayer.CurrentState != MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING)
+        // Waits frame by frame for playback to start, then until the player reaches END; the skip
+        // flag ends either wait.
+        while (!passerIntro && mediaPlayer.CurrentState != MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING)
             yield return true;
 
         while (!passerIntro && mediaPlayer.CurrentState != MediaPlayerCtrl.MEDIAPLAYER_STATE.END)
@@ -226,7 +226,7 @@ public class VideoPanelCallbacks : MonoBehaviour
                 valideDialogueCallbacks.UpdateReponse(subtitle, pnjName);
                 int nbframes = mediaPlayer.GetSeekPosition();
 
-                while (mediaPlayer.CurrentState != MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING)
+                while (!passerAnswer && mediaPlayer.CurrentState != MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING)
                     yield return true;
 
                 while (!passerAnswer && mediaPlayer.CurrentState != MediaPlayerCtrl.MEDIAPLAYER_STATE.END)
