@@ -21,7 +21,9 @@ public class BiDictionary<T, V> {
 	/// </summary>
     public void Add(T key, V value)
 	{
-        // A duplicate key makes this throw before either dictionary has changed.
+        // A duplicate key or value makes this throw before either dictionary has changed.
+        if (indirect.ContainsKey(value))
+            throw new System.ArgumentException("An item with the same value has already been added.");
         direct.Add(key, value);
         indirect.Add(value, key);
 	}

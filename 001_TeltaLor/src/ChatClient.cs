@@ -236,7 +236,7 @@ public class ChatClient : UIControl
 		switch (canal) 
 		{
 			case (CanalID.World):
-				if (worldMsg.Count > maxMsg) 
+				if (worldMsg.Count >= maxMsg) 
 				{
 					LinkedListNode<MessageLine> first = worldMsg.Dequeue();
 					allMsg.Remove(first);
@@ -254,7 +254,7 @@ public class ChatClient : UIControl
 				}
 				break;
 			case (CanalID.Room):
-				if (roomMsg.Count > maxMsg) 
+				if (roomMsg.Count >= maxMsg) 
 				{
 					LinkedListNode<MessageLine> first = roomMsg.Dequeue();
 					allMsg.Remove(first);
@@ -272,7 +272,7 @@ public class ChatClient : UIControl
 				}
 				break;
 			case (CanalID.Group):
-				if (grpMsg.Count > maxMsg) 
+				if (grpMsg.Count >= maxMsg) 
 				{
 					LinkedListNode<MessageLine> first = grpMsg.Dequeue();
 					allMsg.Remove(first);
@@ -290,7 +290,7 @@ public class ChatClient : UIControl
 				}
 				break;
 			case (CanalID.Info):
-				if (infoMsg.Count > maxMsg) 
+				if (infoMsg.Count >= maxMsg) 
 				{
 					LinkedListNode<MessageLine> first = infoMsg.Dequeue();
 					allMsg.Remove(first);

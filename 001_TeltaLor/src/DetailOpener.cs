@@ -110,7 +110,7 @@ public class DetailOpener : UIBitmap
 		descrRec = new Rect(0,40+hTitle+hImage,maxW,hDescr);
 
 		// Je gère le bouton de fermeture
-		btn.transform.position = new Vector3(btn.transform.position.x, this.rect.y + size.y + 30, btn.transform.position.y);
+		btn.transform.position = new Vector3(btn.transform.position.x, this.rect.y + size.y + 30, btn.transform.position.z);
 
 		show = true;
 	}
@@ -165,7 +165,7 @@ public class DetailOpener : UIBitmap
 		descrRec = new Rect(0,40+hTitle+hImage,maxW,hDescr);
 		
 		// Je gère le bouton de fermeture
-		btn.transform.position = new Vector3(btn.transform.position.x, this.rect.y + size.y + 30, btn.transform.position.y);
+		btn.transform.position = new Vector3(btn.transform.position.x, this.rect.y + size.y + 30, btn.transform.position.z);
 
 		show = true;
 	}

@@ -296,6 +296,10 @@ public class GameServer : uLink.MonoBehaviour
 		}
 		uLink.Network.DestroyPlayerObjects(player);
 		uLink.Network.RemoveRPCs(player);
+		if (playerOnServer == null)
+		{
+			return;
+		}
 		uLobby.Lobby.RPC("PlayerQuitTheRoom", uLobby.Lobby.lobby, new object[]
 		{
 			playerOnServer.player.Name,

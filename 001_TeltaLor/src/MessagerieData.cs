@@ -121,7 +121,7 @@ public class MessagerieData : MonoBehaviour {
 	public void SendMessageOnServer(string dest, string obj, string mailText, int linkedGroup) {
 		if (!isSending) {
             Debug.Log("Le message est en cours d'envoi (grp:"+ linkedGroup + ")");
-			
+			isSending = true;
 			uLobby.Lobby.RPC("SendMailOnServer", uLobby.LobbyPeer.lobby, dest, obj, mailText, linkedGroup);
 		} else {
 			Debug.Log("Un message est déjà en cours d'envoi!!!");

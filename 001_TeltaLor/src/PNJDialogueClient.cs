@@ -226,9 +226,9 @@ public class PNJDialogueClient : MonoBehaviour {
         List<string> videosList = new List<string>(videosArray);
         while (videosList.Count > 0)
         {
-            // At most one queued clip starts per frame, and only while the counter is at or under
+            // At most one queued clip starts per frame, and only while the counter is under
             // maxDownload.
-            if (currentDownload <= maxDownload)
+            if (currentDownload < maxDownload)
             {
                 currentDownload++;
                 StartCoroutine(StartDownloading(videosList[0]));

@@ -167,6 +167,7 @@ public class PNJOnProxy : uLink.MonoBehaviour {
 					
 				}else{
 					Debug.LogError("Could not find spline");
+					playMan.IsSync = true;
 				}
 			}else{
 				animController.SetBool("Walk", true);

@@ -51,7 +51,7 @@ public class ScrollDetail : UIControl {
     }
     public override void UpdateEx()
     {
-        viewRect = new Rect(0, 0, panelHeight, (panelHeight + spaced) * (data.evenements.Count + 1));
+        viewRect = new Rect(0, 0, panelWidth, (panelHeight + spaced) * (data.evenements.Count + 1));
         if (Input.GetMouseButtonDown(0) && mouseStates.isMouseOver == true)
         {
             scrollMouse = true;

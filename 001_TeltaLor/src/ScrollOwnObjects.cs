@@ -65,7 +65,7 @@ public class ScrollOwnObjects : UIControl
 		{
 			Vector3 diff=startMousePosition-Input.mousePosition;
 			scrollValue=originalScroll;
-			scrollValue.y+=diff.y*0.5f;
+			scrollValue.y+=diff.y*-0.5f;
 		}
 	}
 

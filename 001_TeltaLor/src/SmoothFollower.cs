@@ -49,7 +49,7 @@ public class SmoothFollower {
 		// The follower steers toward where the target is expected to be: its current position plus
 		// velocity times prediction.
 		velocity = velocity * (1.0f - f) + (targetPosition + targetVelocity * prediction - position) * f;
-		position += velocity * Time.deltaTime;
+		position += velocity * deltaTime;
 
 		return position;
 	}

@@ -54,6 +54,11 @@ namespace TeltaLor
         /// </summary>
         private Vector3 initPos;
 
+        /// <summary>
+        /// Générateur partagé par les tirages des questions à choix aléatoire.
+        /// </summary>
+        private static System.Random random = new System.Random();
+
         #endregion
 
         #region Constructors
@@ -203,7 +208,6 @@ namespace TeltaLor
         /// <returns>La question choisie.</returns>
         public DialogueNode GetRandomIdle()
         {
-            System.Random random = new System.Random();
             int index = random.Next(0, idles.Count);
             return idles[index];
         }
