@@ -96,7 +96,8 @@ public class AccountManager : MonoBehaviour  {
 			{
 				GalvinorAccount parrain = this.GetAccountFromId(playerList[i].ParrainId);
 				GalvinorAccount filleul = this.GetAccountFromId(playerList[i].PlayerId);
-				parrain.filleuls.Add(filleul);
+				if(parrain != null)
+					parrain.filleuls.Add(filleul);
 			}
 		}
 		

@@ -373,20 +373,20 @@ public class GUIManager : MonoBehaviour
 		else
 		{
 			RaycastHit hit;
-			// Casts against both masks at once. The hit layer becomes a single-bit mask compared
-			// for equality, so a mask holding more than one layer never matches: a hit on layer 9
-			// gives 512 and matches survolDoorLayer only if that mask is exactly 512. A hit
-			// matching neither mask leaves the cursor unchanged.
+			// Casts against both masks at once. The hit layer becomes a single-bit mask tested
+			// against each mask, so a mask may hold several layers: a hit on layer 9 gives 512 and
+			// matches survolDoorLayer whenever that mask holds layer 9. A hit matching neither mask
+			// leaves the cursor unchanged.
 			if(Physics.Raycast(ray, out hit, float.PositiveInfinity, survolDoorLayer.value|survolClickableLayer.value))
 			{
 				int layer = 1 << hit.collider.gameObject.layer;
 
-				if(layer == survolDoorLayer.value && curseur != CursorState.Porte)
+				if((layer & survolDoorLayer.value) != 0 && curseur != CursorState.Porte)
 				{
 					curseur = CursorState.Porte;
 					Cursor.SetCursor(texDoorCursor, offsetDoorCursor, CursorMode.Auto);
 				}
-				else if(layer == survolClickableLayer.value && curseur != CursorState.Examine)
+				else if((layer & survolClickableLayer.value) != 0 && curseur != CursorState.Examine)
 				{
 					curseur = CursorState.Examine;
 					Cursor.SetCursor(texEyeCursor, offsetEyeCursor, CursorMode.Auto);

@@ -243,7 +243,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
 
         GalvinorAccount otherUser;
 
-        if (accounts.TryGetValue(playerToAdd, out otherUser) && questMan.IsCompatibleScenario(account, account.player.Groupe.membres[(int)account.player.Groupe.chef]))
+        if (accounts.TryGetValue(playerToAdd, out otherUser) && (!response || questMan.IsCompatibleScenario(otherUser, account.player.Groupe.membres[(int)account.player.Groupe.chef])))
         {
             GroupSeqEvent evt = new GroupSeqEvent();
             if (response)

@@ -27,6 +27,8 @@ public class InternMailManager : MonoBehaviour, IAccountListener
 	void OnDestroy()
 	{
 		Lobby.RemoveListener(this);
+		if(accounts != null)
+			accounts.listeners.Remove(this);
 	}
 	
 	public void OnAccountManagerInitialized(bool b) {}

@@ -112,8 +112,8 @@ public class MessageriePanel : MonoBehaviour
     {
         string destinataires;
         if (uData.player != null)
-            destinataires = Regex.Replace(currentMail.destination, uData.player.LoginDisplay, currentMail.source
-                                          , RegexOptions.IgnoreCase);
+            destinataires = Regex.Replace(currentMail.destination, @"(?<=(^|[,;])\s*)" + Regex.Escape(uData.player.LoginDisplay) + @"(?=\s*([,;]|$))"
+                                          , currentMail.source.Replace("$", "$$"), RegexOptions.IgnoreCase);
         else
             destinataires = currentMail.destination.Replace("LoginDeMonPerso", currentMail.source);
         OnRespondToMessage(destinataires, "Re:" + currentMail.mailObject);    

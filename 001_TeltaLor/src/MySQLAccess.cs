@@ -1984,6 +1984,8 @@ public static class MySQLAccess
                     int idDesactive = -1;
 
                     while (reader.Read()) {
+                        idEventTriggered = idPorte = idDepart = idArrivee = idDesactive = -1;
+                        nomFR = monumentFR = nomEN = monumentEN = refArrivee = string.Empty;
                         if (!reader.IsDBNull(0)) {
                             id = reader.GetInt32(0);
                         }
@@ -2775,7 +2777,7 @@ public static class MySQLAccess
                 command.Parameters.AddWithValue("@id", idVotant);
                 result = command.BeginExecuteNonQuery();
                 yield return result;
-                rowNb = command.EndExecuteNonQuery(result);
+                command.EndExecuteNonQuery(result);
                 command.Connection.Close();
             }
         }

@@ -220,7 +220,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 
 	void OnTriggerExit(Collider other) {
 		RoomEntrance re = other.GetComponent<RoomEntrance>();
-		if(re == isColliding) {
+		if(re != null && re == isColliding) {
 			if(closeInteract[re.interact.localID])
 			{
 				this.networkView.RPC("FarBtn", net, InteractionType.Zone, re.interact.localID, re.interact.ref_unity);

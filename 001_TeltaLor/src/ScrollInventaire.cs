@@ -105,7 +105,7 @@ public class ScrollInventaire : UIControl {
             }
             if (m.type != ShopObjectType.Quest)
             {
-                bool result = GUI.Toggle(new Rect(panelWidth + 0.5f * panelWidthbutton - 18, i * panelHeight + (0.5f * panelHeight) - 15, 36, 30), uData.player.objectsFitted[i], string.Empty, buyStyle);
+                bool result = GUI.Toggle(new Rect(panelWidth + 0.5f * panelWidthbutton - 18, i * panelHeight + (i * spaced) + (0.5f * panelHeight) - 15, 36, 30), uData.player.objectsFitted[i], string.Empty, buyStyle);
                 if (m.type == ShopObjectType.Accessoire)
                 {
                     if (result == true && uData.player.objectsFitted[i] == false)

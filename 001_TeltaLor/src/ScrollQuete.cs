@@ -64,7 +64,7 @@ public class ScrollQuete : UIControl
 
 	public override void UpdateEx()
 	{
-		viewRect=new Rect(0,0,panelHeight,prevHeight);
+		viewRect=new Rect(0,0,panelWidth,prevHeight);
 		
 		if(Input.GetMouseButtonDown(0) && mouseStates.isMouseOver)
 		{

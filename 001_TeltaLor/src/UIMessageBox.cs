@@ -108,7 +108,7 @@ public class UIMessageBox : UIControl {
 			currentTextStyle = currentStyle;
 			currentWindowStyle = currentStyle;
 		}
-		GUI.Window(absoluteDepth, rect, MessageBox, string.Empty, currentWindowStyle);
+		GUI.Window(idWindow, rect, MessageBox, string.Empty, currentWindowStyle);
 	}
 
 	void MessageBox(int windowID)
