@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -28,6 +29,28 @@ public class ChatTests
             foreach (string line in new[] { "click Canal", "type chat Bonjour la salle", "click Envoyer" }) Program.Act(line);
             Client.StepUntil(() => other.Log.Contains("[chat] Room: " + login + "> Bonjour la salle"), "the room line");
         }
+    }
+
+    // A legend door whose zone is not in the room is left out of the keyword lookup, so a room line said away from
+    // the other door (where players appear) still goes out.
+    [Fact]
+    public void ARoomLineGoesOutBesideADoorWithoutItsZone()
+    {
+        Db.Value("INSERT INTO porte_de_legende (id, id_depart, id_arrivee, ref_unity_depart, ref_unity_arrivee, motcle, ref_unity_zone_depart) "
+                 + "VALUES (90, 1, 2, 'PorteLegende_Place', 'Arrivee_Legende', 'ailleurs', 'ZoneAbsente')");
+        try
+        {
+            using (new HostProcess())
+            {
+                string login = Client.EnterWithNewAccount("zone");
+                Vector3 away = new Vector3(-4, 0, 6), screen = Camera.main.WorldToViewportPoint(away);
+                Program.Act(string.Format(CultureInfo.InvariantCulture, "point {0} {1}", screen.x * Screen.width, screen.y * Screen.height));
+                Client.StepUntil(() => Vector3.Scale(Client.Avatar.transform.position - away, new Vector3(1, 0, 1)).magnitude < 0.1f, "the avatar away from the door");
+                foreach (string line in new[] { "click Chat", "type chat Bonjour la porte", "click Envoyer" }) Program.Act(line);
+                Client.StepUntil(() => Lines().Contains("Room: " + login + "> Bonjour la porte"), "the room line");
+            }
+        }
+        finally { Db.Value("DELETE FROM porte_de_legende WHERE id = 90"); }
     }
 
     // A and C in room 1, B in room 2 and in a group A joins once in the game; C in no group.

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -239,6 +240,38 @@ public class DialogueTests
             Client.ClickNear("PNJ_Pos_gaspard");
             Assert.InRange(Plays("gaspard_entree.mp4"), 1.2, 5);
         }
+    }
+
+    // A clip missing on the server is asked for again three seconds after each failure, not at every frame.
+    [Fact]
+    public void AClipMissingOnTheServerIsAskedForAgainAfterAPause()
+    {
+        string cache = Path.Combine(Application.persistentDataPath, "VideosDownload");
+        if (Directory.Exists(cache)) Directory.Delete(cache, true);
+        string www = Path.Combine(Path.GetTempPath(), "www-sans-carte"), source = Path.Combine(HostProcess.Root, "stubs", "www");
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(www, file.Substring(source.Length + 1));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy, true);
+        }
+        File.Delete(Path.Combine(www, "203.0.113.10/videos_pnj/gaspard_carte.mp4"));
+        var errors = new StringWriter();
+        TextWriter console = System.Console.Error;
+        System.Console.SetError(TextWriter.Synchronized(errors));
+        try
+        {
+            using (new HostProcess())
+            {
+                Client.EnterWithNewAccount("pnjr", www);
+                System.Func<int> failures = () => Regex.Matches(errors.ToString(), "gaspard_carte.mp4 : 404").Count;
+                Client.StepUntil(() => failures() == 1, "the first failure");
+                var clock = Stopwatch.StartNew();
+                Client.StepUntil(() => clock.Elapsed.TotalSeconds > 2, "two seconds");
+                Assert.Equal(1, failures());
+            }
+        }
+        finally { System.Console.SetError(console); }
     }
 
     [Fact]

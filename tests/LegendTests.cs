@@ -72,6 +72,28 @@ public class LegendTests
         }
     }
 
+    // The first quest, ended while the choice is asked (its two details examined), waits for the answer: the box
+    // keeps the choice, then tells the quest's end.
+    [Fact]
+    public void AQuestEndedWhileTheChoiceIsAskedWaitsForTheAnswer()
+    {
+        using (new HostProcess())
+        {
+            AskTheChoiceAlone("attente");
+            foreach (string label in new[] { "Fontaine", "Affiche" })
+            {
+                Client.ClickNear(label);
+                Client.StepUntil(() => GUIManager.Instance.details.show, label + "'s window");
+                Program.Act("click Fermer");
+                Client.StepUntil(() => !GUIManager.Instance.details.show, label + "'s window to close");
+            }
+            Client.StepUntil(() => Quests.quetes[0].etat == GalvinorQuest.QuestState.Done, "the quest ended");
+            Assert.Equal("À vous de faire un choix.", Quests.endQuestBox.queteTitle.content.text);
+            Program.Act("click Non");
+            Client.StepUntil(() => Quests.endQuestBox.queteTitle.content.text == "Quête terminée : Premiers pas", "the quest's end");
+        }
+    }
+
     // Two accounts of a group, as the database holds them at the lobby's start: the leader (an adventurer, this
     // client) and a scholar (the other client). The door opened by the leader opens for his mate, who is told; the
     // scenario's choice is asked of both and, both saying yes, takes both through and gives both the door's event

@@ -102,9 +102,9 @@ public static class Client
     public static LoginClient Login { get { return UnityEngine.Object.FindObjectOfType<LoginClient>(); } }
 
     // A new client, in French, at the connection panel once connected to the lobby.
-    public static void Connect()
+    public static void Connect(string wwwRoot = null)
     {
-        Start();
+        Start(wwwRoot);
         StepUntil(() => Shows("Options"), "the language choice");
         Engine.Click("Français");
         StepUntil(() => Shows("Connexion") && Login.currentState == LobbyState.LogIn, "the connection panel");
@@ -135,10 +135,10 @@ public static class Client
     }
 
     // A new account (created from the connection panel), once its avatar is in room 1; its login.
-    public static string EnterWithNewAccount(string prefix)
+    public static string EnterWithNewAccount(string prefix, string wwwRoot = null)
     {
         string login = NewLogin(prefix);
-        Connect();
+        Connect(wwwRoot);
         Assert.Null(CreateAccount(login, "secret1"));
         StepUntil(() => Avatar != null, "the player's avatar");
         return login;
