@@ -80,13 +80,8 @@ public class LegendTests
         using (new HostProcess())
         {
             AskTheChoiceAlone("attente");
-            foreach (string label in new[] { "Fontaine", "Affiche" })
-            {
-                Client.ClickNear(label);
-                Client.StepUntil(() => GUIManager.Instance.details.show, label + "'s window");
-                Program.Act("click Fermer");
-                Client.StepUntil(() => !GUIManager.Instance.details.show, label + "'s window to close");
-            }
+            QuestTests.Examine("Fontaine", "Fontaine des Tisserands");
+            QuestTests.Examine("Affiche", "Affiche du marché");
             Client.StepUntil(() => Quests.quetes[0].etat == GalvinorQuest.QuestState.Done, "the quest ended");
             Assert.Equal("À vous de faire un choix.", Quests.endQuestBox.queteTitle.content.text);
             Program.Act("click Non");

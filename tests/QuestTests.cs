@@ -17,7 +17,7 @@ public class QuestTests
     }
 
     // A click on a detail, once its window shows it; then closed.
-    static void Examine(string label, string title)
+    internal static void Examine(string label, string title)
     {
         Client.ClickNear(label);
         Client.StepUntil(() => GUIManager.Instance.details.show, label + "'s window");
