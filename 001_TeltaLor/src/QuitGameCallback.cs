@@ -1,14 +1,14 @@
 using UnityEngine;
 
+public enum QuitGameFunction
+{
+    QuitGame,
+    QuitServer
+}
+
 public class QuitGameCallback : MonoBehaviour {
 
-    public enum QuitFunction
-    {
-        QuitGame,
-        QuitServer
-    }
-
-    public QuitFunction func = QuitFunction.QuitGame;
+    public QuitGameFunction func = QuitGameFunction.QuitGame;
 	// Use this for initialization
 	void Start () {
 	}
