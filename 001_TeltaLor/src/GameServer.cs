@@ -138,10 +138,10 @@ public class GameServer : uLink.MonoBehaviour
 			}
 			if (uZone.InstanceManager.Server.cmdArgs[i] == "-LobbyPort")
 			{
-				int num;
-				if (int.TryParse(uZone.InstanceManager.Server.cmdArgs[i + 1], out num))
+				int port;
+				if (int.TryParse(uZone.InstanceManager.Server.cmdArgs[i + 1], out port))
 				{
-					this.lobbyPort = num;
+					this.lobbyPort = port;
 				}
 			}
 		}
@@ -157,8 +157,7 @@ public class GameServer : uLink.MonoBehaviour
 			this.maxConnections,
 			"connections max"
 		}));
-		string text = id;
-		this.instanceID = text;
+		this.instanceID = id;
 		this.FillLobbyParametersFromCommandLine();
 		uLink.Network.InitializeServer(this.maxConnections, uZone.InstanceManager.Server.gameServerPort);
 	}
@@ -205,50 +204,50 @@ public class GameServer : uLink.MonoBehaviour
 	private void uLink_OnPlayerConnected(uLink.NetworkPlayer player)
 	{
 		Debug.LogError("On player connected");
-		string text = player.loginData.ReadString();
-		if (text != null)
+		string login = player.loginData.ReadString();
+		if (login != null)
 		{
 			for (int i = 0; i < this.pendingPlayers.Count; i++)
 			{
-				if (this.pendingPlayers[i].info.Name == text)
+				if (this.pendingPlayers[i].info.Name == login)
 				{
 					if (this.pendingPlayers[i].entrance != "start")
 					{
-						GameObject gameObject = this.entrances[0];
+						GameObject spawnPoint = this.entrances[0];
 						for (int j = 0; j < this.entrances.Length; j++)
 						{
 							if (this.entrances[j].name == this.pendingPlayers[i].entrance)
 							{
-								gameObject = this.entrances[j];
+								spawnPoint = this.entrances[j];
 								break;
 							}
 						}
 						Debug.LogError("Instantie joueur");
 						if (this.pendingPlayers[i].info.Gender == TeltaLor.PlayerGender.Homme)
 						{
-							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyHomme, this.ownerHomme, this.creatorHomme, gameObject.transform.position, gameObject.transform.rotation, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
+							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyHomme, this.ownerHomme, this.creatorHomme, spawnPoint.transform.position, spawnPoint.transform.rotation, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
 						}
 						else
 						{
-							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyFemme, this.ownerFemme, this.creatorFemme, gameObject.transform.position, gameObject.transform.rotation, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
+							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyFemme, this.ownerFemme, this.creatorFemme, spawnPoint.transform.position, spawnPoint.transform.rotation, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
 						}
 					}
 					else
 					{
-						GameObject gameObject2 = this.entrances[0];
+						GameObject spawnPoint = this.entrances[0];
 						Debug.LogError(this.entrances[0].name);
 						if (this.pendingPlayers[i].info.Gender == TeltaLor.PlayerGender.Homme)
 						{
-							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyHomme, this.ownerHomme, this.creatorHomme, gameObject2.transform.position + this.pendingPlayers[i].info.position, Quaternion.identity, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
+							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyHomme, this.ownerHomme, this.creatorHomme, spawnPoint.transform.position + this.pendingPlayers[i].info.position, Quaternion.identity, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
 						}
 						else
 						{
-							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyFemme, this.ownerFemme, this.creatorFemme, gameObject2.transform.position + this.pendingPlayers[i].info.position, Quaternion.identity, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
+							uLink.Network.Instantiate<TeltaLor.PlayerInfo>(player, this.proxyFemme, this.ownerFemme, this.creatorFemme, spawnPoint.transform.position + this.pendingPlayers[i].info.position, Quaternion.identity, uLink.NetworkGroup.unassigned, this.pendingPlayers[i].info);
 						}
 					}
 					uLobby.Lobby.RPC("PlayerEnteredInRoom", uLobby.Lobby.lobby, new object[]
 					{
-						text,
+						login,
 						uZone.InstanceManager.Server.instanceId
 					});
 					if (this.currentLocation != null && this.currentLocation.Trigger != -1 && !this.pendingPlayers[i].info.events.Contains(this.currentLocation.Trigger))
@@ -290,7 +289,7 @@ public class GameServer : uLink.MonoBehaviour
 	{
 		Debug.LogError("On player disconnected");
 		PlayerOnServer playerOnServer = (PlayerOnServer)player.localData;
-		if (this.playerList.Remove((PlayerOnServer)player.localData))
+		if (this.playerList.Remove(playerOnServer))
 		{
 			Debug.LogError("Player disconnected");
 		}
@@ -321,7 +320,7 @@ public class GameServer : uLink.MonoBehaviour
 			roomId,
 			entrance
 		});
-		p.networkView.RPC("GoingToChangeRoom", p.net, new object[0]);
+		p.networkView.RPC("GoingToChangeRoom", p.net);
 	}
 
 	public void ThroughLegend(PlayerOnServer p, PorteDeLegende porte)
@@ -343,7 +342,7 @@ public class GameServer : uLink.MonoBehaviour
 			p.player.Name,
 			room
 		});
-		p.networkView.RPC("GoingToChangeRoom", p.net, new object[0]);
+		p.networkView.RPC("GoingToChangeRoom", p.net);
 	}
 
 	public void InitPNJ(string playerName)
@@ -352,18 +351,18 @@ public class GameServer : uLink.MonoBehaviour
 		{
 			if (!this.PNJNameList[i].IsPresent)
 			{
-				string text = this.PNJNameList[i].name;
-				GameObject gameObject = GameObject.Find("PNJ_Pos_" + text);
-				if (!gameObject)
+				string pnjName = this.PNJNameList[i].name;
+				GameObject pnjPos = GameObject.Find("PNJ_Pos_" + pnjName);
+				if (!pnjPos)
 				{
-					Debug.LogError("PNJ_Pos_" + text + " dummy not found");
+					Debug.LogError("PNJ_Pos_" + pnjName + " dummy not found");
 					continue;
 				}
-				Debug.LogError("PNJ_Pos_" + text + " dummy found");
+				Debug.LogError("PNJ_Pos_" + pnjName + " dummy found");
 				uLobby.Lobby.RPC("ShouldAddPNJ", uLobby.Lobby.lobby, new object[]
 				{
 					this.PNJNameList[i].name,
-					gameObject.transform.position,
+					pnjPos.transform.position,
 					this.level,
 					playerName
 				});
@@ -378,10 +377,10 @@ public class GameServer : uLink.MonoBehaviour
 		{
 			if (this.PNJNameList[i].name.Equals(charac.Name) && !this.PNJNameList[i].IsPresent)
 			{
-				GameObject gameObject = GameObject.Find("PNJ_Pos_" + charac.Name);
+				GameObject pnjPos = GameObject.Find("PNJ_Pos_" + charac.Name);
 				this.PNJNameList[i].IsPresent = true;
-				PNJOnServer component = uLink.Network.Instantiate<TeltaLor.GameCharacter>(this.PNJNameList[i].proxyPrefab, this.PNJNameList[i].ownerPrefab, gameObject.transform.position, gameObject.transform.rotation, uLink.NetworkGroup.unassigned, charac).GetComponent<PNJOnServer>();
-				this.PNJList.Add(component);
+				PNJOnServer pnj = uLink.Network.Instantiate<TeltaLor.GameCharacter>(this.PNJNameList[i].proxyPrefab, this.PNJNameList[i].ownerPrefab, pnjPos.transform.position, pnjPos.transform.rotation, uLink.NetworkGroup.unassigned, charac).GetComponent<PNJOnServer>();
+				this.PNJList.Add(pnj);
 				for (int j = 0; j < this.playerList.Count; j++)
 				{
 					this.playerList[j].closeCharac.Add(false);
@@ -400,8 +399,8 @@ public class GameServer : uLink.MonoBehaviour
 			if (this.PNJNameList[i].name.Equals(name.ToLower()) && this.PNJNameList[i].IsPresent)
 			{
 				Debug.LogError("PNJToDelete");
-				GameObject gameObject = GameObject.Find(this.PNJNameList[i].ownerPrefab.name + "(Clone)");
-				if (gameObject)
+				GameObject pnjObject = GameObject.Find(this.PNJNameList[i].ownerPrefab.name + "(Clone)");
+				if (pnjObject)
 				{
 					Debug.LogError("DeletePNJ");
 					this.PNJNameList[i].IsPresent = false;
@@ -409,8 +408,8 @@ public class GameServer : uLink.MonoBehaviour
 					{
 						this.playerList[j].DeleteBtnPNJ(name);
 					}
-					this.PNJList.Remove(gameObject.GetComponent<PNJOnServer>());
-					uLink.Network.Destroy(gameObject);
+					this.PNJList.Remove(pnjObject.GetComponent<PNJOnServer>());
+					uLink.Network.Destroy(pnjObject);
 				}
 			}
 		}
@@ -478,14 +477,14 @@ public class GameServer : uLink.MonoBehaviour
 					{
 						if (this.gcList[k].RoomId == this.level && this.PNJNameList[j].name == this.gcList[k].CharacName.ToLower() && (this.gcList[k].HideEventId == evId || this.gcList[k].ShowEventId == evId))
 						{
-							GameObject gameObject = GameObject.Find("PNJ_Pos_" + this.PNJNameList[j].name);
-							if (gameObject)
+							GameObject pnjPos = GameObject.Find("PNJ_Pos_" + this.PNJNameList[j].name);
+							if (pnjPos)
 							{
 								Debug.LogError("CheckPNJAfterEvent");
 								uLobby.Lobby.RPC("ShouldAddPNJ", uLobby.Lobby.lobby, new object[]
 								{
 									this.gcList[k].CharacName.ToLower(),
-									gameObject.transform.position,
+									pnjPos.transform.position,
 									this.level,
 									this.playerList[i].player.Name
 								});
@@ -519,15 +518,15 @@ public class GameServer : uLink.MonoBehaviour
 		{
 			if (this.playerList[i].player.PlayerId == playerId)
 			{
-				if (type == 2)
+				if (type == (int)TalnoNor.ShopObjectType.Top)
 				{
 					this.playerList[i].player.top = idUnity;
 				}
-				if (type == 3)
+				if (type == (int)TalnoNor.ShopObjectType.Pants)
 				{
 					this.playerList[i].player.pants = idUnity;
 				}
-				if (type == 4)
+				if (type == (int)TalnoNor.ShopObjectType.Shoes)
 				{
 					this.playerList[i].player.shoes = idUnity;
 				}

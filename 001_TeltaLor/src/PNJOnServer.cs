@@ -49,14 +49,14 @@ public class PNJOnServer : MonoBehaviour
 
     public void Start()
 	{
-		PathFindManager component = GameObject.Find("GameServer").GetComponent<PathFindManager>();
-		component.AddPlayer(base.gameObject);
-		component.SetPlayerDestination(base.gameObject, base.transform.position);
+		PathFindManager pathFindManager = GameObject.Find("GameServer").GetComponent<PathFindManager>();
+		pathFindManager.AddPlayer(base.gameObject);
+		pathFindManager.SetPlayerDestination(base.gameObject, base.transform.position);
 		this.character = base.GetComponent<CharacterController>();
-		Component[] componentsInChildren = base.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Component[] renderers = base.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			componentsInChildren[i].gameObject.SetActive(false);
+			renderers[i].gameObject.SetActive(false);
 		}
 		uLobby.Lobby.AddListener(this);
 	}
@@ -68,17 +68,17 @@ public class PNJOnServer : MonoBehaviour
 
 	private void uLink_OnNetworkInstantiate(uLink.NetworkMessageInfo msg)
 	{
-		this.charac = msg.networkView.initialData.Read<TeltaLor.GameCharacter>(new object[0]);
+		this.charac = msg.networkView.initialData.Read<TeltaLor.GameCharacter>();
 	}
 
 	public void uLink_OnSerializeNetworkView(uLink.BitStream stream, uLink.NetworkMessageInfo info)
 	{
 		if (stream.isWriting)
 		{
-			stream.Write<Vector3>(base.transform.position, new object[0]);
-			stream.Write<Vector3>(this.character.velocity, new object[0]);
-			stream.Write<Quaternion>(base.transform.rotation, new object[0]);
-			stream.Write<bool>(this.animState_Parle, new object[0]);
+			stream.Write<Vector3>(base.transform.position);
+			stream.Write<Vector3>(this.character.velocity);
+			stream.Write<Quaternion>(base.transform.rotation);
+			stream.Write<bool>(this.animState_Parle);
 		}
 	}
 
