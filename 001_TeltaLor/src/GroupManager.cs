@@ -388,24 +388,24 @@ public class GroupManager : MonoBehaviour, IAccountListener
             return;
         }
 
-        GalvinorAccount toAdd;
-        if(!accounts.TryGetValue(playerToDelete,out toAdd))
+        GalvinorAccount toDelete;
+        if(!accounts.TryGetValue(playerToDelete,out toDelete))
             return;
 
         GroupSeqEvent evt = new GroupSeqEvent();
         evt.type = GroupSeqEvent.EventType.SupprimeJoueur;
         evt.grp = grp;
         evt.sender = account;
-        evt.otherUser = toAdd;
+        evt.otherUser = toDelete;
         grpEvent.Enqueue(evt);
     }
 
     void DeleteGroupMemberDeferred(GroupSeqEvent request)
     {
         GalvinorAccount account = request.sender;
-        GalvinorAccount account2 = request.otherUser;
+        GalvinorAccount excluded = request.otherUser;
 
-        if (account.player.GroupId == account2.player.GroupId && request.grp.chef == account.player.Type)
+        if (account.player.GroupId == excluded.player.GroupId && request.grp.chef == account.player.Type)
         {
             isEventManaged = true;
             StartCoroutine(MySQLAccess.ExcludeFromGroup(request, EndGroupEvent));
@@ -789,7 +789,7 @@ public class GroupManager : MonoBehaviour, IAccountListener
             ManageGroupEvent();
     }
 
-    public void OnAccountManagerInitialized(bool b)
+    public void OnAccountManagerInitialized(bool success)
     {
         foreach(KeyValuePair<int,TeltaLor.Group> kp in createdGroups)
         {

@@ -31,7 +31,7 @@ public class InternMailManager : MonoBehaviour, IAccountListener
 			accounts.listeners.Remove(this);
 	}
 	
-	public void OnAccountManagerInitialized(bool b) {}
+	public void OnAccountManagerInitialized(bool success) {}
 	public void OnAccountLoggedIn(GalvinorAccount player) 
     {
         StartCoroutine(MySQLAccess.GetAllMessagePlayer(player, this.SendMessage));

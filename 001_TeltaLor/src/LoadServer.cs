@@ -17,9 +17,9 @@ public class LoadServer : uLink.MonoBehaviour
 		Debug.LogError("Instance de " + uZone.InstanceManager.Server.cmdArgs[3] + " cree");
 		string s = uZone.InstanceManager.Server.cmdArgs[3].Replace("_server", string.Empty).Replace("s", string.Empty);
 		Debug.Log(s);
-		int num = int.Parse(s);
-		Debug.Log(num);
-		UnityEngine.Application.LoadLevel(num);
+		int level = int.Parse(s);
+		Debug.Log(level);
+		UnityEngine.Application.LoadLevel(level);
 	}
 
 	public void uZone_OnInstanceStarted(uZone.GameInstance instance)

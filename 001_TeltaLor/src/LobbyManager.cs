@@ -306,7 +306,7 @@ public class LobbyManager : MonoBehaviour, IAccountListener {
 			if (demandePassage.ContainsKey(account.player.GroupId))
 				return;
 			PassagePorte passagePorte = new PassagePorte(account, destRoom, entrance, eventAssociated);
-			bool groupHorsLigne = false;
+			bool autreMembreEnLigne = false;
 			for (int i = 0; i < 4; i++) {
 				if (account.player.Groupe.membres[i] != null) {
 					if ((int)account.player.Type == i) {
@@ -317,11 +317,11 @@ public class LobbyManager : MonoBehaviour, IAccountListener {
 					}
 					if (account.player.Groupe.membres[i].IsConnected()) {
 						passagePorte.demande[i] = true;
-						groupHorsLigne = true;
+						autreMembreEnLigne = true;
 					}
 				}
 			}
-			if (!groupHorsLigne || direct) {
+			if (!autreMembreEnLigne || direct) {
 				SendAllGroup(account, destRoom, entrance, eventAssociated);
 			} else {
 				for (int j = 0; j < 4; j++) {

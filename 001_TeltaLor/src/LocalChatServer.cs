@@ -23,7 +23,7 @@ public class LocalChatServer : uLink.MonoBehaviour
 	[RPC]
 	public void LocalChatMsgsent (string txt, CanalID canal, uLink.NetworkMessageInfo info)
 	{
-		bool isnearlegende = false;
+		bool motCleTrouve = false;
 	
 		if (player.server.porteManager == null) {
 			Debug.LogError ("PAS DE PORTE MANAGER");
@@ -34,13 +34,13 @@ public class LocalChatServer : uLink.MonoBehaviour
 			string txlow = txt.ToLower ();
 			for (int i = 0; i < porte.motcle.Length; i++) {
 				if (txlow.Contains (porte.motcle [i].ToLower ())) {
-					isnearlegende = true;
+					motCleTrouve = true;
 					Debug.LogError ("motclef trouvé!");
 					break;
 				}
 			}
 
-			if (isnearlegende) {
+			if (motCleTrouve) {
 				if (porte.event_active == -1 || player.player.events.Contains (porte.event_active)) {
                     if (porte.event_inactive == -1 || !player.player.events.Contains(porte.event_inactive))
                     {

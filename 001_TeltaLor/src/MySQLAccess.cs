@@ -311,7 +311,7 @@ public static class MySQLAccess
         response(BDDError.Success);
     }
 
-    public static IEnumerator AddUtilisateur(TeltaLor.PlayerInfo p, string idUser, OnCreateUserRequestEnd response)
+    public static IEnumerator AddUtilisateur(TeltaLor.PlayerInfo p, string idRequest, OnCreateUserRequestEnd response)
     {
         int rowNb = -1;
         const string query = "INSERT INTO utilisateur (login, loginDisplay, mail, parrain, prestige, ecus, classe, adn, feminin, mdp, description, nbChangementClasse, ip, chef, id_Groupe, id_lieu, skin, hair, top, pants, shoes) VALUES (@LoginClient, @loginDisplay, @mail, @parrain, 0, 0, @classe, @adn, @feminin, @mdp, @description, 0, @ip, 0, -1, @room,@skin, @hair, @top, @pants, @shoes)";
@@ -383,12 +383,12 @@ public static class MySQLAccess
         if (rowNb == 1)
         {
             Debug.Log("User added in database.");
-            response(idUser, NewAccountErrorCode.Success, p);
+            response(idRequest, NewAccountErrorCode.Success, p);
         }
         else
         {
             Debug.LogWarning("User not added in database.");
-            response(idUser, NewAccountErrorCode.Unknown, p);
+            response(idRequest, NewAccountErrorCode.Unknown, p);
         }
     }
     public static IEnumerator EditDescriptionPlayer(int playerId, string desc)
@@ -2947,10 +2947,10 @@ public static class MySQLAccess
                 command.Parameters.AddWithValue("@id_utilisateur", majorEvent.Launcher.player.PlayerId);
                 command.Parameters.AddWithValue("@date_depart", majorEvent.dateDepart);
                 command.Parameters.AddWithValue("@etat", majorEvent.etat);
-                command.Parameters.AddWithValue("@reponse_aventurier", (int)majorEvent.reponses[0]);
-                command.Parameters.AddWithValue("@reponse_erudit", (int)majorEvent.reponses[1]);
-                command.Parameters.AddWithValue("@reponse_technophile", (int)majorEvent.reponses[2]);
-                command.Parameters.AddWithValue("@reponse_reporter", (int)majorEvent.reponses[3]);
+                command.Parameters.AddWithValue("@reponse_aventurier", majorEvent.reponses[0]);
+                command.Parameters.AddWithValue("@reponse_erudit", majorEvent.reponses[1]);
+                command.Parameters.AddWithValue("@reponse_technophile", majorEvent.reponses[2]);
+                command.Parameters.AddWithValue("@reponse_reporter", majorEvent.reponses[3]);
 
                 var result = command.BeginExecuteNonQuery();
                 yield return result;
@@ -2983,10 +2983,10 @@ public static class MySQLAccess
                 command.Parameters.AddWithValue("@id", majorEvent.id);
                 command.Parameters.AddWithValue("@date", majorEvent.dateDepart);
                 command.Parameters.AddWithValue("@etat", majorEvent.etat);
-                command.Parameters.AddWithValue("@reponse_aventurier", (int)majorEvent.reponses[0]);
-                command.Parameters.AddWithValue("@reponse_erudit", (int)majorEvent.reponses[1]);
-                command.Parameters.AddWithValue("@reponse_technophile", (int)majorEvent.reponses[2]);
-                command.Parameters.AddWithValue("@reponse_reporter", (int)majorEvent.reponses[3]);
+                command.Parameters.AddWithValue("@reponse_aventurier", majorEvent.reponses[0]);
+                command.Parameters.AddWithValue("@reponse_erudit", majorEvent.reponses[1]);
+                command.Parameters.AddWithValue("@reponse_technophile", majorEvent.reponses[2]);
+                command.Parameters.AddWithValue("@reponse_reporter", majorEvent.reponses[3]);
 
 
                 var result = command.BeginExecuteNonQuery();

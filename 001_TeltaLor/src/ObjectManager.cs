@@ -70,7 +70,7 @@ public class ObjectManager : MonoBehaviour, IAccountListener {
 		}
 	}
 
-	public void OnAccountManagerInitialized(bool b) {
+	public void OnAccountManagerInitialized(bool success) {
 	}
 	public void OnAccountLoggedIn(GalvinorAccount player) {
 		Debug.LogError("Init Shop!!! " + boutique.Count);

@@ -30,14 +30,14 @@ public class PNJManager : MonoBehaviour {
 		
 		for(int indexOutter=0;indexOutter<characInfoList.Count;indexOutter++){
 			
-			bool foundChar=true;
+			bool isLastWithName=true;
 			for(int indexInner=(indexOutter+1);indexInner<characInfoList.Count;indexInner++){
 				if(characInfoList[indexOutter].CharacName.Equals(characInfoList[indexInner].CharacName)){
-					foundChar=false;
+					isLastWithName=false;
 					break;
 				}
 			}
-			if(foundChar){
+			if(isLastWithName){
 				GameCharacter pnj = new GameCharacter(characInfoList[indexOutter].CharacName.ToLower());
 				PNJList.Add(pnj);
 				StartCoroutine(MySQLAccess.GetCharacterDialogue(pnj,nodeList));

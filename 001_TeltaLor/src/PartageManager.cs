@@ -38,8 +38,8 @@ public class PartageManager :  MonoBehaviour, IAccountListener  {
 		StartCoroutine(GetPartageListForPlayer(player.peerOnLobby));
 	}
 	
-	public void OnAccountManagerInitialized(bool b){
-		if (b)
+	public void OnAccountManagerInitialized(bool success){
+		if (success)
 			StartCoroutine(CompletePartageList());
 	}
 

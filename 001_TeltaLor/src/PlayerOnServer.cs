@@ -21,7 +21,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 	public bool clickedOnExit;
 
 	public RoomEntrance lastClicked;
-	public RoomEntrance isColliding;
+	public RoomEntrance collidingEntrance;
 
 	public List<PorteDeLegende> openedDoors;
 	public List<bool> closeDoors;
@@ -203,7 +203,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 		var entrance = other.GetComponent<RoomEntrance>();
 		if (entrance != null) {
-			isColliding = entrance;
+			collidingEntrance = entrance;
 			Debug.LogError("OntriggerEnter");
 			Debug.LogError(entrance.name);
 			Debug.LogError("entrance interact: "+entrance.interact.ToString());
@@ -220,7 +220,7 @@ public class PlayerOnServer : uLink.MonoBehaviour {
 
 	void OnTriggerExit(Collider other) {
 		RoomEntrance re = other.GetComponent<RoomEntrance>();
-		if(re != null && re == isColliding) {
+		if(re != null && re == collidingEntrance) {
 			if(closeInteract[re.interact.localID])
 			{
 				this.networkView.RPC("FarBtn", net, InteractionType.Zone, re.interact.localID, re.interact.ref_unity);

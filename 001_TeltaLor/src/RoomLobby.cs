@@ -18,13 +18,13 @@ public class RoomLobby{
 
     private int nbPlayers;
 
-    public RoomLobby(LobbyPeer server, GalvinorLocation choosenType,uZone.GameInstance instance)
+    public RoomLobby(LobbyPeer server, GalvinorLocation roomLevel,uZone.GameInstance instance)
     {
         connectedPlayers = new List<GalvinorAccount>();
         listPlayers = new List<string>();
         peers = new List<LobbyPeer>();
         nbPlayers = 0;
-        this.roomLevel = choosenType;
+        this.roomLevel = roomLevel;
         this.server = server;
         this.instance = instance;
     }

@@ -30,7 +30,7 @@ public class ScrollGroupRequest : UIControl {
     private GUIStyle arrowListStyle;
     private GUIStyle labelTextStyle;
 
-    private System.Collections.Generic.List<string> groupMembersName;
+    private System.Collections.Generic.List<string> requestNames;
 
     private float scrollFactor = -.5f;
 
@@ -55,11 +55,11 @@ public class ScrollGroupRequest : UIControl {
     {
         int count = 0;
 
-        groupMembersName = data.group.listDemandes;
+        requestNames = data.group.listDemandes;
 
-        for (int i = 0; i < groupMembersName.Count; i++)
+        for (int i = 0; i < requestNames.Count; i++)
         {
-            if (!string.IsNullOrEmpty(groupMembersName[i]))
+            if (!string.IsNullOrEmpty(requestNames[i]))
             {
                 count++;
             }
@@ -98,10 +98,10 @@ public class ScrollGroupRequest : UIControl {
 
         // une ligne par demande d'adhésion : le joueur, accepter ou refuser
         float currentY = 0;
-        for (int i = 0; i < groupMembersName.Count; i++)
+        for (int i = 0; i < requestNames.Count; i++)
         {
             GUI.Box(new Rect(6, currentY + 6, 20, 20), content, arrowListStyle);
-            GUI.Label(new Rect(30, currentY + 6, panelWidth - 20, 20), groupMembersName[i].ToUpper(), labelTextStyle);
+            GUI.Label(new Rect(30, currentY + 6, panelWidth - 20, 20), requestNames[i].ToUpper(), labelTextStyle);
             if (GUI.Button(new Rect(panelWidth - 220, currentY + 6, 100, 30), "Accepter", menuStyle))
             {
                 data.AcceptGroupRequest(i);

@@ -61,10 +61,10 @@ public class UIToggle : UIControl {
 			currentStyle.hover.background = textureOverride.OFFHoverTexture;
 		}
 		
-		bool castState = state;
+		bool previousState = state;
 		
 		state = GUI.Toggle(rect, state, content, currentStyle);
-		if (state != castState) {
+		if (state != previousState) {
 			SoundManager.Instance.LaunchClick();
 			switched = true;
 		}

@@ -131,7 +131,7 @@ public class UserData : MonoBehaviour
 		chat.Log(LanguageManager.CurrentLanguage.GetEntry("Chat_NewObject"));
 	}
 	
-	public void Equipe(ShopObject so,bool equipe,int id)
+	public void Equipe(ShopObject so,bool equipe,int index)
 	{
 		Lobby.RPC("EquipeObject",Lobby.lobby,so.id,equipe);
 		if(so.type != ShopObjectType.Accessoire)
@@ -151,7 +151,7 @@ public class UserData : MonoBehaviour
 				}
 			}
 		}
-		player.objectsFitted[id] = equipe;
+		player.objectsFitted[index] = equipe;
 	}
 	public void BuyObject(ShopObject so)
 	{
