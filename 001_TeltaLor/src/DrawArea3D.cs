@@ -15,6 +15,6 @@ public class DrawArea3D : DrawArea {
 	public override Vector3 Point(Vector3 p) {
 		// For example, a canvas from 0 to 100 and p.x = 50 gives 0.5, which lands halfway between
 		// min.x and max.x. z is passed through before scaling.
-		return matrix.MultiplyPoint3x4(Vector3.Scale(new Vector3((p.x - canvasMin.x)/(canvasMax.x - canvasMin.x), (p.y - canvasMin.y)/(canvasMax.y - canvasMin.y), (float)(p.z)), (this.max - this.min)) + this.min); 
+		return matrix.MultiplyPoint3x4(Vector3.Scale(new Vector3((p.x - canvasMin.x)/(canvasMax.x - canvasMin.x), (p.y - canvasMin.y)/(canvasMax.y - canvasMin.y), p.z), (this.max - this.min)) + this.min); 
 	}
 }

@@ -51,7 +51,7 @@ public class PNJOnProxy : uLink.MonoBehaviour {
 	}
 	
 	void uLink_OnNetworkInstantiate(uLink.NetworkMessageInfo msg) {
-		playMan = (GameObject.Find("ClientManager") as GameObject).GetComponent<PlayerManagerOnClient>();
+		playMan = GameObject.Find("ClientManager").GetComponent<PlayerManagerOnClient>();
 		playMan.AddPNJ(this);
 		// The character data comes from the instantiation's initial data and is matched by name in
 		// the RPCs below.
@@ -162,7 +162,7 @@ public class PNJOnProxy : uLink.MonoBehaviour {
 					animController.SetBool("Walk", true);
 					// On first use, the spline controller is added and set to walk the "Spline
 					// Root" path in 8 seconds without closing the loop. Later calls reuse it and
-					// only re-sort its points.
+					// re-sort its points before following it again.
 					sc.CustomStart(OnLaurenceDestination);
 					
 				}else{

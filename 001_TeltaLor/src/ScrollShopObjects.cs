@@ -97,7 +97,6 @@ public class ScrollShopObjects : UIControl {
 
                     GUIContent gc = new GUIContent();
 					gc.text = "  "+data.lBoutique[i].nom[LanguageManager.currentID].ToUpper();
-                    TalnoNor.ShopObjectType type = data.lBoutique[i].type;
                     gc.image =vetement;
 					
 					if(GUI.Button(new Rect(0, countObj*panelHeight+countObj*spaced, panelWidth, panelHeight), gc, selectedStyle)) {

@@ -44,11 +44,8 @@ public class SimpleChatManager : uLink.MonoBehaviour
 	{
         if (player != null)
         {
-            char c;
-            
-            foreach (char current in Input.inputString)
+            foreach (char c in Input.inputString)
             {
-                c = current;
                 if (c == '\b') // has backspace/delete been pressed?
                 {
                     if (isEnabled && input.Length != 0)
