@@ -33,7 +33,7 @@ public class UIButtonInteraction : UIControl
 
     protected override void DrawUI()
     {
-		if(type == InteractionType.Detail || type == 0) {
+		if(type == InteractionType.Detail || type == InteractionType.PNJ) {
 			if(!show) {
 				return;
 			}

@@ -86,7 +86,7 @@ public class ValideDialogueCallbacks : MonoBehaviour
     public void UpdateReponse(string[] answer, string pnj)
     {
         scrollDialogue.ResetScroll();
-        scrollDialogue.colorMultiply.general = new Color(1f, 1f, 1f);
+        scrollDialogue.colorMultiply.general = Color.white;
         scrollDialogue.text = pnj.ToUpper() + " : \"" + answer[LanguageManager.currentID] + "\"";
         panel.focused = true;
 
