@@ -65,7 +65,7 @@ public class AccountManager : MonoBehaviour  {
 		if(questMan == null) Debug.LogError("Fatal Error : QuestManager non referencé dans AccountManager");
 	}
 	
-	// Appelé par le GameManager à l'initialisation du serveur en ligne de commande
+	// Appelé par le LobbyManager à l'initialisation du serveur en ligne de commande
 	public void Initialise()
 	{
 		Debug.Log("Start accountManager");
@@ -314,7 +314,7 @@ public class AccountManager : MonoBehaviour  {
 		}
 	}
 
-	// Le serveur de jeu a rejoint le lobby
+	// Le joueur a choisi son lieu de départ (LocationChosen)
 	public bool ValidateLogIn(LobbyPeer peer, int room)
 	{
 		GalvinorAccount account;

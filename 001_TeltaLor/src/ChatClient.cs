@@ -15,7 +15,7 @@ public class ChatClient : UIControl
 	public bool world_msg_enabled = true;	// Is the information about Monde (location) disabled or enabled.
 	public bool room_msg_enabled = true;	// Is the information about local (local) disabled or enabled.
 	public bool grp_msg_enabled = true;	// Is the information about groupe (group) disabled or enabled.
-	public bool info_msg_enabled = true;	// Is the information about general (world) disabled or enabled.
+	public bool info_msg_enabled = true;	// Is the information about general (info) disabled or enabled.
 	public float spacing = 5.0f;			// Spacing between messages
 	public GUIStyle world_msg_color;					// Color of messages about location (world)
 	public GUIStyle room_msg_color;					// Color of messages about sector (room)

@@ -8,7 +8,7 @@ public class Conversation {
 	// Server Variables
 	private int initId = -1;
 	private GalvinorAccount initAccount;
-	private TeltaLor.GameCharacter charac;			// Player Dialogue
+	private TeltaLor.GameCharacter charac;			// PNJ Dialogue
 	private string characName;							// PNJ Name
 	private PNJManager pnjManager;
 

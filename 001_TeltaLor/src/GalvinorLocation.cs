@@ -33,7 +33,7 @@ public class GalvinorLocation {
 	/// </summary>
 	/// <param name="levelID">ID du level tel qu'il est enregistre dans SQL.</param>
 	/// <param name="gameInstance">Instance de jeu sur laquelle le level se trouve. Par exemple s0_server pour Disc</param>
-	/// <param name="type">Type de level. D'habitude on utilisera un Scene_By_Location ici.</param>
+	/// <param name="type">Type de level (RoomType).</param>
 	/// <param name="maxPlayers">Nombre maximal de joueurs.</param>
 	public GalvinorLocation(int levelID, string gameInstance, RoomType type, int maxPlayers) {
 		this.levelID = levelID;

@@ -1,7 +1,8 @@
 /*
  * On start, turns off every ScreenOverlay effect found on this object or its children, then gives
- * the background GUITexture and each mask child's material the same tint. Missing children or
- * components are skipped without error.
+ * the background GUITexture and each mask child's material the same tint, except masks whose
+ * material is TransparentMaterialWithShadows. A missing background, GUITexture or Masques object is
+ * skipped without error.
  */
 using UnityEngine;
 

@@ -3,8 +3,8 @@
  * every change to the lobby server by RPC. The server pushes mail in through SendOnClient and
  * answers each send through MessageSent. UI actions call OnReadMail, DeleteMail,
  * SendMessageOnServer and the invitation methods. A mail that is read moves from the unread list
- * to the front of the read list. GUIManager is told when a mail arrives unread and when no unread
- * mail remains.
+ * to the front of the read list. GUIManager is told when a mail arrives unread and when reading a
+ * mail leaves no unread mail.
  */
 using UnityEngine;
 using System.Collections.Generic;

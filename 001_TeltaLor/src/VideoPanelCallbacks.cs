@@ -29,8 +29,8 @@ public class VideoPanelCallbacks : MonoBehaviour
     private bool showVideo;
     private string downloadDir;
     /// <summary>
-    /// Read only in Start: when true the object deactivates itself, so no intro plays and
-    /// connectionPanel is not opened from here.
+    /// Read here only in Start, where true makes the object deactivate itself, so no intro plays and
+    /// connectionPanel is not opened from here; PNJDialogueClient also reads it to skip dialogue videos.
     /// </summary>
     public static bool NO_VIDEO = false;
     public GUI_Panel connectionPanel;

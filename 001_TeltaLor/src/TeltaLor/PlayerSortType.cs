@@ -31,7 +31,7 @@ namespace TeltaLor
     /// <summary>
     /// Classe servant à comparer deux informations de joueurs par leur classe.
     /// Permet de réordonner une liste de joueurs par 
-    /// ordre de classe (Apôtre puis Ascète, Martyr et enfin Théologien) grâce à ces données.
+    /// ordre de classe (Aventurier puis Erudit, Reporter et enfin Technophile) grâce à ces données.
     /// </summary>
     public class CompareClasse : IComparer<PlayerInfo>
     {
