@@ -149,14 +149,7 @@ public class GameServer : uLink.MonoBehaviour
 
 	public void uZone_OnConnected(string id)
 	{
-		Debug.LogError(string.Concat(new object[]
-		{
-			"uzone connected : listening port set at ",
-			uZone.InstanceManager.Server.gameServerPort,
-			" with ",
-			this.maxConnections,
-			"connections max"
-		}));
+		Debug.LogError("uzone connected : listening port set at " + uZone.InstanceManager.Server.gameServerPort + " with " + this.maxConnections + "connections max");
 		this.instanceID = id;
 		this.FillLobbyParametersFromCommandLine();
 		uLink.Network.InitializeServer(this.maxConnections, uZone.InstanceManager.Server.gameServerPort);
